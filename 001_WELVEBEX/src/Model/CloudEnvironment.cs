@@ -1,0 +1,12 @@
+namespace WELVEBEX.Model
+{
+    /// <summary>
+    /// Cloud backend the app is pointed at.
+    /// </summary>
+    public enum CloudEnvironment
+    {
+       Prod,
+       Test,
+       Dev
+    }
+}
