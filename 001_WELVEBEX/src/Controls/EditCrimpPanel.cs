@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 
 using Plugin.Localization;
-using WELVEBEX.Resources;
 
 namespace WELVEBEX.Controls
 {

@@ -1,8 +1,6 @@
 using WELVEBEX.Converters;
 using WELVEBEX.Data;
-using WELVEBEX.Helpers;
 using WELVEBEX.Model;
-using WELVEBEX.Model.DA;
 using Plugin.BLE.Abstractions.Extensions;
 using Plugin.Localization;
 using System;

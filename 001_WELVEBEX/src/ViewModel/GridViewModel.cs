@@ -1,5 +1,4 @@
 using WELVEBEX.Data;
-using WELVEBEX.Model.DA;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using WELVEBEX.Data;
-using WELVEBEX.Data.Connection.Database;
 using WELVEBEX.Model;
 using WELVEBEX.Model.Sqlite;
 using WELVEBEX.Model.Translators;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using WELVEBEX.Data;
-using WELVEBEX.Localization.Resources;
 using WELVEBEX.Model.Sqlite;
 using WELVEBEX.Model.Translators;
 using WELVEBEX.ViewModel;

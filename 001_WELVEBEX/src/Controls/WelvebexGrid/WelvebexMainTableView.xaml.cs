@@ -7,7 +7,6 @@ using WELVEBEX.Messages;
 using WELVEBEX.Model;
 using WELVEBEX.Model.Sqlite;
 using WELVEBEX.Services.Interfaces;
-using WELVEBEX.UITests;
 using WELVEBEX.Utils;
 using WELVEBEX.ViewModel;
 using DevExpress.Mobile.DataGrid;

@@ -1,5 +1,4 @@
 using WELVEBEX.Data;
-using WELVEBEX.Log;
 using WELVEBEX.Model.Sqlite;
 using SQLite.Net;
 using SQLite.Net.Async;
@@ -16,17 +15,17 @@ namespace WELVEBEX.IO.Sqlite
     {
         private SQLiteAsyncConnection db { get; set; }
 
+        /// <summary>
+        /// Table creation and seeding; every query awaits it first.
+        /// </summary>
+        private Task initialization;
+
         public LocalDB()
         {
-            Init();
+            initialization = Init();
         }
 
-        /// <summary>
-        /// Runs without being awaited. The constructor returns at the first await, when db is
-        /// already set but table creation and seeding may still be pending, so a query issued right
-        /// after construction can reach tables that do not exist yet.
-        /// </summary>
-        private async void Init()
+        private async Task Init()
         {
             db = DependencyService.Get<ISqliteConnection>().GetConnection();
             await db.CreateTableAsync<Crimp>();
@@ -56,33 +55,38 @@ namespace WELVEBEX.IO.Sqlite
         {
             DependencyService.Get<ISqliteConnection>().DropDatabase();
             // Drops the whole database, then re-runs Init to recreate empty tables and reseed the
-            // crimp types. That work is not awaited either.
-            Init();
+            // crimp types.
+            initialization = Init();
         }
 
         internal async Task<CrimpType> GetCrimpType(int id)
         {
+            await initialization;
             return await db.Table<CrimpType>().Where(x => x.ID == id).FirstOrDefaultAsync();
         }
 
         internal async Task<IList<CrimpType>> GetCrimpTypes()
         {
+            await initialization;
             return await db.Table<CrimpType>().ToListAsync();
         }
 
         internal async Task<Crimp> GetCrimp(int crimpID)
         {
+            await initialization;
             return await db.Table<Crimp>().Where(x => x.ID == crimpID).FirstOrDefaultAsync();
         }
 
         internal async Task<List<Inspection>> GetInspectionsByCrimpID(int crimpID)
         {
+            await initialization;
             // Newest inspection first.
             var x = await db.Table<Inspection>().Where(x1 => x1.CrimpID == crimpID).OrderByDescending(Value => Value.Created).ToListAsync();
             return x;
         }
         internal async Task<List<Inspection>> GetInspectionsByCrimpIDs(int[] crimpIDs)
         {
+            await initialization;
             // The IDs are ints, so the joined text holds only digits, signs and commas. For
             // example, {3, 7} gives "IN (3,7)". An empty array gives "IN ()", which SQLite accepts
             // and which matches no rows.
@@ -133,6 +137,7 @@ namespace WELVEBEX.IO.Sqlite
 
         internal async Task<IList<WorkSet>> GetWorks(Role role, bool areUploadedCrimpsIncluded = false)
         {
+            await initialization;
             StringBuilder strBuilder = new StringBuilder();
             // Archived crimps are always left out, and uploaded crimps are left out unless
             // requested. The inner join means a Work with no matching crimp never appears in the
@@ -178,10 +183,12 @@ namespace WELVEBEX.IO.Sqlite
 
         /// <summary>
         /// Archives rather than deletes. Inside one transaction it sets IsWorkArchived on the Work
-        /// and IsArchived = 1 on its crimps, and the rows stay in the tables.
+        /// and IsArchived = 1 on its crimps, and the rows stay in the tables. Returns true when the
+        /// work exists.
         /// </summary>
         internal async Task<bool> DeleteWork(int WorkID)
         {
+            await initialization;
             bool result = false;
             await db.RunInTransactionAsync((connection) =>
             {
@@ -195,11 +202,12 @@ namespace WELVEBEX.IO.Sqlite
                         connection.Update(work);
                     }
 
-                    List<Crimp> crimpToDelete = connection.Table<Crimp>().Where(x => x.WorkID == work.ID).ToList();
+                    List<Crimp> crimpToDelete = connection.Table<Crimp>().Where(x => x.WorkID == WorkID).ToList();
                     var crimpIDS = String.Join(",", crimpToDelete.Select(x => x.ID));
                     connection.Execute(string.Format("UPDATE {0} SET {1} = 1 WHERE {2} IN ({3})",
                         "Crimp", "IsArchived", "ID", crimpIDS));
                     connection.Commit();
+                    result = work != null;
                 }
                 catch (Exception e)
                 {
@@ -217,6 +225,7 @@ namespace WELVEBEX.IO.Sqlite
         /// </summary>
         internal async Task<bool> DeleteWork(IList<int> WorkIDs)
         {
+            await initialization;
             bool result = false;
             await db.RunInTransactionAsync((connection) =>
             {
@@ -252,6 +261,7 @@ namespace WELVEBEX.IO.Sqlite
         /// </summary>
         internal async Task<bool> DeleteCrimps(IList<int> CrimpIDs)
         {
+            await initialization;
             bool result = false;
             await db.RunInTransactionAsync((connection) =>
             {
@@ -319,6 +329,7 @@ namespace WELVEBEX.IO.Sqlite
         /// </summary>
         internal async Task<bool> SaveCrimp(Crimp crimp)
         {
+            await initialization;
             var result = false;
             List<Crimp> checkCrimp = await db.Table<Crimp>().Where(x => x.ID == crimp.ID).ToListAsync();
             if (checkCrimp.Count > 1)
@@ -346,6 +357,7 @@ namespace WELVEBEX.IO.Sqlite
         /// </summary>
         internal async Task<bool> SaveInspection(Inspection inspection)
         {
+            await initialization;
             var result = false;
             List<Inspection> checkInspection = await db.Table<Inspection>().Where(x => x.ID == inspection.ID).ToListAsync();
             if (checkInspection.Count > 1)
@@ -368,6 +380,7 @@ namespace WELVEBEX.IO.Sqlite
         /// </summary>
         internal async Task SetDateUploaded<T>(IList<int> ids) where T : class, IDateUploaded
         {
+            await initialization;
             var objs = await db.Table<T>().Where(x => ids.Contains(x.ID)).ToListAsync();
             if (objs.Any())
             {
@@ -382,25 +395,30 @@ namespace WELVEBEX.IO.Sqlite
 
         internal async Task<Work> GetWork(int workID)
         {
+            await initialization;
             return await db.Table<Work>().Where(x => x.ID == workID).FirstOrDefaultAsync();
         }
 
         internal async Task<bool> CreateWork(Work work)
         {
+            await initialization;
             return ((await db.InsertAsync(work)) != -1);
         }
 
         internal async Task<bool> UpdateWork(Work work)
         {
+            await initialization;
             return ((await db.UpdateAsync(work)) != -1);
         }
 
         /// <summary>
         /// Keyed on FilePath rather than ID. An existing row has every listed field overwritten,
-        /// including CrimpID, so a path can be moved to another crimp.
+        /// including CrimpID, so a path can be moved to another crimp; its upload and archive
+        /// state stay as they are.
         /// </summary>
         internal async Task<bool> SaveCrimpPicture(CrimpPicture crimpPicture)
         {
+            await initialization;
             var result = false;
             List<CrimpPicture> checkCrimpPicture = await db.Table<CrimpPicture>().Where(x => x.FilePath == crimpPicture.FilePath).ToListAsync();
             if (checkCrimpPicture.Count > 1)
@@ -414,8 +432,6 @@ namespace WELVEBEX.IO.Sqlite
             crimpPic.CrimpID = crimpPicture.CrimpID;
             crimpPic.CreateDate = crimpPicture.CreateDate;
             crimpPic.FilePath = crimpPicture.FilePath;
-            crimpPic.DateUploaded = crimpPicture.DateUploaded;
-            crimpPic.IsArchived = crimpPicture.IsArchived;
             crimpPic.FileSize = crimpPicture.FileSize;
             result = (await db.UpdateAsync(crimpPic)) != -1;
             return result;
@@ -423,12 +439,14 @@ namespace WELVEBEX.IO.Sqlite
 
         internal async Task<List<CrimpPicture>> GetPicturesByCrimpID(int crimpID)
         {
+            await initialization;
             var x = await db.Table<CrimpPicture>().Where(x1 => x1.CrimpID == crimpID).ToListAsync();
             return x;
         }
 
         internal async Task<CrimpPicture> GetPictureByFilePath(string filePath)
         {
+            await initialization;
             return await db.Table<CrimpPicture>().Where(x => x.FilePath == filePath).FirstOrDefaultAsync();
         }
         /// <summary>
@@ -436,6 +454,7 @@ namespace WELVEBEX.IO.Sqlite
         /// </summary>
         internal async Task<List<CrimpPicture>> GetPictures()
         {
+            await initialization;
             return await db.Table<CrimpPicture>().Where(x => x.DateUploaded == null && !x.IsArchived).ToListAsync();
         }
 

@@ -7,7 +7,6 @@ using WELVEBEX.Data;
 using WELVEBEX.Messages;
 using WELVEBEX.Model.Sqlite;
 using WELVEBEX.Model.Translators;
-using WELVEBEX.Settings;
 using WELVEBEX.Utils;
 using WELVEBEX.ViewModel;
 using WELVEBEX.ViewModel.Controls;

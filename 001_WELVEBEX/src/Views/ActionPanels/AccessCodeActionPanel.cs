@@ -5,7 +5,6 @@ using Plugin.Localization;
 using WELVEBEX.Data;
 using Xamarin.Forms;
 using WELVEBEX.Controls;
-using App;
 using WELVEBEX.Model;
 using WELVEBEX.Model.Cloud;
 using WELVEBEX.Model.Cloud.UserResponseJsonTypes;

@@ -7,7 +7,6 @@ using WELVEBEX.Utils;
 using Plugin.Localization;
 using WELVEBEX.Data;
 using WELVEBEX.Services;
-using WELVEBEX.Helpers;
 
 namespace WELVEBEX.Views.ActionPanels
 {

@@ -1,0 +1,34 @@
+using System.IO;
+using Android.App;
+using SQLite.Net.Async;
+using WELVEBEX.IO.Sqlite;
+
+namespace WELVEBEX.Droid.IO
+{
+	/// <summary>
+	/// The local database: one SQLite file in the app's files folder.
+	/// </summary>
+	class SqliteConnection : ISqliteConnection
+	{
+		const string FileName = "WELVEBEX.db3";
+
+		SQLiteAsyncConnection connection;
+
+		string DatabasePath
+		{
+			get { return Path.Combine(Application.Context.FilesDir.AbsolutePath, FileName); }
+		}
+
+		public SQLiteAsyncConnection GetConnection()
+		{
+			return connection ??= new SQLiteAsyncConnection(DatabasePath);
+		}
+
+		public void DropDatabase()
+		{
+			connection?.CloseAsync().Wait();
+			connection = null;
+			File.Delete(DatabasePath);
+		}
+	}
+}
