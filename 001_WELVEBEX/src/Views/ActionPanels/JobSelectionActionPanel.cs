@@ -86,32 +86,32 @@ namespace WELVEBEX.Views.ActionPanels
             if (jobs == null)
             {
                 GetJobsResponse response = null;
-                await App.WELVEBEXApp.ShowProgress();
+                ShowProgress();
                 try
                 {
-                    response = await GET.GetJobs();
+                    response = await App.WELVEBEXApp.HttpService.GetJobs();
                 }
                 catch (Exception e)
                 {
-                    await App.WELVEBEXApp.HideProgress();
+                    HideProgress();
                     await MessageCenter.DispayError(e.Message);
                     Navigation.PopModalAsync();
                     return;
                 }
-                await App.WELVEBEXApp.HideProgress();
+                HideProgress();
 
-                if (response != null && response.CommandResult == CommandResultType.Success && response.Jobs != null)
+                if (response != null && response.HttpResponse.IsSuccess && response.Jobs != null)
                 {
                     j = response.Jobs;
                     // The second OrderBy replaces the first as the primary key, so jobs end up
-                    // ordered by Customer, and the ServiceATag order survives only as a tie-break
-                    // within one customer because the LINQ sort is stable.
-                    j = j.OrderBy(x => x.ServiceATag).OrderBy(x => x.Customer).ToList();
+                    // ordered by site name, and the job name order survives only as a tie-break
+                    // within one site because the LINQ sort is stable.
+                    j = j.OrderBy(x => x.Name).OrderBy(x => x.Site.Name).ToList();
                 }
                 else
                 {
                     // When response is null, a localized generic error text is shown instead.
-                    await MessageCenter.DispayError(response != null ? response.Message : CrossLocalization.Current["alertBodyDownloadJobsError"]);
+                    await MessageCenter.DispayError(response != null ? response.HttpResponse.ResponseMsg : CrossLocalization.Current["alertBodyDownloadJobsError"]);
                     Navigation.PopModalAsync();
                     return;
                 }

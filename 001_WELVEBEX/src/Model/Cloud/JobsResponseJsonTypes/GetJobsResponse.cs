@@ -4,7 +4,7 @@ namespace WELVEBEX.Model.Cloud.JobsResponseJsonTypes
 {
 
     /// <summary>
-    /// Jobs may be null when HttpResponse reports a failure.
+    /// Jobs is an empty list, not null, when HttpResponse reports a failure.
     /// </summary>
     public class GetJobsResponse
     {

@@ -1,0 +1,23 @@
+// Stand-in for Plugin.Connectivity (CrossConnectivity.Current.IsConnected).
+// NETWORK_OFFLINE=1 reports no connection; otherwise the machine's own network state.
+using System;
+using System.Net.NetworkInformation;
+
+namespace Plugin.Connectivity
+{
+    public static class CrossConnectivity
+    {
+        public static ConnectivityImplementation Current { get; } = new ConnectivityImplementation();
+    }
+
+    public class ConnectivityImplementation
+    {
+        public bool IsConnected
+        {
+            get
+            {
+                return Environment.GetEnvironmentVariable("NETWORK_OFFLINE") != "1" && NetworkInterface.GetIsNetworkAvailable();
+            }
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using CloudServer;
+using Microsoft.AspNetCore.Builder;
+using WELVEBEX.Data;
+using WELVEBEX.Model.Cloud;
+using WELVEBEX.Model.Cloud.CrimpBase;
+using WELVEBEX.Services;
+using Xunit;
+using CrimpUpload = WELVEBEX.Model.Cloud.CrimpUpload;
+
+namespace WELVEBEX.Tests
+{
+    /// <summary>
+    /// HttpService against the replacement cloud server, started here on a free 127.0.0.1 port with
+    /// its own data file.
+    /// </summary>
+    public class HttpServiceTests : IAsyncLifetime
+    {
+        readonly string dir = Directory.CreateTempSubdirectory("cloud").FullName;
+        WebApplication server;
+        readonly List<Token> tokens = new List<Token>();
+
+        async Task<HttpService> Start(string data = null)
+        {
+            string file = Path.Combine(dir, "data.json");
+            if (data != null)
+                File.WriteAllText(file, data);
+            server = Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + file, "--Logging:LogLevel:Default=Warning" });
+            await server.StartAsync();
+            return Client();
+        }
+
+        HttpService Client()
+        {
+            var service = new HttpService(server.Urls.First());
+            service.OauthTokenChanged += tokens.Add;
+            return service;
+        }
+
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        public async Task DisposeAsync()
+        {
+            if (server != null)
+                await server.DisposeAsync();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public async Task InstallerSignsInAndReadsRoleAndJobs()
+        {
+            var service = await Start();
+
+            Assert.True(await service.IsServerConnetion());
+            var auth = await service.Authorize("installer", "1111");
+            Assert.True(auth.IsAuthorized);
+            Assert.Equal("3600", Assert.Single(tokens).ExpiresIn);
+
+            var user = await service.GetUser();
+            Assert.Equal(Role.Installer, (Role)Enum.Parse(typeof(Role), user.User.Role));
+            var jobs = await service.GetJobs();
+            Assert.True(jobs.HttpResponse.IsSuccess);
+            Assert.Equal(3, jobs.Jobs.Count);
+            Assert.All(jobs.Jobs, j => Assert.False(string.IsNullOrEmpty(j.Site.Name)));
+        }
+
+        [Fact]
+        public async Task WrongAccessCodeGivesTheOAuthErrorBody()
+        {
+            var service = await Start();
+
+            var auth = await service.Authorize("installer", "9999");
+
+            Assert.False(auth.IsAuthorized);
+            Assert.True(auth.HttpResponse.IsServerConnection);
+            Assert.Equal(HttpStatusCode.BadRequest, auth.HttpResponse.StatusCode);
+            Assert.Contains("\"error\":\"invalid_grant\"", auth.HttpResponse.ResponseMsg);
+            Assert.Empty(tokens);
+            var jobs = await service.GetJobs();
+            Assert.Equal(HttpStatusCode.Unauthorized, jobs.HttpResponse.StatusCode);
+            Assert.Empty(jobs.Jobs);
+        }
+
+        [Fact]
+        public async Task UnreachableServerGivesFalseWithoutThrowing()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            foreach (var service in new[] { new HttpService("http://127.0.0.1:" + port), new HttpService(null) })
+            {
+                Assert.False(await service.IsServerConnetion());
+                var auth = await service.Authorize("installer", "1111");
+                Assert.False(auth.IsAuthorized || auth.HttpResponse.IsServerConnection);
+                Assert.Null(auth.HttpResponse.ResponseMsg);
+                Assert.Empty((await service.GetJobs()).Jobs);
+                Assert.False(await service.PostWorkSet(new CrimpUpload.WorkSet { JobId = "J1" }));
+                Assert.Null(await service.GetMeasurements());
+            }
+        }
+
+        [Fact]
+        public async Task UploadedWorkSetAndPictureComeBackThroughGetMeasurements()
+        {
+            var installer = await Start();
+            await installer.Authorize("installer", "1111");
+            var crimp = new CrimpUpload.Measurement
+            {
+                Connection = new Connection { SerialNumber = "SN-1", Type = "Cu", Size = new ConductorSize { Value = "4/0", Unit = "AWG" } },
+                ToolId = "T-7",
+                Installed = "2024-05-01T10:00:00Z",
+                IsMountSuccessfull = true,
+                Torque = new Torque { Value = 12.5, Unit = "ftlb" }
+            };
+            Assert.True(await installer.PostWorkSet(new CrimpUpload.WorkSet { JobId = "J2", Measurements = new List<CrimpUpload.Measurement> { crimp } }));
+
+            var picture = new MultipartFormDataContent();
+            picture.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", "crimp.jpg");
+            picture.Add(new StringContent("T-7"), "ToolId");
+            picture.Add(new StringContent("2024-05-01T10:00:00Z"), "Installed");
+            picture.Add(new StringContent("SN-1"), "SerialNumber");
+            Assert.True(await installer.PostPicture(picture));
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Directory.GetFiles(dir + "/data.json.pictures").Single()));
+
+            // An inspector's upload of the same crimp adds the decision and keeps the installer's values.
+            var inspector = Client();
+            await inspector.Authorize("inspector", "2222");
+            var inspection = new CrimpUpload.Measurement { ToolId = "T-7", Installed = crimp.Installed, Inspections = new List<CrimpUpload.Inspection> { new CrimpUpload.Inspection { Comment = "ok", IsApproved = true } } };
+            Assert.True(await inspector.PostWorkSet(new CrimpUpload.WorkSet { JobId = "J2", Measurements = new List<CrimpUpload.Measurement> { inspection } }));
+
+            var set = Assert.Single(await installer.GetMeasurements("J2"));
+            Assert.Equal("North Substation", set.Job.Site.Name);
+            var m = Assert.Single(set.Measurements);
+            Assert.Equal(("SN-1", 12.5, "installer"), (m.Connection.SerialNumber, m.Torque.Value, m.CreatedBy.Name));
+            Assert.Equal(("inspector", true), (m.Inspections.Single().UserName, m.Inspections.Single().IsApproved));
+        }
+
+        [Fact]
+        public async Task ExpiredTokenIsRefreshedOnce()
+        {
+            var service = await Start("{\"TokenLifetimeSeconds\": 1}");
+            await service.Authorize("installer", "1111", true);
+            Assert.Empty(tokens);
+            await Task.Delay(1500);
+
+            Assert.True((await service.GetJobs()).HttpResponse.IsSuccess);
+            Assert.Equal("1", Assert.Single(tokens).ExpiresIn);
+
+            // A refresh token the server does not know: the 401 comes back, no second refresh.
+            service.SetTokenData("stale", "stale", "0");
+            Assert.Equal(HttpStatusCode.Unauthorized, (await service.GetUser()).HttpResponse.StatusCode);
+            Assert.Single(tokens);
+        }
+    }
+}
