@@ -17,7 +17,7 @@ namespace SmartTenancy.Helpers
 
         public static void UnRegisterDevice(Guid participantId, string registrationId, string deviceId, string provider)
         {
-            WebService.RegisterDeviceAsync(participantId, registrationId, deviceId, provider);
+            WebService.UnRegisterDeviceAsync(participantId, registrationId, deviceId, provider);
         }
 
         public static void ShowNotification(string messageid, string title, int id, string message)

@@ -1,0 +1,85 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading;
+using SmartTenancy.Configuration;
+
+namespace SmartTenancy.Tests
+{
+    /// <summary>
+    /// Starts the replacement CMGR server on a free 127.0.0.1 port with a new data file, and points
+    /// the app's settings (in a temp APP_DATA_DIR) at it the way App() does.
+    /// </summary>
+    public sealed class CmgrServerFixture : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "smarttenancy-tests-" + Guid.NewGuid().ToString("N"));
+        readonly Process server;
+
+        public string DataFile { get; }
+
+        public CmgrServerFixture()
+        {
+            Directory.CreateDirectory(dir);
+            DataFile = Path.Combine(dir, "cmgr-data.json");
+            Environment.SetEnvironmentVariable("APP_DATA_DIR", Path.Combine(dir, "app"));
+
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            string dll = typeof(CmgrServerFixture).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "CmgrServer").Value;
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            start.ArgumentList.Add(dll);
+            start.ArgumentList.Add("--urls");
+            start.ArgumentList.Add("http://127.0.0.1:" + port);
+            start.Environment["CMGR_DATA_FILE"] = DataFile;
+            server = Process.Start(start);
+            server.OutputDataReceived += (s, e) => { };
+            server.ErrorDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
+            server.BeginErrorReadLine();
+
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                        break;
+                }
+                catch (SocketException) when (i < 300 && !server.HasExited)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+
+            Environment.SetEnvironmentVariable("CMGR_SERVICE_URL", "http://127.0.0.1:" + port + "/CmgrService.svc");
+            Settings.ServiceUrl = SmartTenancy.Properties.Resources.ServiceUrl;
+        }
+
+        /// <summary>
+        /// The server's data file as it is now.
+        /// </summary>
+        public JsonElement Data()
+        {
+            return JsonDocument.Parse(File.ReadAllText(DataFile)).RootElement;
+        }
+
+        public void Dispose()
+        {
+            server.Kill(true);
+            server.WaitForExit();
+            Directory.Delete(dir, true);
+        }
+    }
+}
