@@ -189,13 +189,13 @@ namespace WELVEBEX
             // Progress kinds not listed below map to Unknown.
             switch (e.ProgType)
             {
-                case BTCommunication.Model.ProgressType.Analyzing:
+                case BTCommunication.Model.ProgressType.CrimpDatesAnalysis:
                     progressType = Model.BTProgress.ProgressType.CrimpDatesAnalysis;
                     break;
-                case BTCommunication.Model.ProgressType.SpecificTotal:
+                case BTCommunication.Model.ProgressType.CrimpTransferKnownTotal:
                     progressType = Model.BTProgress.ProgressType.CrimpTransferKnownTotal;
                     break;
-                case BTCommunication.Model.ProgressType.UnspecificTotal:
+                case BTCommunication.Model.ProgressType.CrimpTransferUnknownTotal:
                     progressType = Model.BTProgress.ProgressType.CrimpTransferUnknownTotal;
                     break;
                 default:
