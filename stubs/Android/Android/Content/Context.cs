@@ -1,14 +1,21 @@
-// Stand-in for Mono.Android's Android.Content.Context: the app's private files folder.
+// Stand-in for Mono.Android's Android.Content.Context: the app's private files folder, its resources (the screen) and
+// the starting of other apps' screens.
 // The folder is APP_DATA_DIR when set, else a folder named after the app under the user's local data.
+// No other app is on this machine: an intent started here is written to standard output and kept in StartedIntents.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Android.Content.Res;
 
 namespace Android.Content
 {
-    public class Context
+    public class Context : Java.Lang.Object
     {
         static Java.IO.File filesDir;
+        static readonly Resources resources = new Resources();
+
+        public static readonly List<Intent> StartedIntents = new List<Intent>();
 
         public virtual Java.IO.File FilesDir
         {
@@ -25,6 +32,18 @@ namespace Android.Content
                 }
                 return filesDir;
             }
+        }
+
+        public virtual Resources Resources
+        {
+            get { return resources; }
+        }
+
+        public virtual void StartActivity(Intent intent)
+        {
+            lock (StartedIntents)
+                StartedIntents.Add(intent);
+            Console.WriteLine("start activity: " + intent);
         }
     }
 }

@@ -1,0 +1,23 @@
+// Stand-in for Mono.Android's Android.Net.Uri: a URI string.
+namespace Android.Net
+{
+    public class Uri : Java.Lang.Object
+    {
+        readonly string uri;
+
+        Uri(string uri)
+        {
+            this.uri = uri;
+        }
+
+        public static Uri Parse(string uriString)
+        {
+            return new Uri(uriString);
+        }
+
+        public override string ToString()
+        {
+            return uri;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Mono.Android's Android.OS.Build: the device's Android version (settable, as a test picks a device).
+namespace Android.OS
+{
+    public static class Build
+    {
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.P;
+        }
+    }
+
+    public enum BuildVersionCodes
+    {
+        JellyBean = 16,
+        P = 28
+    }
+}
