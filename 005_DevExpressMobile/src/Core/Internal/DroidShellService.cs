@@ -16,7 +16,7 @@ namespace DevExpress.Mobile.Core.Internal {
 		public bool OpenFile(string path, Xamarin.Forms.View view) {
 			File file = new File(path);
 			Intent intent = new Intent(Intent.ActionView);
-			Android.Net.Uri uri = Android.Net.Uri.FromFile(file);
+			global::Android.Net.Uri uri = global::Android.Net.Uri.FromFile(file);
 			intent = intent.SetDataAndType(uri, "application/vnd.ms-excel");
 			try {
 				Xamarin.Forms.Forms.Context.StartActivity(intent);

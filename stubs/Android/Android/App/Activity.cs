@@ -31,6 +31,11 @@ namespace Android.App
         {
         }
 
+        public virtual bool DispatchTouchEvent(MotionEvent ev)
+        {
+            return Window.DecorView.DispatchTouchEvent(ev);
+        }
+
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
         }

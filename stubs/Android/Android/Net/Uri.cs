@@ -15,6 +15,11 @@ namespace Android.Net
             return new Uri(uriString);
         }
 
+        public static Uri FromFile(Java.IO.File file)
+        {
+            return new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
+        }
+
         public override string ToString()
         {
             return uri;

@@ -8,7 +8,7 @@ using Android.Graphics.Drawables;
 
 namespace Android.Views
 {
-    public class View : Java.Lang.Object
+    public partial class View : Java.Lang.Object
     {
         static View focused;
 
@@ -93,7 +93,7 @@ namespace Android.Views
         }
     }
 
-    public class ViewGroup : View
+    public partial class ViewGroup : View
     {
         readonly List<View> children = new List<View>();
 
@@ -116,12 +116,17 @@ namespace Android.Views
             child.Parent?.RemoveView(child);
             children.Add(child);
             child.Parent = this;
+            ChildAdded(child);
         }
 
         public void RemoveView(View view)
         {
-            if (children.Remove(view))
-                view.Parent = null;
+            if (!children.Contains(view))
+                return;
+            ChildRemoving(view);
+            children.Remove(view);
+            view.Parent = null;
+            ChildRemoved(view);
         }
     }
 }

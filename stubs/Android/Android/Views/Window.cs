@@ -5,6 +5,8 @@ namespace Android.Views
     {
         public SoftInput SoftInputMode { get; private set; }
 
+        public ViewGroup DecorView { get; } = new DecorView();
+
         public void SetSoftInputMode(SoftInput mode)
         {
             SoftInputMode = mode;

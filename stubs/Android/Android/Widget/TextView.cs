@@ -6,7 +6,7 @@ using Android.Text;
 
 namespace Android.Widget
 {
-    public class TextView : Views.View
+    public partial class TextView : Views.View
     {
         string text = "";
         IInputFilter[] filters = new IInputFilter[0];

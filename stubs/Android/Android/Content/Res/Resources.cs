@@ -3,7 +3,7 @@ using Android.Util;
 
 namespace Android.Content.Res
 {
-    public class Resources : Java.Lang.Object
+    public partial class Resources : Java.Lang.Object
     {
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
     }

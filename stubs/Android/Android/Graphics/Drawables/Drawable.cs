@@ -7,7 +7,7 @@ namespace Android.Graphics.Drawables
     {
     }
 
-    public class GradientDrawable : Drawable
+    public partial class GradientDrawable : Drawable
     {
         public int StrokeWidth { get; private set; }
 

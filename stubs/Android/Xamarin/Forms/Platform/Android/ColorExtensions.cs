@@ -9,5 +9,10 @@ namespace Xamarin.Forms.Platform.Android
         {
             return new AColor((byte)(byte.MaxValue * self.R), (byte)(byte.MaxValue * self.G), (byte)(byte.MaxValue * self.B), (byte)(byte.MaxValue * self.A));
         }
+
+        public static AColor ToAndroid(this Color self, Color defaultColor)
+        {
+            return self.IsDefault ? defaultColor.ToAndroid() : self.ToAndroid();
+        }
     }
 }

@@ -44,7 +44,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
+    public abstract partial class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
     {
         TElement packaged;
         bool disposed;
@@ -97,6 +97,8 @@ namespace Xamarin.Forms.Platform.Android
                 if (AutoPackage)
                     Package(element);
             }
+            tracker?.Dispose();
+            tracker = element == null ? null : new VisualElementTracker(this, element);
             OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, element));
         }
 
@@ -160,6 +162,7 @@ namespace Xamarin.Forms.Platform.Android
             if (disposing && !disposed)
             {
                 disposed = true;
+                tracker?.Dispose();
                 Unpackage();
                 if (Element != null)
                 {
@@ -180,7 +183,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
+    public abstract partial class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
     {
         protected ViewRenderer(Context context) : base(context)
         {

@@ -1,0 +1,111 @@
+// Stand-in for Mono.Android's Android.Widget.TextView, continued: formatted text, the look of the text (colours or
+// colour lists, size in pixels, typeface, paint flags, gravity, one line) and a movement method that takes touches.
+using Android.App;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Text;
+using Android.Text.Method;
+using Android.Util;
+using Android.Views;
+using Java.Lang;
+
+namespace Android.Widget
+{
+    public partial class TextView
+    {
+        ICharSequence formatted;
+
+        public IMovementMethod MovementMethod { get; set; }
+
+        public PaintFlags PaintFlags { get; set; } = PaintFlags.AntiAlias;
+
+        public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Left;
+
+        public bool IsSingleLine { get; private set; }
+
+        public Typeface Typeface { get; private set; } = Typeface.Default;
+
+        public float TextSize { get; private set; } = 14 * Application.Context.Resources.DisplayMetrics.Density;
+
+        public ColorStateList TextColors { get; private set; } = ColorStateList.ValueOf(new Color(0x80, 0x80, 0x80, 0xff));
+
+        public ColorStateList HintTextColors { get; private set; } = ColorStateList.ValueOf(new Color(0xa0, 0xa0, 0xa0, 0xff));
+
+        public int CurrentTextColor
+        {
+            get { return TextColors.GetColorForState(DrawableState, TextColors.DefaultColor); }
+        }
+
+        public int CurrentHintTextColor
+        {
+            get { return HintTextColors.GetColorForState(DrawableState, HintTextColors.DefaultColor); }
+        }
+
+        public ICharSequence TextFormatted
+        {
+            get { return formatted != null && formatted.ToString() == Text ? formatted : new String(Text); }
+            set { SetText(value, BufferType.Normal); }
+        }
+
+        internal virtual int[] DrawableState
+        {
+            get { return new int[0]; }
+        }
+
+        public void SetText(ICharSequence text, BufferType type)
+        {
+            formatted = type == BufferType.Spannable && text != null && !(text is ISpannable) ? new SpannableString(text) : text;
+            Text = text?.ToString();
+        }
+
+        public void SetTextColor(Color color)
+        {
+            TextColors = ColorStateList.ValueOf(color);
+        }
+
+        public void SetTextColor(ColorStateList colors)
+        {
+            TextColors = colors;
+        }
+
+        public void SetHintTextColor(Color color)
+        {
+            HintTextColors = ColorStateList.ValueOf(color);
+        }
+
+        public void SetHintTextColor(ColorStateList colors)
+        {
+            HintTextColors = colors;
+        }
+
+        public void SetTextSize(ComplexUnitType unit, float size)
+        {
+            var metrics = Resources.DisplayMetrics;
+            TextSize = unit == ComplexUnitType.Px ? size : unit == ComplexUnitType.Pt ? size * metrics.Density * 160 / 72 : size * metrics.Density;
+        }
+
+        public void SetTypeface(Typeface tf, TypefaceStyle style)
+        {
+            Typeface = Typeface.Create(tf?.FamilyName, style);
+        }
+
+        public void SetSingleLine(bool singleLine)
+        {
+            IsSingleLine = singleLine;
+        }
+
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (MovementMethod != null && TextFormatted is ISpannable text && MovementMethod.OnTouchEvent(this, text, e))
+                return true;
+            return base.OnTouchEvent(e);
+        }
+
+        public enum BufferType
+        {
+            Normal = 0,
+            Spannable = 1,
+            Editable = 2
+        }
+    }
+}
