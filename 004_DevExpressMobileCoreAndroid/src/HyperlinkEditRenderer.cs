@@ -40,7 +40,7 @@ namespace DevExpress.Mobile.Core.Android {
 			// Without LinkMovementMethod, anchor spans draw but taps don't open them.
 			control.MovementMethod = LinkMovementMethod.Instance;
 			// EditValue equal to NullValue counts as empty; then DisplayText shows unlinked.
-			var text = (Element.EditValue == null || Element.EditValue == Element.NullValue) ? Element.DisplayText : string.Format("<a href='{0}'>{1}</a>", Element.EditValue, Element.DisplayText);
+			var text = (Element.EditValue == null || Equals(Element.EditValue, Element.NullValue)) ? Element.DisplayText : string.Format("<a href='{0}'>{1}</a>", Element.EditValue, Element.DisplayText);
 			control.SetText(Html.FromHtml(text), global::Android.Widget.TextView.BufferType.Spannable);
 		}
 	}

@@ -15,12 +15,15 @@ namespace DevExpress.Mobile {
 		public static void Init() {
 			if (!isInitialized) {
 				IServiceContainer serviceContainer = GlobalServices.Instance;
+				// One visual tree helper serves both services, since a native view group holds only one
+				// hierarchy listener.
+				DroidVisualTreeService visualTreeService = new DroidVisualTreeService(new DroidRootViewAccess());
 				serviceContainer.AddService<IParallelService>(new DroidParallelService());
 				serviceContainer.AddService<IThreadFactoryService>(new DroidThreadFactoryService());
 				serviceContainer.AddService<IConsoleService>(new DroidConsoleService());
 				serviceContainer.AddService<IEnvironmentService>(new DroidEnvironmentService());
-				serviceContainer.AddService<IGestureRecognizerService>(new DroidGestureRecognizerService());
-				serviceContainer.AddService<IVisualTreeService>(new DroidVisualTreeService());
+				serviceContainer.AddService<IGestureRecognizerService>(new DroidGestureRecognizerService(visualTreeService));
+				serviceContainer.AddService<IVisualTreeService>(visualTreeService);
 				serviceContainer.AddService<IGridDataSourceFactoryService>(new DroidGridDataSourceFactoryService());
 				serviceContainer.AddService<IGlobalizationService>(new DroidGlobalizationService());
 				serviceContainer.AddService<IDisplayService>(new DroidDisplayService());

@@ -12,9 +12,10 @@ namespace DevExpress.Mobile.Core.Internal {
 	public class DroidVisualTreeService : IVisualTreeService {
 		readonly VisualTreeHelper visualTreeHelper;
 		EventHandler onNativeHierarchyChanged;
-		public DroidVisualTreeService() {
-			visualTreeHelper = new VisualTreeHelper(OnHierarchyChanged);
+		public DroidVisualTreeService(IDroidRootViewAccess rootViewAccess) {
+			visualTreeHelper = new VisualTreeHelper(rootViewAccess, OnHierarchyChanged);
 		}
+		internal VisualTreeHelper VisualTreeHelper { get { return visualTreeHelper; } }
 		/// <summary>
 		/// FindNativeContent and GetNativeContent behave the same: both return null when no match
 		/// is found or the match is of another type.

@@ -121,7 +121,7 @@ namespace DevExpress.Mobile.DataGrid.Android {
         readonly VisualTreeHelper visualTreeHelper;
         readonly HorizontelDragGestureCreator horizontalDragGestureCreator;
 
-        public DroidGestureRecognizerService() {
+        public DroidGestureRecognizerService(DevExpress.Mobile.Core.Internal.DroidVisualTreeService visualTreeService) {
             links = new List<DelegateLink>();
             attaches = new List<AttachedLink>();
             simpleGestureListener = new CustomSimpleOnGestureListener(this);
@@ -129,7 +129,8 @@ namespace DevExpress.Mobile.DataGrid.Android {
             simpleGestureDetector.SetOnDoubleTapListener(simpleGestureListener);
             scaleGestureListener = new CustomSimpleOnScaleGestureListener(this);
             scaleGestureDetector = new ScaleGestureDetector(global::Android.App.Application.Context, scaleGestureListener);
-            visualTreeHelper = new VisualTreeHelper(ViewHierarchyChanged);
+            visualTreeHelper = visualTreeService.VisualTreeHelper;
+            visualTreeService.NativeHierarchyChanged += (sender, e) => ViewHierarchyChanged();
             horizontalDragGestureCreator = new HorizontelDragGestureCreator(this);
         }
         void IGestureRecognizerService.Register(View view, IGestureRecognizerDelegate callbackDelegate, Gesture gestures) {
@@ -311,15 +312,16 @@ namespace DevExpress.Mobile.DataGrid.Android {
         }
         /// <summary>
         /// With the invalid link, every attachment of the view is dropped. Otherwise only the
-        /// matching one is. The touch listener is cleared in both cases.
+        /// matching one is. The touch listener is cleared once no attachment of the view is left.
         /// </summary>
         void DetachDroidView(global::Android.Views.View view, DelegateLink link) {
             if(view != null) {
-                view.SetOnTouchListener(null);
                 if(link.Equals(DelegateLink.Invalid))
                     attaches.RemoveAll(attach => attach.View == view);
                 else
-                    attaches.Remove(new AttachedLink(view, link));
+                    attaches.RemoveAll(attach => attach.View == view && link.Equals(attach.Link));
+                if(!attaches.Exists(attach => attach.View == view))
+                    view.SetOnTouchListener(null);
             }
         }
         void ViewHierarchyChanged() {

@@ -72,6 +72,8 @@ namespace DevExpress.Mobile.DataGrid.Android {
 		}
 		void IThemeChangingHandler.OnThemeChanged() {
 			UpdateButtonsBackground();
+			for(int i = 0; i < ChildCount; i++)
+				DroidSegmentedButtonControlRenderer.UpdateButtonTextColor((RadioButton)GetChildAt(i));
 		}
 	}
 }

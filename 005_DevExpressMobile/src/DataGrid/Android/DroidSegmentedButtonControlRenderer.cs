@@ -31,9 +31,14 @@ namespace DevExpress.Mobile.DataGrid.Android {
 				CreateButtons(button);
 			}
 		}
+		/// <summary>
+		/// Subscribes at most once, as the unsubscribe and subscribe pairs nest.
+		/// </summary>
 		void SubscribeCheckedChange() {
-			if(Control != null)
+			if(Control != null) {
+				Control.CheckedChange -= OnCheckedChange;
 				Control.CheckedChange += OnCheckedChange;
+			}
 		}
 		void UnsubscribeCheckedChange() {
 			if(Control != null)

@@ -22,6 +22,8 @@ namespace DevExpress.Mobile.DataGrid.Android {
         MotionEventActions lastEvent;
         bool refreshing;
         bool barIsShown = false;
+        MotionEvent fedEvent;
+        bool fedEventHandled;
         /// <summary>
         /// Converts device points to pixels before scrolling. The animated path uses
         /// SmoothScrollTo.
@@ -46,11 +48,14 @@ namespace DevExpress.Mobile.DataGrid.Android {
         /// Lets the gesture service see the event first. If it does not consume the event and the
         /// view is scrolled to the top, OnTouchEvent runs directly so pull-to-refresh can track the
         /// pull. This only happens above JellyBean. Any exception reports the event as unhandled.
+        /// OnTouchEvent takes the service's answer for that event instead of feeding it again.
         /// </summary>
         public override bool DispatchTouchEvent(MotionEvent e) {
             try {
                 var gestureServce = GlobalServices.Instance.GetService<IGestureRecognizerService>() as DroidGestureRecognizerService;
-                if(gestureServce != null && !gestureServce.OnTouch(this, e) && Build.VERSION.SdkInt > BuildVersionCodes.JellyBean) {
+                fedEvent = gestureServce != null ? e : null;
+                fedEventHandled = gestureServce != null && gestureServce.OnTouch(this, e);
+                if(gestureServce != null && !fedEventHandled && Build.VERSION.SdkInt > BuildVersionCodes.JellyBean) {
                     if (Offset.Y <= 0) {
                         OnTouchEvent(e);
                     }
@@ -114,7 +119,7 @@ namespace DevExpress.Mobile.DataGrid.Android {
                 }
             }
             if(gestureServce != null) {
-                if(!gestureServce.OnTouch(this, e))
+                if(!(e == fedEvent ? fedEventHandled : gestureServce.OnTouch(this, e)))
                     return base.OnTouchEvent(e);
                 return true;
             } else {

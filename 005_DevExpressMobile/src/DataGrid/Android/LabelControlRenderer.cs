@@ -28,8 +28,7 @@ namespace DevExpress.Mobile.DataGrid.Android {
 				UpdateLabelText();
 			}
 			else if(e.PropertyName == Xamarin.Forms.Label.FontSizeProperty.PropertyName) {
-				// A font size change re-applies the text color, not the size.
-				UpdateTextColor();
+				UpdateTextSize();
 			} 
 			else if(e.PropertyName == LabelControl.FontUnderlineProperty.PropertyName
 				|| e.PropertyName == LabelControl.FontStrikeoutProperty.PropertyName) {
@@ -50,8 +49,8 @@ namespace DevExpress.Mobile.DataGrid.Android {
 			Control.SetTextColor(Element.TextColor.ToAndroid());
 		}
 		protected void UpdateTextSize() {
-			// Size is set in points, unlike the picker, which uses dips.
-			Control.SetTextSize(global::Android.Util.ComplexUnitType.Pt, (float)Element.FontSize);
+			// Forms font sizes are scaled pixels, as the base label renderer sets them.
+			Control.SetTextSize(global::Android.Util.ComplexUnitType.Sp, (float)Element.FontSize);
 		}
 		protected void UpdateLabelText() {
 			Control.Text = (Element as DevExpress.Mobile.DataGrid.Internal.LabelControl).LabelText;

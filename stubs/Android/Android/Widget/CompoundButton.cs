@@ -1,7 +1,7 @@
 // Stand-in for Mono.Android's Android.Widget buttons that keep a checked state: CompoundButton (a tap toggles it),
 // RadioButton (a tap only checks it), Switch (with its on and off texts), and RadioGroup, which keeps one of its radio
 // buttons checked, gives each child without an id one, and tells of the checked id as Android's does (also, on check,
-// of the id being unchecked).
+// of the id being unchecked), in a LinearLayout that lays its children out in a row or a column.
 using System;
 using Android.Content;
 using Android.Graphics.Drawables;
@@ -131,6 +131,25 @@ namespace Android.Widget
         }
 
         public Orientation Orientation { get; set; }
+
+        protected override void OnViewAdded(View child)
+        {
+            base.OnViewAdded(child);
+            OnLayout(false, Left, Top, Right, Bottom);
+        }
+
+        // The stand-in measures no text: the children share the layout's length equally.
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            int count = ChildCount;
+            for (int i = 0; i < count; i++)
+            {
+                if (Orientation == Orientation.Horizontal)
+                    GetChildAt(i).Layout((r - l) * i / count, 0, (r - l) * (i + 1) / count, b - t);
+                else
+                    GetChildAt(i).Layout(0, (b - t) * i / count, r - l, (b - t) * (i + 1) / count);
+            }
+        }
     }
 
     public class RadioGroup : LinearLayout

@@ -1,12 +1,13 @@
 // Stand-in for Xamarin.Forms.Platform.Android's Platform: what the activity shows. When a page shows (the main page,
 // a modal page, the current page of a NavigationPage) it gets its renderer and every element on it the registered one
-// (SetElement; the renderers package their children), and is laid out to the screen. The platform keeps the modal pages,
-// sends Appearing and Disappearing (once the activity's window is up, after its first OnResume), and tells the activity
-// each page it changes to.
+// (SetElement; the renderers package their children), its native view joins the activity's window (DecorView), and it
+// is laid out to the screen. The platform keeps the modal pages, sends Appearing and Disappearing (once the activity's
+// window is up, after its first OnResume), and tells the activity each page it changes to.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
 using Xamarin.Forms.Internals;
 
@@ -92,7 +93,16 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (GetRenderer(page) == null)
                 CreateRendererWithContext(page, context);
+            (context as Activity)?.Window.DecorView.AddView(GetRenderer(page).View);
             UpdateShown();
+        }
+
+        // A page that goes leaves the activity's window, then loses its renderer.
+        static void Remove(Page page)
+        {
+            var renderer = GetRenderer(page);
+            renderer?.View.Parent?.RemoveView(renderer.View);
+            renderer?.Dispose();
         }
 
         void UpdateShown()
@@ -174,10 +184,10 @@ namespace Xamarin.Forms.Platform.Android
                     ((IPageController)pages[i]).SendDisappearing();
             }
             foreach (var modal in modals)
-                GetRenderer(modal)?.Dispose();
+                Remove(modal);
             modals.Clear();
             if (root != null)
-                GetRenderer(root)?.Dispose();
+                Remove(root);
             root = null;
         }
 
@@ -213,7 +223,7 @@ namespace Xamarin.Forms.Platform.Android
             var modal = modals[modals.Count - 1];
             modals.RemoveAt(modals.Count - 1);
             UpdateShown();
-            GetRenderer(modal)?.Dispose();
+            Remove(modal);
             return Task.FromResult(modal);
         }
 
