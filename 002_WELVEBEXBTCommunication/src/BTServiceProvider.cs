@@ -38,9 +38,6 @@ namespace WELVEBEX.BTCommunication
             this.config = config;
             TestDevice = new TestDevice(config);
             BluetoothAdapter.DeviceDiscovered += BluetoothAdapter_DeviceDiscovered;
-            // The stand-in's simulated tool gets the link cipher that a real tool's firmware has built in.
-            CrossBluetoothLE.ToolEncryption = config.NeedEncryption ? config.EncryptionFunc : null;
-            CrossBluetoothLE.ToolDecryption = config.NeedEncryption ? config.DecryptionFunc : null;
         }
 
         public IBluetoothLE BluetoothLE => CrossBluetoothLE.Current;

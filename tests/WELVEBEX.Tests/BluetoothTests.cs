@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using WELVEBEX.BTCommunication;
 using WELVEBEX.BTCommunication.Model;
+using WELVEBEX.Droid.Services;
 using WELVEBEX.LEBT;
 using Xunit;
 
@@ -31,14 +32,11 @@ namespace WELVEBEX.Tests
             Directory.Delete(folder, true);
         }
 
-        // A reversible cipher handed in as the app hands in its SecurityService's Enc and Dec.
-        static byte[] Cipher(byte[] data, byte[] password)
-        {
-            return data.Select((b, i) => (byte)(b ^ password[i % password.Length] ^ 0x5A)).ToArray();
-        }
-
         BTServiceProvider Provider()
         {
+            // The link cipher as the app hands it in: its SecurityService's Enc and Dec.
+            var security = new SecurityService();
+            security.Init();
             var bt = new BTServiceProvider(new Configuration
             {
                 Services = new[] { BTConstants.GenericAccessServiceID, BTConstants.DeviceInformationServiceID, BTConstants.OpenLinkServiceID },
@@ -49,8 +47,8 @@ namespace WELVEBEX.Tests
                 DeviceNameCharactID = BTConstants.DeviceNameCharactID,
                 FWRevisionStringCharactID = BTConstants.FWRevisionStringCharactID,
                 NeedEncryption = true,
-                DecryptionFunc = Cipher,
-                EncryptionFunc = Cipher,
+                DecryptionFunc = security.Dec,
+                EncryptionFunc = security.Enc,
                 UnknownBLEDeviceDefaultName = "Unknown tool"
             });
             bt.LBTTransferProgressChanged += progress.Add;

@@ -12,7 +12,17 @@ namespace WELVEBEX.Controls
         /// <summary>
         /// The content file property.
         /// </summary>
-        public static readonly BindableProperty ContentFileProperty = BindableProperty.Create("ContentFile", typeof(string), typeof(SeparatorControl), string.Empty, BindingMode.OneWay);
+        public static readonly BindableProperty ContentFileProperty = BindableProperty.Create("ContentFile", typeof(string), typeof(LicenseViewerControl), string.Empty, BindingMode.OneWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((LicenseViewerControl)bindable).Source = new HtmlWebViewSource { Html = ReadDocument((string)newValue) });
+
+        /// <summary>
+        /// A bundled document (embedded as WELVEBEX.Documents.name); empty when there is none.
+        /// </summary>
+        static string ReadDocument(string name)
+        {
+            using (var stream = typeof(LicenseViewerControl).Assembly.GetManifestResourceStream("WELVEBEX.Documents." + name))
+                return stream == null ? string.Empty : new System.IO.StreamReader(stream).ReadToEnd();
+        }
 
         /// <summary>
         /// Gets or sets the content file.

@@ -12,11 +12,11 @@ namespace WELVEBEX.Data
     public class Properties
     {
         /// <summary>
-        /// Captured once on first use of the class, so Application.Current must already be set by
-        /// then.
+        /// The property store of the running application (a new App, e.g. after the activity was
+        /// started again, has its own).
         /// </summary>
         public static IDictionary<string, object> AppProperties
-            = Application.Current.Properties;
+            => Application.Current.Properties;
 
         private const string userSessionKey = "UserSessionKey";
         private const string unitsSystemKey = "UnitsSystemKey";

@@ -101,7 +101,7 @@ namespace WELVEBEX.Views
             // If already connected to the device show active bt icon
             if (App.WELVEBEXApp.BlueTooth.ConnectedDevice != null)
             {
-                (this.tbiBtState as MenuItem).Icon = ImageSource.FromFile(@"bluetooth_active.png");
+                (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
             }
         }
 
@@ -190,7 +190,7 @@ namespace WELVEBEX.Views
             {
                 if (this.tbiBtState != null)
                 {
-                    (this.tbiBtState as MenuItem).Icon = ImageSource.FromFile(@"bluetooth_active.png");
+                    (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
                 }
             });
 
@@ -515,6 +515,13 @@ namespace WELVEBEX.Views
                 OnDeviceConnectedMessage,
                 Application.Current);
 
+            MessagingCenter.Unsubscribe<Application, DeviceDisconnectedMessage>(Application.Current, DeviceDisconnectedMessage.MessageName);
+            MessagingCenter.Subscribe<Application, DeviceDisconnectedMessage>(
+                Application.Current,
+                DeviceDisconnectedMessage.MessageName,
+                (sender, message) => Device.BeginInvokeOnMainThread(RefreshBtIcon),
+                Application.Current);
+
             MessagingCenter.Unsubscribe<Application, WELVEBEX.Messages.HideMenuMessage>(Application.Current, "HideMenuMessage");
             MessagingCenter.Subscribe<Application, WELVEBEX.Messages.HideMenuMessage>(
                 Application.Current,
@@ -565,7 +572,7 @@ namespace WELVEBEX.Views
         // Refreshes bt icon
         private void RefreshBtIcon()
         {
-            (this.tbiBtState as MenuItem).Icon = ImageSource.FromFile(App.WELVEBEXApp.BlueTooth.ConnectedDevice == null ? @"bluetooth_inactive.png" : @"bluetooth_active.png");
+            (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(App.WELVEBEXApp.BlueTooth.ConnectedDevice == null ? @"bluetooth_inactive.png" : @"bluetooth_active.png");
         }
 
         // Called when view is closed

@@ -33,7 +33,6 @@ namespace WELVEBEX.Views
             Application.Current.Properties["FirstRun"] = "true";
             await Application.Current.SavePropertiesAsync();
             Application.Current.MainPage = new WELVEBEXNavigationPage(new LoginActionPanel());
-            await Navigation.PushAsync(new LoginActionPanel());
 
 
         }

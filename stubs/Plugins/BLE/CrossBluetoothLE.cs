@@ -1,11 +1,13 @@
 // Stand-in for Plugin.BLE's CrossBluetoothLE and the phone's Bluetooth adapter, with a simulated crimping tool.
 // With BLE_TOOL_FILE set, a scan finds the one tool that JSON file describes (README.md gives its shape); unset,
 // no tool is in range. The tool answers the WELVEBEX library's commands in the library's wire format
-// (002_WELVEBEXBTCommunication/src/Command.cs) from the crimps and clock in the file.
+// (002_WELVEBEXBTCommunication/src/Command.cs) from the crimps and clock in the file. Command and answer bodies are
+// enciphered with the tool's own link cipher: AES-256-CBC, the key the SHA-256 hash of the tool's id, the IV in front.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,13 +20,6 @@ namespace Plugin.BLE
     public static class CrossBluetoothLE
     {
         public static IBluetoothLE Current { get; } = new BluetoothLE();
-
-        /// <summary>
-        /// The simulated tool's copy of the link cipher, which a real tool's firmware has built in: the library
-        /// hands over its Configuration delegates. Null: bodies travel plain.
-        /// </summary>
-        public static Func<byte[], byte[], byte[]> ToolEncryption { get; set; }
-        public static Func<byte[], byte[], byte[]> ToolDecryption { get; set; }
     }
 
     class BluetoothLE : IBluetoothLE
@@ -170,8 +165,8 @@ namespace Plugin.BLE
             {
                 try
                 {
-                    if (body.Length > 0 && CrossBluetoothLE.ToolDecryption != null)
-                        body = CrossBluetoothLE.ToolDecryption(body, password);
+                    if (body.Length > 0)
+                        body = Decrypt(body, password);
                     answer = Execute(command, body);
                     ack = answer.Length > 0 ? ACK_WITHDATA : ACK_NODATA;
                 }
@@ -180,8 +175,8 @@ namespace Plugin.BLE
                     answer = new byte[0];
                 }
             }
-            if (answer.Length > 0 && CrossBluetoothLE.ToolEncryption != null)
-                answer = CrossBluetoothLE.ToolEncryption(answer, password);
+            if (answer.Length > 0)
+                answer = Encrypt(answer, password);
 
             int parts = Math.Max(1, (answer.Length + 14) / 15);
             var frames = Enumerable.Range(0, parts).Select(i =>
@@ -192,6 +187,27 @@ namespace Plugin.BLE
             }).ToList();
             // Notifications come after the write has returned, one after another, as over the air.
             notifying = notifying.ContinueWith(_ => frames.ForEach(data.Notify));
+        }
+
+        static byte[] Encrypt(byte[] data, byte[] password)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.Key = SHA256.HashData(password);
+                using (var encryptor = aes.CreateEncryptor())
+                    return aes.IV.Concat(encryptor.TransformFinalBlock(data, 0, data.Length)).ToArray();
+            }
+        }
+
+        static byte[] Decrypt(byte[] data, byte[] password)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.Key = SHA256.HashData(password);
+                aes.IV = data.Take(16).ToArray();
+                using (var decryptor = aes.CreateDecryptor())
+                    return decryptor.TransformFinalBlock(data, 16, data.Length - 16);
+            }
         }
 
         byte[] Execute(byte command, byte[] body)

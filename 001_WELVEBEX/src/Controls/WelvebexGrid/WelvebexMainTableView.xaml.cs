@@ -131,26 +131,27 @@ namespace WELVEBEX.Controls.WelvebexGrid
         /// </summary>
         public void AddSubscription()
         {
-            MessagingCenter.Unsubscribe<Application, CrimpUpdatedMessage>(Application.Current, "CrimpUpdatedMessage");
-            MessagingCenter.Unsubscribe<Application, CrimpRetrievedMessage>(Application.Current, "CrimpRetrievedMessage");
-            MessagingCenter.Unsubscribe<Application, CrimpsUploadedMessage>(Application.Current, "CrimpsUploadedMessage");
-            MessagingCenter.Unsubscribe<Application, ShowHideOverlayMessage>(Application.Current, "ShowHideOverlayMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpUpdatedMessage>(this, "CrimpUpdatedMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpRetrievedMessage>(this, "CrimpRetrievedMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpsUploadedMessage>(this, "CrimpsUploadedMessage");
+            MessagingCenter.Unsubscribe<Application, ShowHideOverlayMessage>(this, "ShowHideOverlayMessage");
             // CrimpsDownloadedMessage is keyed on the "CrimpsUploadedMessage" string, the same
             // string the upload subscription uses. The typed argument keeps the two apart.
-            MessagingCenter.Unsubscribe<Application, CrimpsDownloadedMessage>(Application.Current, "CrimpsUploadedMessage");
-            MessagingCenter.Unsubscribe<Application, CrimpNextPreviousMessage>(Application.Current, "CrimpNextPreviousMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpsDownloadedMessage>(this, "CrimpsUploadedMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpNextPreviousMessage>(this, "CrimpNextPreviousMessage");
 
 
-            // Application.Current is both the sender filter and the subscriber, so the Unsubscribe
-            // calls above match these entries.
-            MessagingCenter.Subscribe<Application, CrimpUpdatedMessage>(Application.Current, "CrimpUpdatedMessage", OnCrimpUpdatedMessage, Application.Current);
-            MessagingCenter.Subscribe<Application, CrimpRetrievedMessage>(Application.Current, "CrimpRetrievedMessage", OnCrimpRetrievedMessage, Application.Current);
-            MessagingCenter.Subscribe<Application, CrimpsUploadedMessage>(Application.Current, "CrimpsUploadedMessage", OnCrimpsUploadedMessage, Application.Current);
-            MessagingCenter.Subscribe<Application, ShowHideOverlayMessage>(Application.Current, "ShowHideOverlayMessage", OnOverlayMessage, Application.Current);
+            // The view is the subscriber and Application.Current the sender filter, so the Unsubscribe
+            // calls above match these entries and MainPage's own ones (subscribed as
+            // Application.Current) do not.
+            MessagingCenter.Subscribe<Application, CrimpUpdatedMessage>(this, "CrimpUpdatedMessage", OnCrimpUpdatedMessage, Application.Current);
+            MessagingCenter.Subscribe<Application, CrimpRetrievedMessage>(this, "CrimpRetrievedMessage", OnCrimpRetrievedMessage, Application.Current);
+            MessagingCenter.Subscribe<Application, CrimpsUploadedMessage>(this, "CrimpsUploadedMessage", OnCrimpsUploadedMessage, Application.Current);
+            MessagingCenter.Subscribe<Application, ShowHideOverlayMessage>(this, "ShowHideOverlayMessage", OnOverlayMessage, Application.Current);
             // Keyed on the same string as the upload subscription; only senders passing a
             // CrimpsDownloadedMessage reach OnCrimpsDownloadedMessage.
-            MessagingCenter.Subscribe<Application, CrimpsDownloadedMessage>(Application.Current, "CrimpsUploadedMessage", OnCrimpsDownloadedMessage, Application.Current);
-            MessagingCenter.Subscribe<Application, CrimpNextPreviousMessage>(Application.Current, "CrimpNextPreviousMessage", OnCrimpNextPreviousMessage, Application.Current);
+            MessagingCenter.Subscribe<Application, CrimpsDownloadedMessage>(this, "CrimpsUploadedMessage", OnCrimpsDownloadedMessage, Application.Current);
+            MessagingCenter.Subscribe<Application, CrimpNextPreviousMessage>(this, "CrimpNextPreviousMessage", OnCrimpNextPreviousMessage, Application.Current);
         }
 
         /// <summary>
@@ -487,9 +488,9 @@ namespace WELVEBEX.Controls.WelvebexGrid
                     await App.WELVEBEXApp.LocalDatabase.SaveCrimp(saved_crimp);
 
                     // Pictures associated with crimp are stored in the Pictures collection
-                    var picture = new CrimpPicture();
                     foreach (var pict in message.Crimp.ListOfImages)
                     {
+                        var picture = new CrimpPicture();
                         picture.CrimpID = message.Crimp.DbID;
                         picture.FilePath = pict.PictureFilePath;
                         picture.FileSize = pict.PictureFileSize;

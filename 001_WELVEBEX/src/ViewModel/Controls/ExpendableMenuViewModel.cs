@@ -180,8 +180,9 @@ namespace WELVEBEX.ViewModel.Controls
             if (args == null || args.Length != 2 || args[0].GetType() != typeof(DateTime) || args[1].GetType() != typeof(DateTime))
                 throw new ArgumentException("TransferLastCrimps accepts onluy object[]{DateTime, DateTime} argument");
 
-            DateTime rangeStart = (DateTime)args[0];
-            DateTime rangeStop = (DateTime)args[1];
+            // The pickers give local times; the tool's records are stamped in UTC.
+            DateTime rangeStart = ((DateTime)args[0]).ToUniversalTime();
+            DateTime rangeStop = ((DateTime)args[1]).ToUniversalTime();
 
             //first check if the user is connected to a ivs2
             if (App.WELVEBEXApp.BlueTooth.ConnectedDevice == null)

@@ -357,10 +357,10 @@ namespace WELVEBEX.Views.ActionPanels
                 switch (_nextPage)
                 {
                     case NextPage.Upload:
-                        await this.Navigation.PushModalAsync(new WELVEBEX.Views.WELVEBEXNavigationPage(new UploadActionPanel()));
+                        await this.Navigation.PushModalAsync(new WELVEBEX.WELVEBEXNavigationPage(new UploadActionPanel()));
                         break;
                     case NextPage.Download:
-                        await this.Navigation.PushModalAsync(new WELVEBEX.Views.WELVEBEXNavigationPage(new JobSelectionActionPanel(response.Jobs, true)));
+                        await this.Navigation.PushModalAsync(new WELVEBEX.WELVEBEXNavigationPage(new JobSelectionActionPanel(response.Jobs, true)));
                         break;
                     default:
                         await App.WELVEBEXApp.ResetMainPage(false);
@@ -427,8 +427,9 @@ namespace WELVEBEX.Views.ActionPanels
         {
             base.OnAppearing();
             // Session must be set before this page appears, since it is read without a null check;
-            // an online session pops this page off the navigation stack instead of showing it.
-            if (App.WELVEBEXApp.Session.IsOffline)
+            // an online session that holds a token pops this page off the navigation stack instead of
+            // showing it.
+            if (App.WELVEBEXApp.Session.IsOffline || string.IsNullOrWhiteSpace(App.WELVEBEXApp.Session.AccessToken))
             {
                 HideProgress();
                 await ResetControlsState();

@@ -78,7 +78,7 @@ namespace WELVEBEX.Views.ActionPanels
         /// <summary>
         /// Loads the jobs online when none are given and then builds the UI. It runs as async void
         /// from the constructors, so the panel may show before the view model exists. On a fetch
-        /// error or a failed response it shows the error, pops the modal page and stops.
+        /// error or a failed response it shows the error, pops the panel and stops.
         /// </summary>
         async void Init(IList<WELVEBEX.Model.Cloud.JobsResponseJsonTypes.Job> jobs, bool multiselect)
         {
@@ -95,7 +95,7 @@ namespace WELVEBEX.Views.ActionPanels
                 {
                     HideProgress();
                     await MessageCenter.DispayError(e.Message);
-                    Navigation.PopModalAsync();
+                    await Navigation.PopAsync();
                     return;
                 }
                 HideProgress();
@@ -112,7 +112,7 @@ namespace WELVEBEX.Views.ActionPanels
                 {
                     // When response is null, a localized generic error text is shown instead.
                     await MessageCenter.DispayError(response != null ? response.HttpResponse.ResponseMsg : CrossLocalization.Current["alertBodyDownloadJobsError"]);
-                    Navigation.PopModalAsync();
+                    await Navigation.PopAsync();
                     return;
                 }
             }
@@ -240,6 +240,7 @@ namespace WELVEBEX.Views.ActionPanels
         void PopulateData()
         {
             itemsGrid.RowDefinitions.Clear();
+            itemsGrid.Children.Clear();
             for (int i = 0; i < viewModel.Jobs.Count; i++)
             {
                 if (viewModel.Jobs[i].IsVisible)
@@ -256,7 +257,7 @@ namespace WELVEBEX.Views.ActionPanels
                     jb.ItemTapped += Jb_ItemTapped;
 
                     itemsGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
-                    itemsGrid.Children.Add(jb, 0, i);
+                    itemsGrid.Children.Add(jb, 0, itemsGrid.RowDefinitions.Count - 1);
                 }
             }
         }

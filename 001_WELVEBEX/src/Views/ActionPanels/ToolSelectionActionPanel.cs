@@ -67,7 +67,6 @@ namespace WELVEBEX.Views.ActionPanels
         public ToolSelectionActionPanel ()
         {
             _viewModel = new ToolSelectionViewModel ();
-            BindingContext = _viewModel;
 
             timer = DependencyService.Get<IMobTimer> ();
             // The timer ticks once per second, which is the unit of currentTimerSeconds.
@@ -76,7 +75,10 @@ namespace WELVEBEX.Views.ActionPanels
 
             connCancelationTokenSrc = new System.Threading.CancellationTokenSource ();
 
+            InitializeToolSelectionPanel ();
             Init ();
+            // Set once Init has subscribed to BindingContextChanged, so the rows are built.
+            BindingContext = _viewModel;
         }
         public async Task CheckBluetoothStatus ()
         {

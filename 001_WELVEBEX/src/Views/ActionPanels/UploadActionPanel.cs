@@ -227,7 +227,7 @@ namespace WELVEBEX.Views.ActionPanels
                         {
                             // If fetching jobs fails, the code leaves this page rather than
                             // showing an empty job list.
-                            await Navigation.PopAsync();
+                            await Navigation.PopModalAsync();
                             return;
                         }
 

@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Content.Context: the app's private files folder, its resources (the screen) and
-// the starting of other apps' screens.
+// Stand-in for Mono.Android's Android.Content.Context: the app's private files folder, its resources (the screen),
+// the system services (power) and the starting of other apps' screens.
 // The folder is APP_DATA_DIR when set, else a folder named after the app under the user's local data.
 // No other app is on this machine: an intent started here is written to standard output and kept in StartedIntents.
 using System;
@@ -16,6 +16,7 @@ namespace Android.Content
         static readonly Resources resources = new Resources();
 
         public static readonly List<Intent> StartedIntents = new List<Intent>();
+        public const string PowerService = "power";
 
         public virtual Java.IO.File FilesDir
         {
@@ -37,6 +38,11 @@ namespace Android.Content
         public virtual Resources Resources
         {
             get { return resources; }
+        }
+
+        public virtual Java.Lang.Object GetSystemService(string name)
+        {
+            return name == PowerService ? new OS.PowerManager() : null;
         }
 
         public virtual void StartActivity(Intent intent)

@@ -4,5 +4,6 @@ namespace Android.Provider
     public static class Settings
     {
         public const string ActionBluetoothSettings = "android.settings.BLUETOOTH_SETTINGS";
+        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
     }
 }
