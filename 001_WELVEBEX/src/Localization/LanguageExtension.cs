@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace WELVEBEX.Localization
 {
     /// <summary>
-    /// The localized text of a key, in XAML: {lng:Language Source=key}.
+    /// The localized text of a key, in XAML, e.g. {lng:Language Source=btnNext}.
     /// </summary>
     [ContentProperty(nameof(Source))]
     public class LanguageExtension : IMarkupExtension<string>

@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Android.App;
+using Plugin.Localization;
+using WELVEBEX.Controls;
+using WELVEBEX.Data;
+using WELVEBEX.Droid;
+using WELVEBEX.Droid.Controls;
+using WELVEBEX.Messages;
+using WELVEBEX.Model;
+using WELVEBEX.Model.Sqlite;
+using WELVEBEX.Model.Stats;
+using WELVEBEX.Model.Translators;
+using WELVEBEX.ViewModel;
+using WELVEBEX.ViewModel.Controls;
+using WELVEBEX.Views;
+using Xamarin.Forms;
+using Xunit;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
+
+namespace WELVEBEX.Tests
+{
+    [CollectionDefinition(Name)]
+    public class AppCollection : ICollectionFixture<AppHost>
+    {
+        // Xamarin.Forms, the localization table and the app's files folder are process-wide: every test that starts
+        // the app or loads the languages runs in this collection, one after another.
+        public const string Name = "Started app";
+    }
+
+    /// <summary>
+    /// Starts WELVEBEX's Android head as the system does (MainActivity through the launcher), in a files folder of
+    /// its own.
+    /// </summary>
+    public sealed class AppHost : IDisposable
+    {
+        readonly string folder = Directory.CreateTempSubdirectory("app").FullName;
+
+        public AppHost()
+        {
+            Environment.SetEnvironmentVariable("APP_DATA_DIR", folder);
+        }
+
+        public Launcher Launcher { get; private set; }
+
+        public static App App
+        {
+            get { return App.WELVEBEXApp; }
+        }
+
+        /// <summary>
+        /// Stops the running app and starts it again; without stored properties it is the first start.
+        /// </summary>
+        public Launcher Start(bool firstStart = false)
+        {
+            Launcher?.Stop();
+            if (firstStart)
+                File.Delete(Path.Combine(folder, "PropertyStore.forms"));
+            return Launcher = Launcher.Start<MainActivity>();
+        }
+
+        /// <summary>
+        /// Starts the app signed in with the given role on a new work of its own, showing the main page.
+        /// </summary>
+        public Work StartSignedIn(Role role)
+        {
+            Start().WaitForPage(page => page != null);
+            var work = new Work { JobID = "J-" + Guid.NewGuid(), JobName = "Feeder", SiteID = "S1", SiteName = "North yard", Role = role };
+            Launcher.RunOnMainThread(async () =>
+            {
+                await App.LocalDatabase.CreateWork(work);
+                Xamarin.Forms.Application.Current.Properties["FirstRun"] = "true";
+                await Properties.SaveUserSession(new UserSession { Username = "ann", Role = role, InstallerWorkID = work.ID });
+            });
+            Start().WaitForPage<MainPage>();
+            return work;
+        }
+
+        public T Run<T>(Func<Task<T>> step)
+        {
+            return Launcher.RunOnMainThread(step);
+        }
+
+        public static void LoadLanguages()
+        {
+            if (CrossLocalization.Current.Languages.Any())
+                return;
+            using (var reader = new StreamReader(typeof(App).Assembly.GetManifestResourceStream("WELVEBEX.Localization.Languages.csv")))
+                CrossLocalization.Current.LoadLanguagesFromString(reader.ReadToEnd());
+        }
+
+        public static IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                yield return child;
+                foreach (var descendant in Descendants(child))
+                    yield return descendant;
+            }
+        }
+
+        public void Dispose()
+        {
+            Launcher?.Stop();
+        }
+    }
+
+    [Collection(AppCollection.Name)]
+    public class AppStartTests
+    {
+        readonly AppHost host;
+
+        public AppStartTests(AppHost host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void FirstStartAsksForTheEulaThenStartsAtTheLoginOrWithASessionAtTheMainPage()
+        {
+            var privacy = host.Start(firstStart: true).WaitForPage<PrivacyPage>();
+            host.Launcher.RunOnMainThread(() =>
+            {
+                privacy.FindByName<Switch>("switchAccept").IsToggled = true;
+                privacy.FindByName<Button>("btnAccept").SendClicked();
+            });
+            host.Launcher.WaitForPage<LoginActionPanel>();
+
+            var login = host.Start().WaitForPage<LoginActionPanel>();
+            var entries = host.Launcher.RunOnMainThread(() => AppHost.Descendants(login).OfType<MobTextBoxEntry>().Where(e => e.IsVisible).ToList());
+            Assert.NotEmpty(entries);
+            Assert.All(entries, entry => Assert.IsType<MobTextBoxEntryRenderer>(Platform.GetRenderer(entry)));
+
+            host.Run(async () =>
+            {
+                await Properties.SaveUserSession(new UserSession { Username = "ida", Role = Role.Inspector });
+                return 0;
+            });
+            var main = host.Start().WaitForPage<MainPage>();
+            Assert.Contains("User: ida", Launcher.Describe(main));
+        }
+
+        [Fact]
+        public void ToolRecordIsStoredUnderTheCurrentWorkAndListedByRoleAndUploadState()
+        {
+            var work = host.StartSignedIn(Role.Installer);
+            var bt = AppHost.App.BlueTooth;
+            var db = AppHost.App.LocalDatabase;
+            var saved = host.Run(async () =>
+            {
+                await bt.ConnectDevice(bt.TestDevice);
+                Assert.True(await new ExpendableMenuViewModel().TransferLastCrimp());
+                return (await db.GetWorks(Role.Installer)).Single(w => w.WorkData.ID == work.ID).Crimps.Single();
+            });
+            var tool = host.Run(() => bt.GetLastCrimps(2)).Single(c => c.SN == saved.SN);
+            Assert.Equal(tool.DateUTC, DateTime.SpecifyKind(saved.Timestamp, DateTimeKind.Utc));
+            Assert.Equal("ann", saved.CreatedBy);
+
+            var listed = host.Run(async () => new[]
+            {
+                (await db.GetWorks(Role.Supervisor)).Any(w => w.WorkData.ID == work.ID),
+                (await db.GetWorks(Role.Inspector)).Any(w => w.WorkData.ID == work.ID),
+                await db.SetDateUploaded<Crimp>(new[] { saved.ID }).ContinueWith(t => true),
+                (await db.GetWorks(Role.Installer)).Any(w => w.WorkData.ID == work.ID),
+                (await db.GetWorks(Role.Installer, true)).Any(w => w.WorkData.ID == work.ID)
+            });
+            Assert.Equal(new[] { true, false, true, false, true }, listed);
+        }
+
+        [Fact]
+        public void ToolRecordReachesTheCloudUploadFieldByField()
+        {
+            var work = host.StartSignedIn(Role.Installer);
+            var bt = AppHost.App.BlueTooth;
+            var db = AppHost.App.LocalDatabase;
+            var upload = host.Run(async () =>
+            {
+                await bt.ConnectDevice(bt.TestDevice);
+                await new ExpendableMenuViewModel().TransferLastCrimp();
+                var set = (await db.GetWorks(Role.Installer)).Single(w => w.WorkData.ID == work.ID);
+                return DB2CloudWorkSetTranslator.Translate(set, await db.GetCrimpTypes());
+            });
+            var m = upload.Measurements.Single();
+            var tool = host.Run(() => bt.GetLastCrimps(2)).Single(c => c.SN == m.Connection.SerialNumber);
+
+            Assert.Equal(work.JobID, upload.JobId);
+            Assert.Equal(tool.CrimpType == 1 ? "Cu" : "Al", m.Connection.Type);
+            Assert.Equal((tool.Size, tool.SizeUnit), (m.Connection.Size.Value, m.Connection.Size.Unit));
+            Assert.Equal(tool.ToolID, m.ToolId);
+            Assert.Equal((double)tool.AF_IN, m.FinalDiameter.Value);
+            Assert.Equal(("in", "ksi"), (m.FinalDiameter.Unit, m.Pressure.Unit));
+            Assert.Equal(tool.Preasure, m.Pressure.Value);
+            Assert.Equal(tool.IsGood, m.IsMountSuccessfull);
+            Assert.Equal(tool.DateUTC, DateTime.Parse(m.Installed, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal));
+            Assert.Null(m.Torque);
+        }
+
+        [Fact]
+        public void EditedCrimpAndItsPicturesAreStoredThenUploadedOrArchived()
+        {
+            var work = host.StartSignedIn(Role.Installer);
+            var db = AppHost.App.LocalDatabase;
+            var crimp = new Crimp { SN = "E1", ToolID = "CT 1", WorkID = work.ID, Timestamp = DateTime.UtcNow, IsGood = true, Location = "L1" };
+            host.Run(() => db.SaveCrimp(crimp));
+            var edit = new CrimpViewModel { DbID = crimp.ID, Location = "Pole 7", TorqueImperial = 12.5, Comment = "ok" };
+            var folder = Path.GetDirectoryName(Path.GetTempFileName());
+            edit.ListOfImages.AddRange(new[] { "a.jpg", "b.jpg" }.Select(n => new CrimpPictureData { PictureFilePath = Path.Combine(folder, crimp.ID + n), PictureFileSize = 12, PictureCreateDate = DateTime.Now }));
+
+            // As the details view sends it when it closes.
+            host.Launcher.RunOnMainThread(() => MessagingCenter.Send(Xamarin.Forms.Application.Current, "CrimpUpdatedMessage", new CrimpUpdatedMessage(edit, true, 1)));
+            var stored = WaitFor(() => db.GetCrimp(crimp.ID), c => c.Location == "Pole 7");
+            Assert.Equal((12.5, "ok", "E1"), (stored.Torque.Value, stored.Comment, stored.SN));
+
+            var pictures = WaitFor(() => db.GetPicturesByCrimpID(crimp.ID), p => p.Count == 2);
+            Assert.Equal(2, host.Run(db.GetPictures).Count(p => p.CrimpID == crimp.ID));
+            host.Run(async () =>
+            {
+                await db.SetDateUploaded<CrimpPicture>(new[] { pictures[0].ID });
+                return await db.DeleteCrimpPicture(pictures[1].FilePath);
+            });
+            Assert.DoesNotContain(host.Run(db.GetPictures), p => p.CrimpID == crimp.ID);
+            var after = host.Run(() => db.GetPicturesByCrimpID(crimp.ID));
+            Assert.Equal(new[] { (true, false), (false, true) }, after.OrderBy(p => p.ID).Select(p => (p.DateUploaded.HasValue, p.IsArchived)));
+        }
+
+        [Fact]
+        public void ClearingTheLocalDataLeavesAnEmptyUsableDatabaseAndNoCurrentWork()
+        {
+            var work = host.StartSignedIn(Role.Installer);
+            var db = AppHost.App.LocalDatabase;
+            var result = host.Run(async () =>
+            {
+                await db.SaveCrimp(new Crimp { SN = "C1", WorkID = work.ID, Timestamp = DateTime.UtcNow });
+                await new SettingsViewModel().ClearAll();
+                return ((await db.GetCrimpTypes()).Count, (await db.GetWorks(Role.Installer)).Count, await db.GetWork(work.ID));
+            });
+            Assert.Equal((2, 0, (Work)null), result);
+            Assert.Null(AppHost.App.Session.InstallerWorkID);
+            Assert.Null(Properties.UserSession.InstallerWorkID);
+        }
+
+        [Fact]
+        public void DeletingAWorkArchivesItsCrimpsAndAnUnknownWorkIsRefused()
+        {
+            var work = host.StartSignedIn(Role.Inspector);
+            var db = AppHost.App.LocalDatabase;
+            var result = host.Run(async () =>
+            {
+                await db.SaveCrimp(new Crimp { SN = "D1", WorkID = work.ID, Timestamp = DateTime.UtcNow });
+                bool listed = (await db.GetWorks(Role.Inspector)).Any(w => w.WorkData.ID == work.ID);
+                return (listed, await db.DeleteWork(work.ID), (await db.GetWorks(Role.Inspector)).Any(w => w.WorkData.ID == work.ID),
+                    (await db.GetWork(work.ID)).IsWorkArchived, await db.DeleteWork(int.MaxValue));
+            });
+            Assert.Equal((true, true, false, true, false), result);
+        }
+
+        T WaitFor<T>(Func<Task<T>> read, Func<T, bool> done)
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(10); ; )
+            {
+                var value = host.Run(read);
+                if (value != null && done(value) || DateTime.UtcNow > until)
+                    return value;
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+    }
+
+    [Collection(AppCollection.Name)]
+    public class LocalizationAndStatsTests
+    {
+        [Fact]
+        public void EveryTextKeyTheAppReadsIsInTheLanguageTableWithItsPlaceholders()
+        {
+            AppHost.LoadLanguages();
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "001_WELVEBEX")))
+                dir = dir.Parent;
+            var keys = Directory.EnumerateFiles(Path.Combine(dir.FullName, "001_WELVEBEX", "src"), "*.*", SearchOption.AllDirectories)
+                .Where(f => f.EndsWith(".cs") || f.EndsWith(".xaml"))
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"Current\s*\[\s*""(\w+)""\]|Language Source=(\w+)\}").Select(m => m.Groups[1].Value + m.Groups[2].Value))
+                .Distinct().ToList();
+            Assert.True(keys.Count > 90);
+            Assert.Empty(keys.Where(k => CrossLocalization.Current[k] == k));
+
+            var formats = new Dictionary<string, int>
+            {
+                ["noCrimpsTransferedText"] = 2, ["noCrimpsTransferedText2"] = 1, ["labelUsername"] = 1, ["jobSiteGroupValue"] = 2,
+                ["jobSiteGroupValueInfo"] = 2, ["toastPopupViewCount"] = 1, ["alertBodyDeleteCrimps"] = 1,
+                ["alertSuccessNoOfCrimpsAdded"] = 1, ["alertBodySuccessUpload"] = 1, ["alertBodySuccessWithPhotosUpload"] = 2
+            };
+            foreach (var format in formats)
+            {
+                var args = Enumerable.Range(0, format.Value).Select(i => (object)("<" + i + ">")).ToArray();
+                var text = string.Format(CrossLocalization.Current[format.Key], args);
+                Assert.All(args, arg => Assert.Contains((string)arg, text));
+            }
+        }
+
+        [Fact]
+        public async Task StatisticsGroupTheCrimpsByDayInstallerToolAndSiteWithJob()
+        {
+            AppHost.LoadLanguages();
+            CrimpViewModel Crimp(string tool, string by, string site, int day, bool good)
+            {
+                return new CrimpViewModel { ToolID = tool, CreatedBy = by, SiteName = site, JobName = "Feeder", CrimpDate = new DateTime(2024, 5, day, 10, 0, 0, DateTimeKind.Utc), CrimpResult = good };
+            }
+            var stats = new StatsViewModel
+            {
+                Crimps = new System.Collections.ObjectModel.ObservableCollection<CrimpViewModel>
+                {
+                    Crimp("T1", "ann", "North", 1, true), Crimp("T1", "bob", "North", 1, false), Crimp("T2", "ann", "South", 2, true)
+                },
+                TotalNumberOfCrimps = 5
+            };
+            var modes = new List<string>();
+            stats.PropertyChanged += (sender, e) => modes.Add(e.PropertyName);
+            string Rows() => string.Join("; ", stats.Results.Select(r => $"{r.GroupName} {r.PassedCount}/{r.CrimpsCount}"));
+
+            await stats.Init(CalcMode.ByDay);
+            Assert.Equal("2024-05-01 1/2; 2024-05-02 1/1", Rows());
+            stats.ChangeModeCommand.Execute("2");
+            Assert.Equal("ann 2/2; bob 0/1", Rows());
+            stats.ChangeModeCommand.Execute("3");
+            Assert.Equal("T1 1/2; T2 1/1", Rows());
+            stats.ChangeModeCommand.Execute("4");
+            Assert.Equal("North - Feeder 1/2; South - Feeder 1/1", Rows());
+            Assert.Equal(CalcMode.BySiteAndJobName, stats.CurrentMode);
+            Assert.Contains("CurrentMode", modes);
+            Assert.Equal("3 of 5 crimps", stats.CrimpsCountText);
+        }
+    }
+}
