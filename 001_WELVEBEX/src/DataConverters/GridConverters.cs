@@ -53,12 +53,8 @@ namespace WELVEBEX.DataConverters
     {
     }
 
-    public class TorqueConversionConverter : OneWayConverter
+    public class TorqueConversionConverter : TorqueValueConverter
     {
-        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return value is double torque ? TorqueValueConverter.ParseTorqueValue(torque, culture) : "N/A";
-        }
     }
 
     public class StringToImageConverter : OneWayConverter
