@@ -18,7 +18,7 @@ using Xamarin.Forms.Platform.Android;
 namespace WELVEBEX.Droid
 {
 	/// <summary>
-	/// The app's screen: starts Xamarin.Forms, the crash and metrics reports and the media picker,
+	/// The app's screen: starts the grid's platform and Xamarin.Forms, the crash and metrics reports and the media picker,
 	/// registers the platform services, asks for the location permission that Bluetooth scanning
 	/// needs and shows the app sized to the screen in dp.
 	/// </summary>
@@ -32,6 +32,9 @@ namespace WELVEBEX.Droid
 			base.OnCreate(bundle);
 
 			CrossCurrentActivity.Current.Init(this, bundle);
+			// The grid's platform starts first, so its renderers are loaded when Xamarin.Forms
+			// looks for renderers.
+			DevExpress.Mobile.Forms.Init();
 			Forms.Init(this, bundle);
 			CrashManager.Register(this, HockeyAppId);
 			MetricsManager.Register((Android.App.Application)Android.App.Application.Context, HockeyAppId);
