@@ -1,7 +1,5 @@
 using SmartTenancy.Configuration;
 using SmartTenancy.CustomRenderer;
-using SmartTenancy.DocumentUpload;
-using SmartTenancy.Login;
 using SmartTenancy.Service.CmgrWebService;
 using System;
 using Xamarin.Forms;

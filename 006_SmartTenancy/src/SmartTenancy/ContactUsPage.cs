@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 
 using SmartTenancy.CustomRenderer;
-using SmartTenancy.CustomLayout;
 using SmartTenancy.Service;
 using CmgrWcfService;
 using Ixvirio.Cmgr.Configuration;
@@ -362,7 +361,7 @@ namespace SmartTenancy
                         // stays open.
                         if (App.Current.CheckForInternet())
                         {
-                            CmgrWebService.WebService.TriggerWorkflowAsync(SmartTenancy.Configuration.Settings.ParticipantId, workflowType, values.ToArray());
+                            Service.CmgrWebService.WebService.TriggerWorkflowAsync(SmartTenancy.Configuration.Settings.ParticipantId, workflowType, values.ToArray());
 
                         }
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using SmartTenancy.Service.CmgrWebService;
 using CmgrWcfService;
 using SmartTenancy.Configuration;

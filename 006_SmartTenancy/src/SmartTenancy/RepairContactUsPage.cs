@@ -199,7 +199,7 @@ namespace SmartTenancy
 
             // This subscribes to the shared static web service, so the handler runs for every
             // TriggerWorkflow completion raised there while this page is subscribed.
-            CmgrWebService.WebService.TriggerWorkflowCompleted += TriggerWorkflowReturned;
+            Service.CmgrWebService.WebService.TriggerWorkflowCompleted += TriggerWorkflowReturned;
 
         }
 
@@ -460,7 +460,7 @@ namespace SmartTenancy
                     {
                         // The request is only sent when a connection is reported. Completion is
                         // handled by TriggerWorkflowReturned, not awaited here.
-                        CmgrWebService.WebService.TriggerWorkflowAsync(Settings.ParticipantId, type, fieldValues.ToArray());
+                        Service.CmgrWebService.WebService.TriggerWorkflowAsync(Settings.ParticipantId, type, fieldValues.ToArray());
                     }
                 }
             }

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using SmartTenancy.CustomRenderer;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using SmartTenancy.Configuration;
 using SmartTenancy.NewsPages;
 

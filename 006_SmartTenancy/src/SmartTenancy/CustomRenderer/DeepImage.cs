@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace SmartTenancy.CustomRenderer
 {
     /// <summary>
-    /// Image with a 5-unit margin on every side and a bindable base64 image string.
+    /// Image with a 5-unit margin on every side and a bindable base64 image string, which it shows.
     /// </summary>
     public class DeepImage : Image
     {
@@ -19,7 +19,8 @@ namespace SmartTenancy.CustomRenderer
         /// </summary>
         protected static readonly string DefaultImageBase64 = "R0lGODlhAQABAIAAAAAAAP///yH5BAEAAAAALAAAAAABAAEAAAIBRAA7";
 
-        public static readonly BindableProperty ImageBase64Property = BindableProperty.Create<DeepImage, string>(p => p.ImageBase64, DefaultImageBase64, BindingMode.TwoWay);
+        public static readonly BindableProperty ImageBase64Property = BindableProperty.Create<DeepImage, string>(p => p.ImageBase64, DefaultImageBase64, BindingMode.TwoWay,
+            propertyChanged: (image, oldValue, newValue) => ((DeepImage)image).Source = ImageSource.FromStream(() => new System.IO.MemoryStream(System.Convert.FromBase64String(newValue))));
 
         public string ImageBase64
         {
