@@ -6,8 +6,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading;
 using SmartTenancy.Configuration;
+using Xunit;
 
 namespace SmartTenancy.Tests
 {
@@ -18,7 +20,8 @@ namespace SmartTenancy.Tests
     public sealed class CmgrServerFixture : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "smarttenancy-tests-" + Guid.NewGuid().ToString("N"));
-        readonly Process server;
+        public const string SecondConfigurationName = "Shelbyville Homes";
+        Process server;
 
         public string DataFile { get; }
 
@@ -33,6 +36,23 @@ namespace SmartTenancy.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
+            server = Start(port);
+            // A second configuration, so that the app's selector has a choice.
+            server.Kill(true);
+            server.WaitForExit();
+            var data = JsonNode.Parse(File.ReadAllText(DataFile));
+            var second = data["Configurations"][0].DeepClone();
+            second["Configuration"]["reference"] = SecondConfigurationName;
+            data["Configurations"].AsArray().Add(second);
+            File.WriteAllText(DataFile, data.ToJsonString());
+            server = Start(port);
+
+            Environment.SetEnvironmentVariable("CMGR_SERVICE_URL", "http://127.0.0.1:" + port + "/CmgrService.svc");
+            Settings.ServiceUrl = SmartTenancy.Properties.Resources.ServiceUrl;
+        }
+
+        Process Start(int port)
+        {
             string dll = typeof(CmgrServerFixture).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "CmgrServer").Value;
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
@@ -44,7 +64,7 @@ namespace SmartTenancy.Tests
             start.ArgumentList.Add("--urls");
             start.ArgumentList.Add("http://127.0.0.1:" + port);
             start.Environment["CMGR_DATA_FILE"] = DataFile;
-            server = Process.Start(start);
+            var server = Process.Start(start);
             server.OutputDataReceived += (s, e) => { };
             server.ErrorDataReceived += (s, e) => { };
             server.BeginOutputReadLine();
@@ -62,9 +82,7 @@ namespace SmartTenancy.Tests
                     Thread.Sleep(100);
                 }
             }
-
-            Environment.SetEnvironmentVariable("CMGR_SERVICE_URL", "http://127.0.0.1:" + port + "/CmgrService.svc");
-            Settings.ServiceUrl = SmartTenancy.Properties.Resources.ServiceUrl;
+            return server;
         }
 
         /// <summary>
@@ -81,5 +99,11 @@ namespace SmartTenancy.Tests
             server.WaitForExit();
             Directory.Delete(dir, true);
         }
+    }
+
+    // The app's service client and Xamarin.Forms are process-wide: every test that uses them runs in this one collection.
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<CmgrServerFixture>
+    {
     }
 }

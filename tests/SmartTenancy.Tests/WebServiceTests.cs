@@ -17,7 +17,8 @@ namespace SmartTenancy.Tests
     /// The app's calls through WebService against the replacement server. Seed data: configuration
     /// "Springfield Homes", tenant T1001 / tenant1, staff / staff1.
     /// </summary>
-    public class WebServiceTests : IClassFixture<CmgrServerFixture>
+    [Collection("App")]
+    public class WebServiceTests
     {
         const string ConfigurationName = "Springfield Homes";
         readonly CmgrServerFixture server;
@@ -60,7 +61,7 @@ namespace SmartTenancy.Tests
         {
             var names = await Call<GetConfigurationNamesCompletedEventArgs>(h => WebService.GetConfigurationNamesCompleted += h,
                 h => WebService.GetConfigurationNamesCompleted -= h, () => WebService.GetConfigurationNamesAsync());
-            Assert.Equal(new[] { ConfigurationName }, names.Result);
+            Assert.Equal(new[] { ConfigurationName, CmgrServerFixture.SecondConfigurationName }, names.Result);
 
             var e = await Call<GetConfigurationCompletedEventArgs>(h => WebService.GetConfigurationCompleted += h,
                 h => WebService.GetConfigurationCompleted -= h, () => WebService.GetConfigurationAsync(ConfigurationName));

@@ -244,6 +244,7 @@ namespace SmartTenancy
         {
             // Handle when your app starts
             Properties["IsLoggedIn"] = false;
+            isLoggedIn = false;
         }
 
         protected override void OnSleep()

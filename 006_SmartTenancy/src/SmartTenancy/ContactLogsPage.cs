@@ -139,8 +139,6 @@ namespace SmartTenancy
 
             Logs = e.Result;
             // The picker dates are midnight, so the current time of day is added to both ends.
-            // Both bounds then carry the same time of day, and the filter below compares only
-            // that.
             SetContactLogs(startDatePicker.Date + DateTime.Now.TimeOfDay, endDatePicker.Date + DateTime.Now.TimeOfDay);
 
         }
@@ -162,15 +160,12 @@ namespace SmartTenancy
         private void SetContactLogs(DateTime start, DateTime end)
         {
             currentsearchlist = new List<ContactLogEntry>();
-            TimeSpan startTime = start.TimeOfDay;
-            TimeSpan endTime = end.TimeOfDay;
 
-            // Only the time-of-day parts are compared, so the calendar dates of the pickers never
-            // narrow the list. With a 09:00 start and a 17:00 end, an entry at 12:00 on any day is
-            // kept.
+            // The calendar dates are compared, so an entry made on any day from the start date to
+            // the end date is kept.
             foreach (ContactLogEntry entry in Logs)
             {
-                if ((startTime <= entry.time.TimeOfDay) && (entry.time.TimeOfDay <= endTime))
+                if ((start.Date <= entry.time.Date) && (entry.time.Date <= end.Date))
                 {
                     currentsearchlist.Add(entry);
                 }

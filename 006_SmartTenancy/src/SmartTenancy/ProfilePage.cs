@@ -383,12 +383,6 @@ namespace SmartTenancy
 			submitLayout.Children.Add(button);
 
 
-			// These service events are shared. The handlers are attached here and detached in
-			// OnDisappearing.
-			Service.CmgrWebService.WebService.GetHouseholdParticipantsCompleted += HouseholdParticipantsCompleted;
-			Service.CmgrWebService.WebService.GetServiceParticipantCompleted += ParticipantReturned;
-			Service.CmgrWebService.WebService.UpdateProfileCompleted += UpdateCompleted;
-
 		}
 		private void HouseholdParticipantsCompleted(object sender, GetHouseholdParticipantsCompletedEventArgs e)
 		{
@@ -418,6 +412,11 @@ namespace SmartTenancy
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			// These service events are shared. The handlers are attached on each appearance and
+			// detached in OnDisappearing.
+			Service.CmgrWebService.WebService.GetHouseholdParticipantsCompleted += HouseholdParticipantsCompleted;
+			Service.CmgrWebService.WebService.GetServiceParticipantCompleted += ParticipantReturned;
+			Service.CmgrWebService.WebService.UpdateProfileCompleted += UpdateCompleted;
 			// No load is attempted without a participant id or a connection, so the controls keep
 			// their empty defaults.
 			if (Settings.ParticipantId != Guid.Empty && App.Current.CheckForInternet())

@@ -1,0 +1,19 @@
+using Android.App;
+using Android.OS;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace SmartTenancy.Droid
+{
+    [Activity(Label = "SmartTenancy", Icon = "@drawable/icon", MainLauncher = true)]
+    public class MainActivity : FormsAppCompatActivity
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            Forms.Init(this, bundle);
+            LoadApplication(new App());
+        }
+    }
+}
