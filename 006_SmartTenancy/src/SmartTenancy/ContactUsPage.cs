@@ -220,9 +220,6 @@ namespace SmartTenancy
             root.Children.Add(contactMessage);
             
             root.Children.Add(sendDeepButton);
-            // This handler is attached to the shared web service for every instance of the page.
-            // Any TriggerWorkflow completion it receives pops the current navigation page.
-            Service.CmgrWebService.WebService.TriggerWorkflowCompleted += TriggerWorkflowReturned;
         }
         async void LocationBtnClicked(object sender, EventArgs e)
         {
@@ -448,11 +445,19 @@ namespace SmartTenancy
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // The handler is attached to the shared web service only while the page shows. Any
+            // TriggerWorkflow completion it receives pops the current navigation page.
+            Service.CmgrWebService.WebService.TriggerWorkflowCompleted += TriggerWorkflowReturned;
             Device.BeginInvokeOnMainThread(()=> {
                 // Clears any busy state left by the previous page, so the image and send buttons
                 // respond again.
                 App.Current.MainPage.IsBusy = false;
             });
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            Service.CmgrWebService.WebService.TriggerWorkflowCompleted -= TriggerWorkflowReturned;
         }
         private async void OnTapImage(object sender, EventArgs e)
         {

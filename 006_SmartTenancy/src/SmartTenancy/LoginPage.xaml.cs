@@ -46,9 +46,15 @@ namespace SmartTenancy
             };
             forgotPasswordLabel.GestureRecognizers.Add(forgotPasswordTapRecognizer);
             registerLabel.GestureRecognizers.Add(registerTapRecognizer);
-            // Added on each appearance and never removed here, so repeated appearances register
-            // IsValidResult more than once.
+            // Added on each appearance and removed when the page disappears, so only the page
+            // shown answers a login.
             Service.CmgrWebService.WebService.IsValidUserCompleted += IsValidResult;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            Service.CmgrWebService.WebService.IsValidUserCompleted -= IsValidResult;
         }
 
         private async void OnLoginClicked(object sender, EventArgs e)

@@ -45,8 +45,6 @@ namespace SmartTenancy
 
 
             currentscroll = 0;
-            WebService.CheckIfDeviceRegisteredCompleted += DeviceRegisteredCompleted;
-            WebService.GetMessagesCompleted += MessagesReturned;
         }
 
          private void NotifiationToggled(object sender, ToggledEventArgs e)
@@ -69,6 +67,8 @@ namespace SmartTenancy
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+            WebService.CheckIfDeviceRegisteredCompleted += DeviceRegisteredCompleted;
+            WebService.GetMessagesCompleted += MessagesReturned;
 
             // The registration check needs a participant; messages are still requested below even
             // when the participant id is empty.
@@ -90,8 +90,7 @@ namespace SmartTenancy
 		{
 			base.OnDisappearing();
 
-			// Completed handlers are attached once in the constructor but detached here, so after
-			// this page disappears and appears again no results reach it.
+			// Completed handlers are attached on each appearance and detached here.
 			WebService.CheckIfDeviceRegisteredCompleted -= DeviceRegisteredCompleted;
 			WebService.GetMessagesCompleted -= MessagesReturned;
 			notificationswitch.Toggled -= NotifiationToggled;

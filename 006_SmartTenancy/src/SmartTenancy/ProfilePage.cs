@@ -226,6 +226,7 @@ namespace SmartTenancy
 							deepPickerTitle.Items.Add("Unknown");
 							deepPickerTitle.Items.Add("Mr");
 							deepPickerTitle.Items.Add("Mrs");
+							deepPickerTitle.Items.Add("Miss");
 							deepPickerTitle.Items.Add("Ms");
 							deepPickerTitle.Items.Add("Dr");
 							deepPickerTitle.Items.Add("Prof");
@@ -261,10 +262,11 @@ namespace SmartTenancy
 								deepPickerComms.IsEnabled = false;
 							}
 							deepPickerComms.Items.Add("None");
-							deepPickerComms.Items.Add("SMS");
+							deepPickerComms.Items.Add("Sms");
 							deepPickerComms.Items.Add("Email");
+							deepPickerComms.Items.Add("WhatsApp");
 							deepPickerComms.Items.Add("SmartPhone");
-							deepPickerComms.Items.Add("BroadCast");
+							deepPickerComms.Items.Add("Broadcast");
 							hdn.Children.Add(deepPickerComms);
 							controls.Add(field.fieldName, deepPickerComms);
 							break;

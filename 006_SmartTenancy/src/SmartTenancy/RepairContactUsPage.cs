@@ -197,10 +197,20 @@ namespace SmartTenancy
             stackLayout.Children.Add(availabilitylayout);
             stackLayout.Children.Add(sendDeepButton);
 
-            // This subscribes to the shared static web service, so the handler runs for every
-            // TriggerWorkflow completion raised there while this page is subscribed.
-            Service.CmgrWebService.WebService.TriggerWorkflowCompleted += TriggerWorkflowReturned;
+        }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // This subscribes to the shared static web service, so the handler runs for every
+            // TriggerWorkflow completion raised there while this page shows.
+            Service.CmgrWebService.WebService.TriggerWorkflowCompleted += TriggerWorkflowReturned;
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            Service.CmgrWebService.WebService.TriggerWorkflowCompleted -= TriggerWorkflowReturned;
         }
 
         private async void GeoLocationBtnClicked(object sender, EventArgs e)
