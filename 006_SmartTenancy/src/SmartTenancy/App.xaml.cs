@@ -99,8 +99,8 @@ namespace SmartTenancy
 
         public void LoadConfiguration()
         {
-            CheckForInternet();
-            WebService.GetConfigurationAsync(Settings.ConfigurationName);
+            if (CheckForInternet())
+                WebService.GetConfigurationAsync(Settings.ConfigurationName);
         }
 
         public bool CheckForInternet()
