@@ -99,8 +99,8 @@ namespace SmartTenancy
 
         public void LoadConfiguration()
         {
-            CheckForInternet();
-            WebService.GetConfigurationAsync(Settings.ConfigurationName);
+            if (CheckForInternet())
+                WebService.GetConfigurationAsync(Settings.ConfigurationName);
         }
 
         public bool CheckForInternet()
@@ -244,6 +244,7 @@ namespace SmartTenancy
         {
             // Handle when your app starts
             Properties["IsLoggedIn"] = false;
+            isLoggedIn = false;
         }
 
         protected override void OnSleep()

@@ -226,6 +226,7 @@ namespace SmartTenancy
 							deepPickerTitle.Items.Add("Unknown");
 							deepPickerTitle.Items.Add("Mr");
 							deepPickerTitle.Items.Add("Mrs");
+							deepPickerTitle.Items.Add("Miss");
 							deepPickerTitle.Items.Add("Ms");
 							deepPickerTitle.Items.Add("Dr");
 							deepPickerTitle.Items.Add("Prof");
@@ -261,10 +262,11 @@ namespace SmartTenancy
 								deepPickerComms.IsEnabled = false;
 							}
 							deepPickerComms.Items.Add("None");
-							deepPickerComms.Items.Add("SMS");
+							deepPickerComms.Items.Add("Sms");
 							deepPickerComms.Items.Add("Email");
+							deepPickerComms.Items.Add("WhatsApp");
 							deepPickerComms.Items.Add("SmartPhone");
-							deepPickerComms.Items.Add("BroadCast");
+							deepPickerComms.Items.Add("Broadcast");
 							hdn.Children.Add(deepPickerComms);
 							controls.Add(field.fieldName, deepPickerComms);
 							break;
@@ -383,12 +385,6 @@ namespace SmartTenancy
 			submitLayout.Children.Add(button);
 
 
-			// These service events are shared. The handlers are attached here and detached in
-			// OnDisappearing.
-			Service.CmgrWebService.WebService.GetHouseholdParticipantsCompleted += HouseholdParticipantsCompleted;
-			Service.CmgrWebService.WebService.GetServiceParticipantCompleted += ParticipantReturned;
-			Service.CmgrWebService.WebService.UpdateProfileCompleted += UpdateCompleted;
-
 		}
 		private void HouseholdParticipantsCompleted(object sender, GetHouseholdParticipantsCompletedEventArgs e)
 		{
@@ -418,6 +414,11 @@ namespace SmartTenancy
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			// These service events are shared. The handlers are attached on each appearance and
+			// detached in OnDisappearing.
+			Service.CmgrWebService.WebService.GetHouseholdParticipantsCompleted += HouseholdParticipantsCompleted;
+			Service.CmgrWebService.WebService.GetServiceParticipantCompleted += ParticipantReturned;
+			Service.CmgrWebService.WebService.UpdateProfileCompleted += UpdateCompleted;
 			// No load is attempted without a participant id or a connection, so the controls keep
 			// their empty defaults.
 			if (Settings.ParticipantId != Guid.Empty && App.Current.CheckForInternet())
