@@ -12,6 +12,9 @@ namespace SmartTenancy.Droid
         {
             base.OnCreate(bundle);
 
+            // The grid's platform starts first, so its renderers are loaded when Xamarin.Forms
+            // looks for renderers.
+            DevExpress.Mobile.Forms.Init();
             Forms.Init(this, bundle);
             LoadApplication(new App());
         }
