@@ -2,8 +2,11 @@
 // main thread and runs OnCreate, OnStart and OnResume. As the head's program (Main, which AndroidHead.targets compiles
 // in) it prints the page the activity shows and each page it changes to (type, title, the texts of its labels, entries
 // and buttons), and on Enter or end of input pauses and stops the activity, so the app gets OnSleep, and exits.
-// A test starts a head the same way (Start) and runs its steps on the main thread (RunOnMainThread).
+// A test starts a head the same way (Start), runs its steps on the main thread (RunOnMainThread) and answers the
+// dialogs the app shows (WaitForDialog).
 using System;
+using System.Collections.Concurrent;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -17,6 +20,7 @@ namespace Android.App
     public sealed class Launcher
     {
         readonly Handler main = new Handler(Looper.MainLooper);
+        readonly BlockingCollection<Dialog> dialogs = new BlockingCollection<Dialog>();
         Action<Page> pageShown;
         Exception crash;
 
@@ -41,6 +45,11 @@ namespace Android.App
             Looper.MainLooper.Crashed += e => Environment.Exit(1);
             var launcher = new Launcher();
             launcher.pageShown = page => launcher.main.Post(() => Console.WriteLine(Describe(page)));
+            PopupManager.DialogShown += dialog => launcher.main.Post(() =>
+            {
+                Console.WriteLine(dialog);
+                dialog.Answer(dialog.Cancel ?? dialog.Buttons.Last());
+            });
             launcher.Launch(MainLauncherActivity(head));
             Console.In.ReadLine();
             launcher.Stop();
@@ -49,12 +58,26 @@ namespace Android.App
 
         public static Launcher Start<TActivity>() where TActivity : Activity
         {
-            return new Launcher().Launch(typeof(TActivity));
+            return new Launcher().Watch().Launch(typeof(TActivity));
         }
 
         public static Launcher Start(Assembly head)
         {
-            return new Launcher().Launch(MainLauncherActivity(head));
+            return new Launcher().Watch().Launch(MainLauncherActivity(head));
+        }
+
+        Launcher Watch()
+        {
+            PopupManager.DialogShown += dialogs.Add;
+            return this;
+        }
+
+        // Waits for the next dialog the app shows (alert or action sheet); the test answers it.
+        public Dialog WaitForDialog()
+        {
+            if (!dialogs.TryTake(out Dialog dialog, Timeout))
+                throw new TimeoutException("No dialog shows; the activity shows " + Describe(RunOnMainThread(() => CurrentPage)));
+            return dialog;
         }
 
         static Type MainLauncherActivity(Assembly head)
@@ -100,6 +123,7 @@ namespace Android.App
             finally
             {
                 Looper.MainLooper.Crashed -= OnCrashed;
+                PopupManager.DialogShown -= dialogs.Add;
             }
         }
 

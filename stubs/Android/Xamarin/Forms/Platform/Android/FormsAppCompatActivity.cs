@@ -60,6 +60,7 @@ namespace Xamarin.Forms.Platform.Android
         protected internal override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            PopupManager.Subscribe(this);
             SetState(State.OnCreate);
         }
 
@@ -86,6 +87,7 @@ namespace Xamarin.Forms.Platform.Android
         protected internal override void OnStop()
         {
             base.OnStop();
+            PopupManager.Unsubscribe(this);
             SetState(State.OnStop);
         }
 
