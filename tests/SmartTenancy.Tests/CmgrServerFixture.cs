@@ -22,6 +22,7 @@ namespace SmartTenancy.Tests
         readonly string dir = Path.Combine(Path.GetTempPath(), "smarttenancy-tests-" + Guid.NewGuid().ToString("N"));
         public const string SecondConfigurationName = "Shelbyville Homes";
         Process server;
+        int port;
 
         public string DataFile { get; }
 
@@ -33,7 +34,7 @@ namespace SmartTenancy.Tests
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
             server = Start(port);
@@ -83,6 +84,21 @@ namespace SmartTenancy.Tests
                 }
             }
             return server;
+        }
+
+        /// <summary>
+        /// Stops the server, so the app finds it unreachable, until Restart starts it again on its
+        /// port with its data.
+        /// </summary>
+        public void Stop()
+        {
+            server.Kill(true);
+            server.WaitForExit();
+        }
+
+        public void Restart()
+        {
+            server = Start(port);
         }
 
         /// <summary>

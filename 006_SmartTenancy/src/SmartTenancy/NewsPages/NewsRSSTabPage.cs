@@ -99,7 +99,7 @@ namespace SmartTenancy.NewsPages
             // The arguments are swapped in Compare so the newest items come first.
             feeds.Sort((x, y) => DateTime.Compare(y.PublicationDate, x.PublicationDate));
      
-            if (feeds.Count > 31)
+            if (feeds.Count > 30)
                 ShowFeeds(feeds.Take(30).ToList());
             else
                 ShowFeeds(feeds);
