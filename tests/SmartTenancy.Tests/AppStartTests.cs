@@ -16,9 +16,9 @@ namespace SmartTenancy.Tests
     [Collection("App")]
     public class AppStartTests
     {
-        const string ConfigurationName = "Springfield Homes";
+        internal const string ConfigurationName = "Springfield Homes";
 
-        static T Find<T>(Element element, Func<T, bool> match) where T : Element
+        internal static T Find<T>(Element element, Func<T, bool> match) where T : Element
         {
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
@@ -31,13 +31,13 @@ namespace SmartTenancy.Tests
             return null;
         }
 
-        static void Tap(Launcher app, Page page, string text)
+        internal static void Tap(Launcher app, Page page, string text)
         {
             app.RunOnMainThread(() => ((IButtonController)Find<Button>(page, b => b.Text == text)).SendClicked());
         }
 
         // Starts the app with the given stored configuration name, runs the steps, and stops the app.
-        static void Run(string configurationName, Action<Launcher> steps)
+        internal static void Run(string configurationName, Action<Launcher> steps)
         {
             Settings.ConfigurationName = configurationName;
             var app = Launcher.Start<MainActivity>();
@@ -51,7 +51,7 @@ namespace SmartTenancy.Tests
             }
         }
 
-        static void Login(Launcher app, string user, string password)
+        internal static void Login(Launcher app, string user, string password)
         {
             var page = app.WaitForPage<LoginPage>();
             app.RunOnMainThread(() =>
