@@ -24,9 +24,8 @@ namespace SmartTenancy
 				this.frommessages = frommessages;
 
 
-				// These handlers subscribe to a shared service object and are never removed, so
-				// every MessagePage created keeps receiving completions, including ones for other
-				// pages' requests.
+				// These handlers subscribe to a shared service object; they are removed when the
+				// page disappears, so a closed page does not answer (and pop) for another one.
 				SmartTenancy.Service.CmgrWebService.WebService.GetMessageCompleted += MessageReturned;
 				SmartTenancy.Service.CmgrWebService.WebService.SetMessageFromResponseCompleted += ResponseCompleted;
 
@@ -46,6 +45,13 @@ namespace SmartTenancy
 		}
 
 
+
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+			SmartTenancy.Service.CmgrWebService.WebService.GetMessageCompleted -= MessageReturned;
+			SmartTenancy.Service.CmgrWebService.WebService.SetMessageFromResponseCompleted -= ResponseCompleted;
+		}
 
 		void MessageReturned(object sender, GetMessageCompletedEventArgs e)
 		{

@@ -15,6 +15,14 @@ namespace Android.App
         {
         }
 
+        protected internal virtual void OnRestart()
+        {
+        }
+
+        protected internal virtual void OnNewIntent(Intent intent)
+        {
+        }
+
         protected internal virtual void OnStart()
         {
         }

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.App.ActivityAttribute: the manifest entry of an activity; the launcher starts the
 // one with MainLauncher = true.
 using System;
+using Android.Content.PM;
 
 namespace Android.App
 {
@@ -14,5 +15,7 @@ namespace Android.App
         public string Theme { get; set; }
 
         public bool MainLauncher { get; set; }
+
+        public LaunchMode LaunchMode { get; set; }
     }
 }

@@ -3,7 +3,7 @@
 // in) it prints the page the activity shows and each page it changes to (type, title, the texts of its labels, entries
 // and buttons), and on Enter or end of input pauses and stops the activity, so the app gets OnSleep, and exits.
 // A test starts a head the same way (Start), runs its steps on the main thread (RunOnMainThread) and answers the
-// dialogs the app shows (WaitForDialog).
+// dialogs the app shows (WaitForDialog); Stop and Restart send it to the background and bring it back.
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -11,6 +11,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -125,6 +127,24 @@ namespace Android.App
                 Looper.MainLooper.Crashed -= OnCrashed;
                 PopupManager.DialogShown -= dialogs.Add;
             }
+        }
+
+        // Brings the stopped activity back, as Android does when the user returns to the app (OnRestart, OnStart, OnResume;
+        // the app resumes). An intent (a tapped notification's) reaches a singleTop activity in OnNewIntent first; for
+        // any other launch mode Android would start a new activity.
+        public void Restart(Intent intent = null)
+        {
+            if (intent != null && Activity.GetType().GetCustomAttribute<ActivityAttribute>()?.LaunchMode != LaunchMode.SingleTop)
+                throw new InvalidOperationException("Android starts a new " + Activity.GetType().Name + " for " + intent + ".");
+            Looper.MainLooper.Crashed += OnCrashed;
+            Watch().RunOnMainThread(() =>
+            {
+                if (intent != null)
+                    Activity.OnNewIntent(intent);
+                Activity.OnRestart();
+                Activity.OnStart();
+                Activity.OnResume();
+            });
         }
 
         public void RunOnMainThread(Action step)

@@ -1,8 +1,12 @@
-// Stand-in for Mono.Android's Android.Content.Intent: an action, with the data and type it acts on.
+// Stand-in for Mono.Android's Android.Content.Intent: an action, with the data and type it acts on and its extras.
+using System.Collections.Generic;
+
 namespace Android.Content
 {
     public class Intent : Java.Lang.Object
     {
+        readonly Dictionary<string, string> extras = new Dictionary<string, string>();
+
         public const string ActionView = "android.intent.action.VIEW";
 
         public Intent(string action)
@@ -27,6 +31,17 @@ namespace Android.Content
             Data = data;
             Type = type;
             return this;
+        }
+
+        public Intent PutExtra(string name, string value)
+        {
+            extras[name] = value;
+            return this;
+        }
+
+        public string GetStringExtra(string name)
+        {
+            return extras.TryGetValue(name, out string value) ? value : null;
         }
 
         public override string ToString()

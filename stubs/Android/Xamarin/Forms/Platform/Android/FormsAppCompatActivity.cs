@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms.Platform.Android's FormsAppCompatActivity: the activity that shows a Xamarin.Forms app.
 // LoadApplication shows the app's MainPage (and the next one whenever MainPage is replaced); the lifecycle reaches the
-// app as Android's does: OnStart after OnCreate starts it, OnStop after OnPause puts it to sleep.
+// app as Android's does: OnStart after OnCreate starts it, OnStop after OnPause puts it to sleep, OnStart after OnRestart
+// resumes it.
 using System;
 using System.ComponentModel;
 using Android.App;
@@ -14,6 +15,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             None,
             OnCreate,
+            OnRestart,
             OnStart,
             OnResume,
             OnPause,
@@ -64,6 +66,13 @@ namespace Xamarin.Forms.Platform.Android
             SetState(State.OnCreate);
         }
 
+        protected internal override void OnRestart()
+        {
+            base.OnRestart();
+            PopupManager.Subscribe(this);
+            SetState(State.OnRestart);
+        }
+
         protected internal override void OnStart()
         {
             base.OnStart();
@@ -99,6 +108,8 @@ namespace Xamarin.Forms.Platform.Android
                 return;
             if (previousState == State.OnCreate && currentState == State.OnStart)
                 application.SendStart();
+            else if (previousState == State.OnRestart && currentState == State.OnStart)
+                application.SendResume();
             else if (previousState == State.OnPause && currentState == State.OnStop)
                 application.SendSleep();
         }
