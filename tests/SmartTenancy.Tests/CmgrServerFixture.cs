@@ -90,7 +90,18 @@ namespace SmartTenancy.Tests
         /// </summary>
         public JsonElement Data()
         {
-            return JsonDocument.Parse(File.ReadAllText(DataFile)).RootElement;
+            // The server writes the file anew on each change; a read meanwhile sees it cut short.
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return JsonDocument.Parse(File.ReadAllText(DataFile)).RootElement;
+                }
+                catch (JsonException) when (i < 100)
+                {
+                    Thread.Sleep(10);
+                }
+            }
         }
 
         public void Dispose()

@@ -4,6 +4,9 @@ using System.Linq;
 using System.Text.Json;
 using Android.App;
 using Android.Content;
+using DevExpress.Mobile.Core;
+using DevExpress.Mobile.DataGrid;
+using DevExpress.Mobile.DataGrid.Internal;
 using SmartTenancy.Configuration;
 using SmartTenancy.Droid;
 using SmartTenancy.Pages;
@@ -65,7 +68,40 @@ namespace SmartTenancy.Tests
 
         static string Field(JsonElement participant, string name)
         {
-            return participant.GetProperty("Fields").EnumerateArray().First(f => f.GetProperty("Name").GetString() == name).GetProperty("Value").GetString();
+            string value = participant.GetProperty("Fields").EnumerateArray().First(f => f.GetProperty("Name").GetString() == name).GetProperty("Value").GetString();
+            return System.Xml.Linq.XElement.Parse(value).Value;
+        }
+
+        // The profile page's title once the tenant's profile has loaded ("Last, First").
+        string Loaded()
+        {
+            var tenant = Participant("T1001");
+            return Field(tenant, "LastName") + ", " + Field(tenant, "FirstName");
+        }
+
+        string MessageId(string subject)
+        {
+            return Participant("T1001").GetProperty("Messages").EnumerateArray().First(m => m.GetProperty("Subject").GetString() == subject).GetProperty("ID").GetString();
+        }
+
+        JsonElement Message(string subject)
+        {
+            return Participant("T1001").GetProperty("Messages").EnumerateArray().First(m => m.GetProperty("Subject").GetString() == subject);
+        }
+
+        bool Registered()
+        {
+            return server.Data().GetProperty("Devices").EnumerateArray().Any(d => d.GetProperty("ParticipantId").GetString() == Participant("T1001").GetProperty("Id").GetString());
+        }
+
+        static void Until(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "The server never holds it.");
+                System.Threading.Thread.Sleep(20);
+            }
         }
 
         [Fact]
@@ -112,17 +148,18 @@ namespace SmartTenancy.Tests
             {
                 Login(app, "T1001", "tenant1");
                 TapLabel(app, Menu(app), "Profile");
-                var page = app.WaitForPage(p => p is ProfilePage && p.Title == "Green, Alex" && Find<Label>(p, l => l.Text == "Sam") != null);
-                Assert.Contains("label: Green", Shows(app, page));
+                string title = Loaded();
+                var page = app.WaitForPage(p => p is ProfilePage && p.Title == title && Find<Label>(p, l => l.Text == "Sam") != null);
+                string number = Field(Participant("T1001"), "MobileNumber");
                 app.RunOnMainThread(() =>
                 {
                     var mobile = (Entry)All<View>(page).SkipWhile(v => (v as Label)?.Text != "Mobile").OfType<Entry>().First();
-                    Assert.Equal("07700 900001", mobile.Text);
-                    mobile.Text = "07700 900123";
+                    Assert.Equal(number, mobile.Text);
+                    mobile.Text = number + "9";
                 });
                 Tap(app, page, "Submit");
                 Menu(app);
-                Assert.Contains("07700 900123", Field(Participant("T1001"), "MobileNumber"));
+                Assert.Equal(number + "9", Field(Participant("T1001"), "MobileNumber"));
             });
         }
 
@@ -133,15 +170,17 @@ namespace SmartTenancy.Tests
             {
                 Login(app, "T1001", "tenant1");
                 TapLabel(app, Menu(app), "Profile");
-                var page = app.WaitForPage(p => p is ProfilePage && p.Title == "Green, Alex");
-                app.RunOnMainThread(() => All<Entry>(page).First(e => e.Text == "Alex").Text = "");
+                string title = Loaded();
+                var page = app.WaitForPage(p => p is ProfilePage && p.Title == title);
+                string first = Field(Participant("T1001"), "FirstName");
+                app.RunOnMainThread(() => All<Entry>(page).First(e => e.Text == first).Text = "");
                 Tap(app, page, "Submit");
                 var alert = app.WaitForDialog();
                 Assert.Equal("Missing Fields", alert.Title);
                 Assert.Contains("First name", alert.Message);
                 alert.Answer("Ok");
                 Assert.Same(page, app.RunOnMainThread(() => app.CurrentPage));
-                Assert.Contains("Alex", Field(Participant("T1001"), "FirstName"));
+                Assert.Equal(first, Field(Participant("T1001"), "FirstName"));
             });
         }
 
@@ -165,5 +204,161 @@ namespace SmartTenancy.Tests
                 Assert.IsType<LoginPage>(app.RunOnMainThread(() => app.CurrentPage));
             });
         }
+
+        [Fact]
+        public void StaffAddsFiltersSearchesAndViewsATenantsContactLogs()
+        {
+            Run(ConfigurationName, app =>
+            {
+                Login(app, "staff", "staff1");
+                var staff = app.WaitForPage(p => p is StaffPage && Find<Button>(p, b => b.Text.EndsWith("(T1001)")) != null);
+                Tap(app, staff, Find<Button>(staff, b => b.Text.EndsWith("(T1001)")).Text);
+                TapLabel(app, Menu(app), "Profile");
+                string title = Loaded();
+                Tap(app, app.WaitForPage(p => p is ProfilePage && p.Title == title), "Contact's Logs");
+                var logs = app.WaitForPage<ContactLogsPage>();
+                string note = "Boiler visit " + Guid.NewGuid().ToString("N").Substring(0, 6);
+                foreach (var summary in new[] { note, "Rent call" })
+                {
+                    app.WaitForPage(p => p == logs && !Xamarin.Forms.Application.Current.MainPage.IsBusy && Find<DatePicker>(p, d => d.IsEnabled) != null);
+                    Tap(app, logs, "  Add Contact Log Entry  ");
+                    var add = app.WaitForPage<AddContactPage>();
+                    Assert.Contains("label: " + Settings.StaffId, Shows(app, add));
+                    app.RunOnMainThread(() =>
+                    {
+                        var editors = All<Editor>(add).ToList();
+                        editors[0].Text = summary;
+                        editors[1].Text = summary + " noted by staff";
+                    });
+                    Tap(app, add, "Add Contact Log");
+                }
+                Func<Page, bool> lists = p => p == logs && Find<Label>(p, l => l.Text == note) != null && Find<Label>(p, l => l.Text == "Rent call") != null;
+                app.WaitForPage(lists);
+                var entries = Participant("T1001").GetProperty("ContactLogs").EnumerateArray().ToList();
+                Assert.Contains(entries, e => e.GetProperty("summary").GetString() == note && e.GetProperty("author").GetString() == Settings.StaffId.ToString());
+
+                // Dates after today hold no entry; back to today, all are listed again.
+                var start = Find<DatePicker>(logs, d => true);
+                app.RunOnMainThread(() => start.Date = DateTime.Today.AddDays(1));
+                app.WaitForPage(p => p == logs && Find<Label>(p, l => l.Text == note) == null);
+                app.RunOnMainThread(() => start.Date = DateTime.Today);
+                app.WaitForPage(lists);
+
+                var bar = Find<SearchBar>(logs, b => true);
+                app.RunOnMainThread(() =>
+                {
+                    bar.Text = "boiler";
+                    ((ISearchBarController)bar).OnSearchButtonPressed();
+                });
+                app.WaitForPage(p => p == logs && Find<Label>(p, l => l.Text == "Rent call") == null);
+                app.RunOnMainThread(() =>
+                {
+                    var grid = Find<GridControl>(logs, g => true);
+                    var row = All<RowContainer>(grid).Single(r => r.RowHandle >= 0 && Find<Label>(r, l => l.Text == note) != null);
+                    ((IGestureRecognizerDelegate)grid).GestureRecognized(Gesture.SingleTap, new TapGestureData(row, Point.Zero));
+                });
+                Tap(app, logs, "  View Contact Log Entry  ");
+                var view = app.WaitForPage<ContactLogPage>();
+                Assert.Contains("label: " + note + " noted by staff", Shows(app, view));
+                Tap(app, view, "Back to Contact Logs");
+                app.WaitForPage(p => p == logs);
+            });
+        }
+
+        [Fact]
+        public void TenantReadsAndAnswersMessagesAndSwitchesNotifications()
+        {
+            Run(ConfigurationName, app =>
+            {
+                Login(app, "T1001", "tenant1");
+                TapLabel(app, Menu(app), "Messages");
+                Func<Page, bool> listed = p => p is MessagesPage && All<Button>(p).Count() == 2;
+                var list = app.WaitForPage(listed);
+                app.RunOnMainThread(() => Find<Switch>(list, s => true).IsToggled = true);
+                Until(Registered);
+
+                app.RunOnMainThread(() => list.Navigation.PopAsync());
+                TapLabel(app, Menu(app), "Messages");
+                list = app.WaitForPage(p => listed(p) && Find<Switch>(p, s => s.IsToggled) != null);
+                app.RunOnMainThread(() => Find<Switch>(list, s => true).IsToggled = false);
+                Until(() => !Registered());
+
+                // A preset answer, then a free text.
+                foreach (var (subject, answer) in new[] { ("Gas safety check", "Yes"), ("Residents' survey", "Quicker repairs, please.") })
+                {
+                    string id = MessageId(subject);
+                    app.RunOnMainThread(() => ((IButtonController)Find<Button>(list, b => b.StyleId == id)).SendClicked());
+                    var message = app.WaitForPage(p => p is MessagePage && p.Title == subject);
+                    Assert.Contains("label: " + Message(subject).GetProperty("Body").GetString(), Shows(app, message));
+                    if (answer == "Yes")
+                        Tap(app, message, "Yes");
+                    else
+                    {
+                        app.RunOnMainThread(() => Find<Editor>(message, e => true).Text = answer);
+                        Tap(app, message, "Send Response");
+                    }
+                    list = app.WaitForPage(p => listed(p) && Find<Button>(p, b => b.StyleId == id)?.Text == "Read");
+                    Assert.Equal(answer, Message(subject).GetProperty("Response").GetString());
+                }
+            });
+        }
+
+        [Fact]
+        public void AMessageNotificationOpensTheMessageInTheRunningApp()
+        {
+            Run(ConfigurationName, app =>
+            {
+                Login(app, "T1001", "tenant1");
+                Menu(app);
+                app.Stop();
+                app.Restart(new Intent("android.intent.action.MAIN").PutExtra("messageid", MessageId("Gas safety check")));
+                var message = app.WaitForPage(p => p is MessagePage && p.Title == "Gas safety check");
+                Tap(app, message, "No");
+                TapLabel(app, Menu(app), "Messages");
+                Assert.Equal("No", Message("Gas safety check").GetProperty("Response").GetString());
+
+                // The closed message page leaves the answer to the next one: it goes back to the list.
+                string id = MessageId("Residents' survey");
+                var list = app.WaitForPage(p => p is MessagesPage && Find<Button>(p, b => b.StyleId == id) != null);
+                app.RunOnMainThread(() => ((IButtonController)Find<Button>(list, b => b.StyleId == id)).SendClicked());
+                message = app.WaitForPage(p => p is MessagePage && p.Title == "Residents' survey");
+                app.RunOnMainThread(() => Find<Editor>(message, e => true).Text = "Fine.");
+                Tap(app, message, "Send Response");
+                app.WaitForPage(p => p == list);
+                app.RunOnMainThread(() => { });
+                Assert.Same(list, app.RunOnMainThread(() => app.CurrentPage));
+            });
+        }
+
+        [Fact]
+        public void LogoutAndFiveMinutesAsleepLeadBackToTheLogin()
+        {
+            Run(ConfigurationName, app =>
+            {
+                Login(app, "T1001", "tenant1");
+                var menu = Menu(app);
+                Assert.True(Participant("T1001").GetProperty("LoggedIn").GetBoolean());
+                app.RunOnMainThread(() =>
+                {
+                    var logout = Find<Image>(menu, i => (i.Source as FileImageSource)?.File == "logout.png");
+                    ((TapGestureRecognizer)logout.GestureRecognizers.Last()).SendTapped(logout);
+                });
+                app.WaitForPage<LoginPage>();
+                Until(() => !Participant("T1001").GetProperty("LoggedIn").GetBoolean());
+
+                // Back within five minutes the menu stays; after more, the login shows.
+                Login(app, "T1001", "tenant1");
+                Menu(app);
+                app.Stop();
+                app.Restart();
+                Assert.IsType<MainMenuPage>(app.RunOnMainThread(() => app.CurrentPage));
+                app.Stop();
+                var slept = typeof(App).GetField("OnSleepTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                slept.SetValue(App.Current, DateTime.Now.AddMinutes(-6));
+                app.Restart();
+                app.WaitForPage<LoginPage>();
+            });
+        }
+
     }
 }
