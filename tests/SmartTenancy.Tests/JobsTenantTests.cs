@@ -79,14 +79,14 @@ namespace SmartTenancy.Tests
             return Field(tenant, "LastName") + ", " + Field(tenant, "FirstName");
         }
 
-        string MessageId(string subject)
-        {
-            return Participant("T1001").GetProperty("Messages").EnumerateArray().First(m => m.GetProperty("Subject").GetString() == subject).GetProperty("ID").GetString();
-        }
-
         JsonElement Message(string subject)
         {
             return Participant("T1001").GetProperty("Messages").EnumerateArray().First(m => m.GetProperty("Subject").GetString() == subject);
+        }
+
+        string MessageId(string subject)
+        {
+            return Message(subject).GetProperty("ID").GetString();
         }
 
         bool Registered()
@@ -196,7 +196,7 @@ namespace SmartTenancy.Tests
                     page.FindByName<Entry>("usernameText").Text = "T1001";
                     page.FindByName<Entry>("passwordText").Text = "";
                 });
-                Assert.False(login.IsEnabled);
+                Assert.False(app.RunOnMainThread(() => login.IsEnabled));
                 Login(app, "T1001", "wrong");
                 var alert = app.WaitForDialog();
                 Assert.Equal("Incorrect Username or Password", alert.Message);
