@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using SmartTenancy.Configuration;
@@ -18,17 +19,21 @@ namespace SmartTenancy.Tests
     {
         internal const string ConfigurationName = "Springfield Homes";
 
-        internal static T Find<T>(Element element, Func<T, bool> match) where T : Element
+        // Every element of the given kind on the page, depth first.
+        internal static IEnumerable<T> All<T>(Element element) where T : Element
         {
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
-                if (child is T found && match(found))
-                    return found;
-                var inner = Find(child, match);
-                if (inner != null)
-                    return inner;
+                if (child is T found)
+                    yield return found;
+                foreach (var inner in All<T>(child))
+                    yield return inner;
             }
-            return null;
+        }
+
+        internal static T Find<T>(Element element, Func<T, bool> match) where T : Element
+        {
+            return All<T>(element).FirstOrDefault(match);
         }
 
         internal static void Tap(Launcher app, Page page, string text)

@@ -13,6 +13,7 @@ using SmartTenancy.Droid;
 using SmartTenancy.Pages;
 using Xamarin.Forms;
 using Xunit;
+using static SmartTenancy.Tests.AppStartTests;
 
 namespace SmartTenancy.Tests
 {
@@ -29,18 +30,6 @@ namespace SmartTenancy.Tests
         public JobsServicesTests(CmgrServerFixture server)
         {
             this.server = server;
-        }
-
-        // Every element of the given kind on the page, depth first.
-        static IEnumerable<T> All<T>(Element element) where T : Element
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                if (child is T found)
-                    yield return found;
-                foreach (var inner in All<T>(child))
-                    yield return inner;
-            }
         }
 
         // What the page shows: Describe's text, then the labels of its table rows, one row a line.
@@ -78,17 +67,11 @@ namespace SmartTenancy.Tests
         // Starts the app, runs the steps and stops the app.
         static void Start(Action<Launcher> steps)
         {
-            Settings.ConfigurationName = "Springfield Homes";
-            var app = Launcher.Start<MainActivity>();
-            app.Timeout = TimeSpan.FromSeconds(15);
-            try
+            AppStartTests.Run(ConfigurationName, app =>
             {
+                app.Timeout = TimeSpan.FromSeconds(15);
                 steps(app);
-            }
-            finally
-            {
-                app.Stop();
-            }
+            });
         }
 
         // Starts the app, logs in (as the tenant unless told otherwise) and runs the steps.
@@ -96,13 +79,7 @@ namespace SmartTenancy.Tests
         {
             Start(app =>
             {
-                var login = app.WaitForPage<LoginPage>();
-                app.RunOnMainThread(() =>
-                {
-                    login.FindByName<Entry>("usernameText").Text = user;
-                    login.FindByName<Entry>("passwordText").Text = password;
-                    ((IButtonController)login.FindByName<Button>("loginBtn")).SendClicked();
-                });
+                Login(app, user, password);
                 steps(app);
             });
         }

@@ -30,17 +30,6 @@ namespace SmartTenancy.Tests
             this.server = server;
         }
 
-        static IEnumerable<T> All<T>(Element element) where T : Element
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                if (child is T found)
-                    yield return found;
-                foreach (var inner in All<T>(child))
-                    yield return inner;
-            }
-        }
-
         static void TapLabel(Launcher app, Page page, string text)
         {
             app.RunOnMainThread(() =>
