@@ -19,8 +19,10 @@ namespace WELVEBEX.Tests
 {
     /// <summary>
     /// HttpService against the replacement cloud server, started here on a free 127.0.0.1 port with
-    /// its own data file.
+    /// its own data file. In the started app's collection, since CLOUD_SERVICE_URL, which the app's tests set, wins
+    /// over the address given here.
     /// </summary>
+    [Collection(AppCollection.Name)]
     public class HttpServiceTests : IAsyncLifetime
     {
         readonly string dir = Directory.CreateTempSubdirectory("cloud").FullName;
@@ -51,24 +53,6 @@ namespace WELVEBEX.Tests
             if (server != null)
                 await server.DisposeAsync();
             Directory.Delete(dir, true);
-        }
-
-        [Fact]
-        public async Task InstallerSignsInAndReadsRoleAndJobs()
-        {
-            var service = await Start();
-
-            Assert.True(await service.IsServerConnetion());
-            var auth = await service.Authorize("installer", "1111");
-            Assert.True(auth.IsAuthorized);
-            Assert.Equal("3600", Assert.Single(tokens).ExpiresIn);
-
-            var user = await service.GetUser();
-            Assert.Equal(Role.Installer, (Role)Enum.Parse(typeof(Role), user.User.Role));
-            var jobs = await service.GetJobs();
-            Assert.True(jobs.HttpResponse.IsSuccess);
-            Assert.Equal(3, jobs.Jobs.Count);
-            Assert.All(jobs.Jobs, j => Assert.False(string.IsNullOrEmpty(j.Site.Name)));
         }
 
         [Fact]
@@ -106,42 +90,6 @@ namespace WELVEBEX.Tests
                 Assert.False(await service.PostWorkSet(new CrimpUpload.WorkSet { JobId = "J1" }));
                 Assert.Null(await service.GetMeasurements());
             }
-        }
-
-        [Fact]
-        public async Task UploadedWorkSetAndPictureComeBackThroughGetMeasurements()
-        {
-            var installer = await Start();
-            await installer.Authorize("installer", "1111");
-            var crimp = new CrimpUpload.Measurement
-            {
-                Connection = new Connection { SerialNumber = "SN-1", Type = "Cu", Size = new ConductorSize { Value = "4/0", Unit = "AWG" } },
-                ToolId = "T-7",
-                Installed = "2024-05-01T10:00:00Z",
-                IsMountSuccessfull = true,
-                Torque = new Torque { Value = 12.5, Unit = "ftlb" }
-            };
-            Assert.True(await installer.PostWorkSet(new CrimpUpload.WorkSet { JobId = "J2", Measurements = new List<CrimpUpload.Measurement> { crimp } }));
-
-            var picture = new MultipartFormDataContent();
-            picture.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", "crimp.jpg");
-            picture.Add(new StringContent("T-7"), "ToolId");
-            picture.Add(new StringContent("2024-05-01T10:00:00Z"), "Installed");
-            picture.Add(new StringContent("SN-1"), "SerialNumber");
-            Assert.True(await installer.PostPicture(picture));
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Directory.GetFiles(dir + "/data.json.pictures").Single()));
-
-            // An inspector's upload of the same crimp adds the decision and keeps the installer's values.
-            var inspector = Client();
-            await inspector.Authorize("inspector", "2222");
-            var inspection = new CrimpUpload.Measurement { ToolId = "T-7", Installed = crimp.Installed, Inspections = new List<CrimpUpload.Inspection> { new CrimpUpload.Inspection { Comment = "ok", IsApproved = true } } };
-            Assert.True(await inspector.PostWorkSet(new CrimpUpload.WorkSet { JobId = "J2", Measurements = new List<CrimpUpload.Measurement> { inspection } }));
-
-            var set = Assert.Single(await installer.GetMeasurements("J2"));
-            Assert.Equal("North Substation", set.Job.Site.Name);
-            var m = Assert.Single(set.Measurements);
-            Assert.Equal(("SN-1", 12.5, "installer"), (m.Connection.SerialNumber, m.Torque.Value, m.CreatedBy.Name));
-            Assert.Equal(("inspector", true), (m.Inspections.Single().UserName, m.Inspections.Single().IsApproved));
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using CloudServer;
 using Microsoft.AspNetCore.Builder;
 using WELVEBEX.Controls;
@@ -302,6 +303,233 @@ namespace WELVEBEX.Tests
             Assert.Contains(local, c => c.SN == "UP-1" && c.IsFromCloud);
             var grid = Ui(() => (Controls.WelvebexGrid.WelvebexMainTableView)main.FindByName<ContentView>("gridContentView").Content);
             WaitFor(() => Ui(() => grid.ViewModel.GetAllCrimps().Select(c => c.SerialNumber).ToList()), sns => sns.Contains("UP-2"));
+
+            // The inspector's decision goes up alone; the server keeps the installer's values beside it.
+            var inspected = local.Single(c => c.SN == "UP-2");
+            inspected.IsApproved = false;
+            inspected.Comment = "loose";
+            host.Run(() => AppHost.App.LocalDatabase.SaveCrimp(inspected));
+            OpenMenu(main, "Data", "Upload");
+            upload = L.WaitForPage<UploadActionPanel>();
+            WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
+            Tap(Ui(() => All<Button>(upload).Single(b => b.AutomationId == "autoNextButton")));
+            done = L.WaitForDialog();
+            Assert.Equal("1 crimps uploaded.", done.Message);
+            done.Answer("OK");
+            var m = cloud.Data.Measurements["J1"].Single(x => (string)x["Connection"]["SerialNumber"] == "UP-2");
+            Assert.Equal(("inspector", false, "loose", "installer"), ((string)m["Inspections"][0]["UserName"], (bool)m["Inspections"][0]["IsApproved"], (string)m["Inspections"][0]["Comment"], (string)m["CreatedBy"]["Name"]));
+        }
+
+        void Toolbar(Page page, string text)
+        {
+            Ui(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == text)).Activate());
+        }
+
+        Page OpenSettingsMenu(MainPage main, string item, Func<Page, bool> shows)
+        {
+            Toolbar(main, "Settings");
+            Tap(main, item);
+            return L.WaitForPage(shows);
+        }
+
+        void Back()
+        {
+            Ui(() => Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed());
+        }
+
+        [Fact]
+        public void SettingsAreStoredAndAppliedAfterReturningAndRestartingAndClearingEmptiesTheCache()
+        {
+            var work = host.StartSignedIn(Role.Installer);
+            host.Run(() => AppHost.App.LocalDatabase.SaveCrimp(new Crimp { SN = "SET-1", ToolID = "CT 9", TypeID = 1, WorkID = work.ID, Timestamp = DateTime.UtcNow, Torque = 10 }));
+            var main = host.Start().WaitForPage<MainPage>();
+            WaitFor(() => Launcher.Describe(main), d => d.Contains("label: 10\n"));
+            try
+            {
+                var settings = (SettingsPage)OpenSettingsMenu(main, "Settings", p => p is SettingsPage);
+                var pickers = WaitFor(() => Ui(() => All<Picker>(settings).ToList()), p => p.Count == 2 && p[0].SelectedIndex == 0);
+                var switches = Ui(() => All<Switch>(settings).ToList());
+                Assert.Equal(new[] { true, false, true }, Ui(() => switches.Select(s => s.IsToggled)));
+                Ui(() =>
+                {
+                    pickers[0].SelectedIndex = 1;
+                    pickers[1].SelectedIndex = 1;
+                    foreach (var s in switches)
+                        s.IsToggled = !s.IsToggled;
+                });
+                Back();
+                main = L.WaitForPage<MainPage>();
+
+                // Metric torque in the grid; the test tool and the environment in the running app; all stored.
+                WaitFor(() => Launcher.Describe(main), d => d.Contains("label: 13.56\n"));
+                Assert.Equal((false, CloudEnvironment.Test), (AppHost.App.IsTestDeviceVisible, AppHost.App.CloudEnvironment));
+                main = host.Start().WaitForPage<MainPage>();
+                Assert.Equal((UnitsSystem.Metric, false, true, false, CloudEnvironment.Test),
+                    (Properties.UnitsSystem, Properties.LocalTimeEnabled, Properties.AllowToSendUsageReports, Properties.TestDeviceEnabled, AppHost.App.CloudEnvironment));
+                settings = (SettingsPage)OpenSettingsMenu(main, "Settings", p => p is SettingsPage);
+                WaitFor(() => Ui(() => All<Picker>(settings).Select(p => p.SelectedIndex).ToList()), p => p.SequenceEqual(new[] { 1, 1 }));
+
+                Tap(settings, "Clear local data");
+                var question = L.WaitForDialog();
+                Assert.Equal("Delete all data stored on this phone?", question.Message);
+                question.Answer("Yes");
+                WaitFor(() => host.Run(() => AppHost.App.LocalDatabase.GetWorks(Role.Installer)).Count, n => n == 0);
+                Back();
+                main = L.WaitForPage<MainPage>();
+                WaitFor(() => Launcher.Describe(main), d => !d.Contains("13.56") && d.Contains("No site or job selected"));
+            }
+            finally
+            {
+                Ui(() =>
+                {
+                    Properties.UnitsSystem = UnitsSystem.Default;
+                    Properties.LocalTimeEnabled = Properties.TestDeviceEnabled = true;
+                    Properties.AllowToSendUsageReports = false;
+                    Properties.CloudEnvironment = CloudEnvironment.Prod;
+                    return Properties.Save();
+                });
+            }
+        }
+
+        [Fact]
+        public void AboutLicenceEulaAndHelpPagesShowTheirDocuments()
+        {
+            host.StartSignedIn(Role.Inspector);
+            var main = L.WaitForPage<MainPage>();
+            Assert.Contains("WELVEBEX", Launcher.Describe(OpenSettingsMenu(main, "About", p => p is AboutPage)));
+            foreach (var (item, title, text) in new[] { ("Licenses", "Licenses", "Licenses"), ("EULA", "EULA", "End User License Agreement"), ("Help", "Help", "Help") })
+            {
+                Back();
+                main = L.WaitForPage<MainPage>();
+                var page = OpenSettingsMenu(main, item, p => p.Title == title);
+                var html = WaitFor(() => Ui(() => (All<LicenseViewerControl>(page).Single().Source as HtmlWebViewSource)?.Html), h => h != null);
+                Assert.Contains(text, html);
+            }
+        }
+
+        [Fact]
+        public void PortalPrivacyAndRegisterLinksGoToTheBrowser()
+        {
+            Context.StartedIntents.Clear();
+            var login = StartAtLogin();
+            var register = Ui(() => All<Label>(login).First(l => l.Text == "Register"));
+            Ui(() => ((TapGestureRecognizer)register.GestureRecognizers.Single()).SendTapped(register));
+            WaitFor(() => Context.StartedIntents.Count, n => n == 1);
+
+            host.StartSignedIn(Role.Installer);
+            var main = L.WaitForPage<MainPage>();
+            OpenMenu(main, "Menu", "Portal");
+            WaitFor(() => Context.StartedIntents.Count, n => n == 2);
+            Toolbar(main, "Settings");
+            Tap(main, "Privacy notice");
+            WaitFor(() => Context.StartedIntents.Count, n => n == 3);
+            Assert.Equal(new[] { "https://usermanagement.vendor.example/account/Register", "https://myportal.example/stl", "http://mobileapps.example/privacy/smart-tool.html" },
+                Context.StartedIntents.Select(i => (i.Action, i.Data.ToString())).Select(i => i.Item1 == Intent.ActionView ? i.Item2 : i.Item1));
+        }
+
+        [Fact]
+        public void LogoutLeadsToTheLoginAndChangeUserSignsInAnother()
+        {
+            SignIn(StartAtLogin(), "inspector", "2222");
+            var main = L.WaitForPage<MainPage>();
+            OpenMenu(main, "Menu", "Change user");
+            SignIn(L.WaitForPage<LoginActionPanel>(), "supervisor", "3333");
+            main = L.WaitForPage<MainPage>();
+            WaitFor(() => Launcher.Describe(main), d => d.Contains("User: supervisor"));
+            Assert.Equal(Role.Supervisor, Properties.UserSession.Role);
+
+            Toolbar(main, "Settings");
+            Tap(main, "Log out");
+            var question = L.WaitForDialog();
+            Assert.Equal("Do you want to log out?", question.Message);
+            question.Answer("Yes");
+            L.WaitForPage<LoginActionPanel>();
+            Assert.False(Properties.ContainsUserSession);
+            Assert.Null(AppHost.App.Session);
+            host.Start().WaitForPage<LoginActionPanel>();
+        }
+
+        [Fact]
+        public void PowerSavingModeIsWarnedOfAtStart()
+        {
+            Environment.SetEnvironmentVariable("POWER_SAVE_MODE", "1");
+            try
+            {
+                host.Start();
+                var warning = L.WaitForDialog();
+                Assert.Equal(("Power Saving mode enabled", "Application might not work correctly in Power Saving mode"), (warning.Title, warning.Message));
+                warning.Answer("OK");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("POWER_SAVE_MODE", null);
+            }
+        }
+
+        [Fact]
+        public void LoginRefusesEmptyOrShortFieldsAndAWrongAccessCode()
+        {
+            var login = StartAtLogin();
+            Fill(login.UserNameEntry, "a");
+            Fill(login.AccessCodeEntry, "11");
+            Assert.False(Ui(() => login.NextButton.IsEnabled));
+            Fill(login.UserNameEntry, "");
+            Ui(() => ((IEntryController)All<Entry>(login.AccessCodeEntry).Single()).SendCompleted());
+            WaitFor(() => Ui(() => login.UserNameEntry.ValidationText), t => t == "Wrong user name or access code");
+
+            SignIn(login, "installer", "9999");
+            WaitFor(() => Launcher.Describe(login), d => d.Contains("label: Contacting the cloud server..."));
+            WaitFor(() => Ui(() => (login.UserNameEntry.ValidationText, login.AccessCodeEntry.LineColor)), v => v == ("Wrong user name or access code", Color.Red));
+            WaitFor(() => Launcher.Describe(login), d => !d.Contains("Contacting"));
+            Assert.False(Properties.ContainsUserSession);
+
+            // The access code panel reads the server's OAuth error body.
+            var main = StartOffline("Quarry", "Pump house");
+            OpenMenu(main, "Data", "Upload");
+            var access = L.WaitForPage<AccessCodeActionPanel>();
+            Fill(access.userNameEntry, "installer");
+            Fill(access.accessCodeEntry, "9999");
+            TapLit(access._loginButton);
+            WaitFor(() => Ui(() => access.userNameEntry.ValidationText), t => t == "Wrong user name or access code");
+            Assert.True(Properties.UserSession.IsOffline);
+        }
+
+        [Fact]
+        public void WithoutNetworkOrServerTheSignInAndUploadSaySo()
+        {
+            Environment.SetEnvironmentVariable("NETWORK_OFFLINE", "1");
+            try
+            {
+                SignIn(StartAtLogin(), "installer", "1111");
+                var offline = L.WaitForDialog();
+                Assert.Equal(("Offline", "There is no network connection."), (offline.Title, offline.Message));
+                offline.Answer("OK");
+                var main = StartOffline("Quarry", "Pump house");
+                OpenMenu(main, "Data", "Upload");
+                offline = L.WaitForDialog();
+                Assert.Equal("There is no network connection.", offline.Message);
+                offline.Answer("OK");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NETWORK_OFFLINE", null);
+            }
+
+            var url = Environment.GetEnvironmentVariable("CLOUD_SERVICE_URL");
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
+            listener.Stop();
+            try
+            {
+                var login = SignIn(StartAtLogin(), "installer", "1111");
+                WaitFor(() => Ui(() => login.UserNameEntry.ValidationText), t => t == "The server cannot be reached");
+                Assert.False(Properties.ContainsUserSession);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", url);
+            }
         }
 
         T WaitFor<T>(Func<T> read, Func<T, bool> done)
