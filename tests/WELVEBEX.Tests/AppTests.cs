@@ -58,7 +58,12 @@ namespace WELVEBEX.Tests
         /// </summary>
         public Launcher Start(bool firstStart = false)
         {
-            Launcher?.Stop();
+            if (Launcher != null)
+            {
+                // The running app's database is made and seeded before the next app opens the same file.
+                Run(App.LocalDatabase.GetCrimpTypes);
+                Launcher.Stop();
+            }
             if (firstStart)
                 File.Delete(Path.Combine(folder, "PropertyStore.forms"));
             return Launcher = Launcher.Start<MainActivity>();

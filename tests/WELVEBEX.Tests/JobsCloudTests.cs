@@ -94,11 +94,11 @@ namespace WELVEBEX.Tests
         }
 
         /// <summary>
-        /// Taps the button once it shows at full strength, as the panels light it when their fields are filled.
+        /// Taps the button once it has faded in to full strength, as the panels light it when their fields are filled.
         /// </summary>
         void TapLit(Button button)
         {
-            WaitFor(() => Ui(() => button.Opacity), o => o == 1);
+            WaitFor(() => Ui(() => button.Opacity == 1 && !button.AnimationIsRunning("FadeTo")), lit => lit);
             Tap(button);
         }
 
@@ -118,8 +118,6 @@ namespace WELVEBEX.Tests
         LoginActionPanel StartAtLogin()
         {
             host.Start().WaitForPage(page => page != null);
-            // The database is ready (its crimp types seeded) before the app is started again.
-            host.Run(AppHost.App.LocalDatabase.GetCrimpTypes);
             Ui(() =>
             {
                 Xamarin.Forms.Application.Current.Properties["FirstRun"] = "true";
@@ -347,9 +345,9 @@ namespace WELVEBEX.Tests
             try
             {
                 var settings = (SettingsPage)OpenSettingsMenu(main, "Settings", p => p is SettingsPage);
-                var pickers = WaitFor(() => Ui(() => All<Picker>(settings).ToList()), p => p.Count == 2 && p[0].SelectedIndex == 0);
-                var switches = Ui(() => All<Switch>(settings).ToList());
-                Assert.Equal(new[] { true, false, true }, Ui(() => switches.Select(s => s.IsToggled)));
+                var pickers = Ui(() => All<Picker>(settings).ToList());
+                var switches = WaitFor(() => Ui(() => All<Switch>(settings).ToList()), w => Ui(() => w.Select(s => s.IsToggled).SequenceEqual(new[] { true, false, true })));
+                Assert.Equal(new[] { 0, 0 }, Ui(() => pickers.Select(p => p.SelectedIndex)));
                 Ui(() =>
                 {
                     pickers[0].SelectedIndex = 1;
