@@ -184,9 +184,14 @@ namespace WELVEBEX.Tests
             Assert.Equal((true, Role.Installer, "", "Quarry", "Pump house"), (session.IsOffline, session.Role, work.JobID, work.SiteName, work.JobName));
         }
 
+        static int crimps;
+
+        /// <summary>
+        /// A crimp as a transfer from the tool stores it (each at a time of its own), in the given work.
+        /// </summary>
         Crimp AddCrimp(int workID, string sn)
         {
-            var crimp = new Crimp { SN = sn, ToolID = "CT 9", TypeID = 1, Size = "4/0", SizeUnit = "AWG", WorkID = workID, Timestamp = new DateTime(2024, 5, 1, 9, 0, 0).AddMinutes(sn.GetHashCode() % 500), IsGood = true, CreatedBy = "ann" };
+            var crimp = new Crimp { SN = sn, ToolID = "CT 9", TypeID = 1, Size = "4/0", SizeUnit = "AWG", WorkID = workID, Timestamp = new DateTime(2024, 5, 1, 9, 0, 0).AddMinutes(++crimps), IsGood = true, CreatedBy = "ann" };
             host.Run(() => AppHost.App.LocalDatabase.SaveCrimp(crimp));
             return crimp;
         }
@@ -197,10 +202,12 @@ namespace WELVEBEX.Tests
             Tap(main, item);
         }
 
-        T Answer<T>(string button) where T : Page
+        /// <summary>
+        /// Taps the Next button at the foot of a tools panel (job selection, upload).
+        /// </summary>
+        void Next(ToolsActionPanel panel)
         {
-            L.WaitForDialog().Answer(button);
-            return L.WaitForPage<T>();
+            Tap(Ui(() => All<Button>(panel).Single(b => b.AutomationId == "autoNextButton")));
         }
 
         [Fact]
@@ -221,11 +228,12 @@ namespace WELVEBEX.Tests
             Ui(() => ((TapGestureRecognizer)row.GestureRecognizers.Single()).SendTapped(row));
             var jobs = L.WaitForPage<JobSelectionActionPanel>();
             TapJob(jobs, "J3");
-            Tap(Ui(() => All<Button>(jobs).Single(b => b.AutomationId == "autoNextButton")));
+            Next(jobs);
             upload = L.WaitForPage<UploadActionPanel>();
             row = WaitFor(() => Ui(() => All<WorkSetItem>(upload).SingleOrDefault()), r => r != null && !r.IsWarningDisplayed);
-            Tap(Ui(() => All<Button>(upload).Single(b => b.AutomationId == "autoNextButton")));
-            Answer<MainPage>("OK");
+            Next(upload);
+            L.WaitForDialog().Answer("OK");
+            L.WaitForPage<MainPage>();
 
             Assert.Contains(cloud.Data.Measurements["J3"], m => (string)m["Connection"]["SerialNumber"] == "OFF-1");
             Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetCrimp(crimp.ID)).DateUploaded);
@@ -243,7 +251,7 @@ namespace WELVEBEX.Tests
             OpenMenu(main, "Menu", "Select job");
             var jobs = L.WaitForPage<JobSelectionActionPanel>();
             TapJob(jobs, jobID);
-            Tap(Ui(() => All<Button>(jobs).Single(b => b.AutomationId == "autoNextButton")));
+            Next(jobs);
             return L.WaitForPage<MainPage>();
         }
 
@@ -271,15 +279,17 @@ namespace WELVEBEX.Tests
                 await AppHost.App.LocalDatabase.SaveCrimpPicture(new CrimpPicture { CrimpID = crimps[0].ID, FilePath = saved.PictureFilePath, FileSize = 3, CreateDate = DateTime.Now });
                 return saved.PictureFilePath;
             });
+            main = host.Start().WaitForPage<MainPage>();
+            WaitFor(() => GridSerials(main), sns => sns.Contains("UP-1"));
 
             OpenMenu(main, "Data", "Upload");
             var upload = L.WaitForPage<UploadActionPanel>();
             WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
-            Tap(Ui(() => All<Button>(upload).Single(b => b.AutomationId == "autoNextButton")));
+            Next(upload);
             var done = L.WaitForDialog();
             Assert.Equal("2 crimps and 1 pictures uploaded.", done.Message);
             done.Answer("OK");
-            L.WaitForPage<MainPage>();
+            WaitFor(() => GridSerials(L.WaitForPage<MainPage>()), sns => !sns.Contains("UP-1"));
 
             var data = cloud.Data;
             Assert.Equal(new[] { "UP-1", "UP-2" }, data.Measurements["J1"].Select(m => (string)m["Connection"]["SerialNumber"]).Where(sn => sn.StartsWith("UP")).OrderBy(sn => sn));
@@ -295,12 +305,11 @@ namespace WELVEBEX.Tests
             OpenMenu(main, "Data", "Download");
             var jobs = L.WaitForPage<JobSelectionActionPanel>();
             TapJob(jobs, "J1");
-            Tap(Ui(() => All<Button>(jobs).Single(b => b.AutomationId == "autoNextButton")));
+            Next(jobs);
             main = L.WaitForPage<MainPage>();
             var local = host.Run(() => AppHost.App.LocalDatabase.GetWorks(Role.Inspector)).Where(w => w.WorkData.JobID == "J1").SelectMany(w => w.Crimps);
             Assert.Contains(local, c => c.SN == "UP-1" && c.IsFromCloud);
-            var grid = Ui(() => (Controls.WelvebexGrid.WelvebexMainTableView)main.FindByName<ContentView>("gridContentView").Content);
-            WaitFor(() => Ui(() => grid.ViewModel.GetAllCrimps().Select(c => c.SerialNumber).ToList()), sns => sns.Contains("UP-2"));
+            WaitFor(() => GridSerials(main), sns => sns.Contains("UP-2"));
 
             // The inspector's decision goes up alone; the server keeps the installer's values beside it.
             var inspected = local.Single(c => c.SN == "UP-2");
@@ -310,7 +319,7 @@ namespace WELVEBEX.Tests
             OpenMenu(main, "Data", "Upload");
             upload = L.WaitForPage<UploadActionPanel>();
             WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
-            Tap(Ui(() => All<Button>(upload).Single(b => b.AutomationId == "autoNextButton")));
+            Next(upload);
             done = L.WaitForDialog();
             Assert.Equal("1 crimps uploaded.", done.Message);
             done.Answer("OK");
@@ -528,6 +537,11 @@ namespace WELVEBEX.Tests
             {
                 Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", url);
             }
+        }
+
+        List<string> GridSerials(MainPage main)
+        {
+            return Ui(() => ((Controls.WelvebexGrid.WelvebexMainTableView)main.FindByName<ContentView>("gridContentView").Content).ViewModel.GetAllCrimps().Select(c => c.SerialNumber).ToList());
         }
 
         T WaitFor<T>(Func<T> read, Func<T, bool> done)
