@@ -114,7 +114,6 @@ namespace WELVEBEX.Tests
             SignIn(Role.Installer);
             host.Run(async () =>
             {
-                AppHost.App.LocalDatabase.ClearAll();
                 Properties.RemoveUserSession();
                 await Xamarin.Forms.Application.Current.SavePropertiesAsync();
                 return 0;

@@ -92,7 +92,8 @@ namespace WELVEBEX.ViewModel
                 case CalcMode.BySiteAndJobName:
                     return crimp.JobSiteGroupValue;
                 default:
-                    return crimp.CrimpDateShort.ToString("yyyy-MM-dd");
+                    // The day the grid shows the crimp on (local time when that setting is on).
+                    return crimp.CrimpDateLbl.ToString("yyyy-MM-dd");
             }
         }
     }
