@@ -14,6 +14,7 @@ using Newtonsoft.Json;
 using WELVEBEX.Controls;
 using WELVEBEX.Data;
 using WELVEBEX.IO.Sqlite;
+using WELVEBEX.Model;
 using WELVEBEX.Model.Sqlite;
 using WELVEBEX.ViewModel;
 using WELVEBEX.Views;
@@ -306,7 +307,11 @@ namespace WELVEBEX.Tests
             Assert.Contains("| T2 |", Main(() => Text(details)));
             CloseDetails(main, details);
 
-            texts = Overlay(main, () => DataMenu(main, "Last crimps", menu => Shown<Entry>(menu).Single().Text = "3"));
+            texts = Overlay(main, () => DataMenu(main, "Last crimps", menu =>
+            {
+                Shown<Slider>(menu).Single().Value = 2;
+                Assert.Equal("3", Shown<Entry>(menu).Single().Text);
+            }));
             Assert.Equal(new[] { "1 of 3", "2 of 3", "3 of 3", "2 crimps added" }, texts.Intersect(new[] { "1 of 3", "2 of 3", "3 of 3", "2 crimps added" }));
             texts = Overlay(main, () => DataMenu(main, "Today's crimps"));
             Assert.Equal(new[] { "1 so far", "2 so far", "No new crimps were added" }, texts.Intersect(new[] { "1 so far", "2 so far", "No new crimps were added" }));
@@ -421,7 +426,7 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void NextAndPreviousWrapAroundAndSaveTheCrimpLeft()
+        public void NextAndPreviousWrapAroundAndSaveTheChangedCrimps()
         {
             var main = SignIn(Role.Installer, (db, work) => Add(db, work, C("N1", 1, "Pole 1"), C("N2", 2, "Pole 2"), C("N3", 3, "Pole 3")));
             var details = OpenDetails(main, 0);
@@ -442,6 +447,12 @@ namespace WELVEBEX.Tests
             }
             Assert.Equal(new[] { "2 of 3 N2", "3 of 3 N3", "1 of 3 N1", "3 of 3 N3", "2 of 3 N2" }, seen);
             Assert.Equal("Pole 7", Stored().Single(c => c.SN == "N1").Location);
+
+            // A second crimp changed before closing: both are saved and the toast counts them.
+            Main(() => details.FindByName<Entry>("entryCrimpLocation").Text = "Pole 8");
+            CloseDetails(main, details);
+            Until(() => Text(main).Contains("2 crimps changed"), "the toast");
+            Assert.Equal(new[] { "Pole 7", "Pole 8", "Pole 3" }, Stored().Select(c => c.Location));
         }
 
         [Fact]
