@@ -14,8 +14,9 @@ namespace WELVEBEX.Tests
 {
     /// <summary>
     /// The crimping tool through BTServiceProvider, as the app calls it; the tool is the Plugin.BLE stand-in's,
-    /// described by a JSON file in BLE_TOOL_FILE.
+    /// described by a JSON file in BLE_TOOL_FILE (process-wide, so in the started app's collection).
     /// </summary>
+    [Collection(AppCollection.Name)]
     public class BluetoothTests : IDisposable
     {
         static readonly Guid ToolId = new Guid("00000000-0000-0000-0000-00a0b0c0d0e0");
