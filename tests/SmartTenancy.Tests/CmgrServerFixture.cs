@@ -31,6 +31,8 @@ namespace SmartTenancy.Tests
             Directory.CreateDirectory(dir);
             DataFile = Path.Combine(dir, "cmgr-data.json");
             Environment.SetEnvironmentVariable("APP_DATA_DIR", Path.Combine(dir, "app"));
+            // The phone is online unless a test takes the network away, whatever this machine's network is.
+            Environment.SetEnvironmentVariable("NETWORK_OFFLINE", "0");
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -44,6 +44,8 @@ namespace WELVEBEX.Tests
         public AppHost()
         {
             Environment.SetEnvironmentVariable("APP_DATA_DIR", folder);
+            // The phone is online unless a test takes the network away, whatever this machine's network is.
+            Environment.SetEnvironmentVariable("NETWORK_OFFLINE", "0");
         }
 
         public Launcher Launcher { get; private set; }

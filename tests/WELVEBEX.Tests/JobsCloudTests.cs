@@ -214,7 +214,8 @@ namespace WELVEBEX.Tests
         public void UploadFromAnOfflineSessionAsksForTheAccessCodeThenUploads()
         {
             var main = StartOffline("Quarry", "Pump house");
-            var crimp = AddCrimp(Properties.UserSession.InstallerWorkID.Value, "OFF-1");
+            int work = Properties.UserSession.InstallerWorkID.Value;
+            var crimp = AddCrimp(work, "OFF-1");
             OpenMenu(main, "Data", "Upload");
             var access = L.WaitForPage<AccessCodeActionPanel>();
             Fill(access.userNameEntry, "installer");
@@ -223,14 +224,14 @@ namespace WELVEBEX.Tests
 
             // The manual work has no cloud job: its row warns until a job is chosen for it.
             var upload = L.WaitForPage<UploadActionPanel>();
-            var row = WaitFor(() => Ui(() => All<WorkSetItem>(upload).SingleOrDefault()), r => r != null);
+            var row = WaitFor(() => Ui(() => All<WorkSetItem>(upload).SingleOrDefault(r => r.WorkID == work)), r => r != null);
             Assert.True(Ui(() => row.IsWarningDisplayed));
             Ui(() => ((TapGestureRecognizer)row.GestureRecognizers.Single()).SendTapped(row));
             var jobs = L.WaitForPage<JobSelectionActionPanel>();
             TapJob(jobs, "J3");
             Next(jobs);
             upload = L.WaitForPage<UploadActionPanel>();
-            row = WaitFor(() => Ui(() => All<WorkSetItem>(upload).SingleOrDefault()), r => r != null && !r.IsWarningDisplayed);
+            row = WaitFor(() => Ui(() => All<WorkSetItem>(upload).SingleOrDefault(r => r.WorkID == work)), r => r != null && !r.IsWarningDisplayed);
             Next(upload);
             L.WaitForDialog().Answer("OK");
             L.WaitForPage<MainPage>();
@@ -519,7 +520,7 @@ namespace WELVEBEX.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("NETWORK_OFFLINE", null);
+                Environment.SetEnvironmentVariable("NETWORK_OFFLINE", "0");
             }
 
             var url = Environment.GetEnvironmentVariable("CLOUD_SERVICE_URL");

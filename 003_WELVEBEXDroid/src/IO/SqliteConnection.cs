@@ -28,7 +28,9 @@ namespace WELVEBEX.Droid.IO
 		{
 			connection?.CloseAsync().Wait();
 			connection = null;
-			File.Delete(DatabasePath);
+			// A journal left beside the file would be rolled into the next database of that name.
+			foreach (var suffix in new[] { "", "-journal", "-wal", "-shm" })
+				File.Delete(DatabasePath + suffix);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Connectivity (CrossConnectivity.Current.IsConnected).
-// NETWORK_OFFLINE=1 reports no connection; otherwise the machine's own network state.
+// NETWORK_OFFLINE=1 reports no connection, NETWORK_OFFLINE=0 a connection; unset, the machine's own network state.
 using System;
 using System.Net.NetworkInformation;
 
@@ -16,7 +16,8 @@ namespace Plugin.Connectivity
         {
             get
             {
-                return Environment.GetEnvironmentVariable("NETWORK_OFFLINE") != "1" && NetworkInterface.GetIsNetworkAvailable();
+                string offline = Environment.GetEnvironmentVariable("NETWORK_OFFLINE");
+                return string.IsNullOrEmpty(offline) ? NetworkInterface.GetIsNetworkAvailable() : offline != "1";
             }
         }
     }
