@@ -12,8 +12,6 @@ namespace WELVEBEX.Droid.IO
 	{
 		const string FileName = "WELVEBEX.db3";
 
-		SQLiteAsyncConnection connection;
-
 		string DatabasePath
 		{
 			get { return Path.Combine(Application.Context.FilesDir.AbsolutePath, FileName); }
@@ -21,13 +19,13 @@ namespace WELVEBEX.Droid.IO
 
 		public SQLiteAsyncConnection GetConnection()
 		{
-			return connection ??= new SQLiteAsyncConnection(DatabasePath);
+			return new SQLiteAsyncConnection(DatabasePath);
 		}
 
 		public void DropDatabase()
 		{
-			connection?.CloseAsync().Wait();
-			connection = null;
+			// Every connection to the file shares one open handle, which closing any of them closes.
+			GetConnection().CloseAsync().Wait();
 			// A journal left beside the file would be rolled into the next database of that name.
 			foreach (var suffix in new[] { "", "-journal", "-wal", "-shm" })
 				File.Delete(DatabasePath + suffix);
