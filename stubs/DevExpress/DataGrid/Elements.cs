@@ -56,17 +56,16 @@ namespace DevExpress.Mobile.DataGrid.Internal {
 		void RegisterNativeScrollView(INativeScrollView nativeScrollView);
 	}
 	/// <summary>
-	/// The scrolling part of a grid; Offset follows the native scroll position.
+	/// The scrolling part of a grid; Offset follows the native scroll position. The grid never
+	/// scrolls it by itself, so the native scroll view it is registered with is not kept.
 	/// </summary>
 	public class ExtendedScrollView : ScrollView, IExtendedScrollView {
-		INativeScrollView nativeScrollView;
 		public Point Offset { get; private set; }
 		public bool PreventAndroidScrolling { get; set; }
 		void IExtendedScrollView.SetOffset(Point offset) {
 			Offset = offset;
 		}
 		void IExtendedScrollView.RegisterNativeScrollView(INativeScrollView nativeScrollView) {
-			this.nativeScrollView = nativeScrollView;
 		}
 	}
 	/// <summary>

@@ -30,12 +30,7 @@ namespace SQLite.Net.Attributes
     {
         public DefaultAttribute(bool usePropertyValue = false, object value = null)
         {
-            UsePropertyValue = usePropertyValue;
-            Value = value;
         }
-
-        public bool UsePropertyValue { get; }
-        public object Value { get; }
     }
 }
 
@@ -86,7 +81,7 @@ namespace SQLite.Net.Async
         /// A property marked [PrimaryKey] must be named ID (the implicit key); [AutoIncrement] on it
         /// makes it auto-incrementing.
         /// </summary>
-        public new Task<CreateTableResult> CreateTableAsync<T>() where T : new()
+        public Task<CreateTableResult> CreateTableAsync<T>() where T : new()
         {
             var key = typeof(T).GetProperties().FirstOrDefault(p => p.GetCustomAttribute<Attributes.PrimaryKeyAttribute>() != null);
             var flags = key == null ? CreateFlags.None : CreateFlags.ImplicitPK;

@@ -7,8 +7,7 @@ namespace Android.Graphics
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
-        BoldItalic = 3
+        Italic = 2
     }
 
     [Flags]

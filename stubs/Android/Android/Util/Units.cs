@@ -3,10 +3,8 @@ namespace Android.Util
 {
     public enum ComplexUnitType
     {
-        Px = 0,
         Dip = 1,
-        Sp = 2,
-        Pt = 3
+        Sp = 2
     }
 
     public interface IAttributeSet

@@ -29,8 +29,6 @@ namespace Android.Views
             doubleTapListener = listener as IOnDoubleTapListener;
         }
 
-        public bool IsLongpressEnabled { get; set; } = true;
-
         public void SetOnDoubleTapListener(IOnDoubleTapListener onDoubleTapListener)
         {
             doubleTapListener = onDoubleTapListener;
@@ -84,7 +82,7 @@ namespace Android.Views
                     currentDown = MotionEvent.Obtain(ev);
                     alwaysInTapRegion = alwaysInBiggerTapRegion = stillDown = true;
                     inLongPress = deferConfirmSingleTap = false;
-                    longPressAt = IsLongpressEnabled ? ev.DownTime + LongPressTimeout : 0;
+                    longPressAt = ev.DownTime + LongPressTimeout;
                     showPressAt = ev.DownTime + TapTimeout;
                     samples.Clear();
                     handled |= listener.OnDown(ev);

@@ -10,7 +10,6 @@ namespace Android.Views
         Up = 1,
         Move = 2,
         Cancel = 3,
-        Outside = 4,
         PointerDown = 5,
         PointerUp = 6,
         Mask = 255,

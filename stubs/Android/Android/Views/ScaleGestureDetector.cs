@@ -39,11 +39,6 @@ namespace Android.Views
 
         public float PreviousSpanY { get; private set; }
 
-        public float ScaleFactor
-        {
-            get { return PreviousSpan > 0 ? CurrentSpan / PreviousSpan : 1; }
-        }
-
         public bool OnTouchEvent(MotionEvent ev)
         {
             var action = ev.ActionMasked;

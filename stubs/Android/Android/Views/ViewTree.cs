@@ -22,24 +22,17 @@ namespace Android.Views
 
     public enum TextAlignment
     {
-        Inherit = 0,
-        Gravity = 1,
-        TextStart = 2,
-        TextEnd = 3,
-        Center = 4
+        Gravity = 1
     }
 
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0,
         CenterHorizontal = 1,
         Left = 3,
         Right = 5,
         CenterVertical = 16,
-        Top = 48,
-        Bottom = 80,
-        Center = 17
+        Top = 48
     }
 
     public partial class View

@@ -23,12 +23,6 @@ namespace Android.Widget
             Clickable = true;
         }
 
-        public bool PerformClick()
-        {
-            OnClick();
-            return true;
-        }
-
         internal virtual void OnClick()
         {
         }
@@ -36,7 +30,7 @@ namespace Android.Widget
         public override bool OnTouchEvent(MotionEvent e)
         {
             if (e.ActionMasked == MotionEventActions.Up)
-                PerformClick();
+                OnClick();
             return true;
         }
     }
@@ -49,8 +43,6 @@ namespace Android.Widget
         public CompoundButton(Context context) : base(context)
         {
         }
-
-        public Drawable ButtonDrawable { get; private set; }
 
         public bool Checked
         {
@@ -74,9 +66,9 @@ namespace Android.Widget
 
         internal event Action<CompoundButton, bool> WidgetCheckedChange;
 
+        // Android only draws the drawable.
         public void SetButtonDrawable(Drawable drawable)
         {
-            ButtonDrawable = drawable;
         }
 
         public virtual void Toggle()

@@ -78,10 +78,10 @@ namespace Android.Widget
             HintTextColors = colors;
         }
 
+        // The stand-in's fonts are not scaled, so a scaled pixel is a density-independent one.
         public void SetTextSize(ComplexUnitType unit, float size)
         {
-            var metrics = Resources.DisplayMetrics;
-            TextSize = unit == ComplexUnitType.Px ? size : unit == ComplexUnitType.Pt ? size * metrics.Density * 160 / 72 : size * metrics.Density;
+            TextSize = size * Resources.DisplayMetrics.Density;
         }
 
         public void SetTypeface(Typeface tf, TypefaceStyle style)
@@ -104,8 +104,7 @@ namespace Android.Widget
         public enum BufferType
         {
             Normal = 0,
-            Spannable = 1,
-            Editable = 2
+            Spannable = 1
         }
     }
 }

@@ -3,7 +3,6 @@ namespace Android.Content.PM
 {
     public enum Permission
     {
-        Denied = -1,
         Granted = 0
     }
 }
