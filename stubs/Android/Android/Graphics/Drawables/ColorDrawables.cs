@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Graphics.Drawables, continued: a flat colour, a gradient between colours, and
-// a drawable that changes with the view's state.
+// Stand-in for Mono.Android's Android.Graphics.Drawables, continued: a flat colour, and a drawable that changes with
+// the view's state.
 namespace Android.Graphics.Drawables
 {
     public class ColorDrawable : Drawable
@@ -10,35 +10,6 @@ namespace Android.Graphics.Drawables
         }
 
         public Color Color { get; }
-    }
-
-    public partial class GradientDrawable
-    {
-        public GradientDrawable()
-        {
-        }
-
-        public GradientDrawable(Orientation orientation, int[] colors)
-        {
-            GradientOrientation = orientation;
-            Colors = colors;
-        }
-
-        public Orientation GradientOrientation { get; }
-
-        public int[] Colors { get; }
-
-        public enum Orientation
-        {
-            TopBottom = 0,
-            TrBl = 1,
-            RightLeft = 2,
-            BrTl = 3,
-            BottomTop = 4,
-            BlTr = 5,
-            LeftRight = 6,
-            TlBr = 7
-        }
     }
 
     public class StateListDrawable : Drawable

@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Android.Graphics.Drawables: a shape with a stroke, and a stack of drawables with insets.
+// Stand-in for Mono.Android's Android.Graphics.Drawables: a shape with a stroke or a gradient between colours, and a
+// stack of drawables with insets.
 using System;
 
 namespace Android.Graphics.Drawables
@@ -7,8 +8,22 @@ namespace Android.Graphics.Drawables
     {
     }
 
-    public partial class GradientDrawable : Drawable
+    public class GradientDrawable : Drawable
     {
+        public GradientDrawable()
+        {
+        }
+
+        public GradientDrawable(Orientation orientation, int[] colors)
+        {
+            GradientOrientation = orientation;
+            Colors = colors;
+        }
+
+        public Orientation GradientOrientation { get; }
+
+        public int[] Colors { get; }
+
         public int StrokeWidth { get; private set; }
 
         public Color StrokeColor { get; private set; }
@@ -24,6 +39,11 @@ namespace Android.Graphics.Drawables
         public void SetGradientType(GradientType gradient)
         {
             GradientType = gradient;
+        }
+
+        public enum Orientation
+        {
+            LeftRight = 6
         }
     }
 

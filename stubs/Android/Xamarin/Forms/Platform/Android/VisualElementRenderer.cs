@@ -2,7 +2,7 @@
 // VisualElementRenderer<TElement> (a native view group for one Forms element: SetElement raises OnElementChanged, the
 // element's property changes reach OnElementPropertyChanged, and, with AutoPackage, each child element gets its own
 // renderer as it comes and loses it as it goes), DefaultRenderer (for elements with no registered renderer) and
-// ViewRenderer<TView, TNativeView> (with the native Control, focus passed both ways).
+// ViewRenderer<TView, TNativeView> (with the native Control, which fills the renderer, focus passed both ways).
 using System;
 using System.ComponentModel;
 using Android.Content;
@@ -44,8 +44,9 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract partial class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
+    public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
     {
+        VisualElementTracker tracker;
         TElement packaged;
         bool disposed;
 
@@ -183,7 +184,7 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public abstract partial class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
+    public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
     {
         protected ViewRenderer(Context context) : base(context)
         {
@@ -210,6 +211,12 @@ namespace Xamarin.Forms.Platform.Android
             Control = control;
             Control.FocusChange += OnNativeFocusChange;
             AddView(control);
+        }
+
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            base.OnLayout(changed, l, t, r, b);
+            Control?.Layout(0, 0, r - l, b - t);
         }
 
         void OnNativeFocusChange(object sender, AView.FocusChangeEventArgs e)

@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Forms.Platform.Android's VisualElementTracker and the renderers' layout: a renderer's native
-// view follows its element, taking the element's bounds (points, in its parent) as its frame in pixels and its
-// visibility; a ViewRenderer's native control fills the renderer.
+// Stand-in for Xamarin.Forms.Platform.Android's VisualElementTracker: a renderer's native view follows its element,
+// taking the element's bounds (points, in its parent) as its frame in pixels and its visibility.
 using System;
 using System.ComponentModel;
 using Android.Views;
@@ -49,20 +48,6 @@ namespace Xamarin.Forms.Platform.Android
         public void Dispose()
         {
             element.PropertyChanged -= OnPropertyChanged;
-        }
-    }
-
-    public abstract partial class VisualElementRenderer<TElement>
-    {
-        VisualElementTracker tracker;
-    }
-
-    public abstract partial class ViewRenderer<TView, TNativeView>
-    {
-        protected override void OnLayout(bool changed, int l, int t, int r, int b)
-        {
-            base.OnLayout(changed, l, t, r, b);
-            Control?.Layout(0, 0, r - l, b - t);
         }
     }
 }
