@@ -36,9 +36,24 @@ namespace SmartTenancy.Tests
             return All<T>(element).FirstOrDefault(match);
         }
 
+        // Taps the button or the tappable label with this text.
         internal static void Tap(Launcher app, Page page, string text)
         {
-            app.RunOnMainThread(() => ((IButtonController)Find<Button>(page, b => b.Text == text)).SendClicked());
+            app.RunOnMainThread(() =>
+            {
+                var view = All<View>(page).First(v => v is Button b && b.Text == text || v is Label l && l.Text == text && l.GestureRecognizers.Count > 0);
+                if (view is Button button)
+                    ((IButtonController)button).SendClicked();
+                else
+                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+            });
+        }
+
+        // What the page shows: Describe's text, then the labels of its table rows, one row a line.
+        internal static string Shows(Launcher app, Page page)
+        {
+            return app.RunOnMainThread(() => Launcher.Describe(page) + string.Concat(All<TableView>(page).SelectMany(t => t.Root)
+                .SelectMany(section => section.OfType<ViewCell>()).Select(cell => "\n  row: " + string.Join(" | ", All<Label>(cell.View).Select(l => l.Text)))));
         }
 
         // Starts the app with the given stored configuration name, runs the steps, and stops the app.

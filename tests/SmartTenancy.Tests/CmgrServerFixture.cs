@@ -104,6 +104,14 @@ namespace SmartTenancy.Tests
         }
 
         /// <summary>
+        /// The participant with this user name in the server's data as it is now.
+        /// </summary>
+        public JsonElement Participant(string username)
+        {
+            return Data().GetProperty("Participants").EnumerateArray().Single(p => p.GetProperty("Username").GetString() == username);
+        }
+
+        /// <summary>
         /// The server's data file as it is now.
         /// </summary>
         public JsonElement Data()

@@ -32,26 +32,6 @@ namespace SmartTenancy.Tests
             this.server = server;
         }
 
-        // What the page shows: Describe's text, then the labels of its table rows, one row a line.
-        static string Shows(Launcher app, Page page)
-        {
-            return app.RunOnMainThread(() => Launcher.Describe(page) + string.Concat(All<TableView>(page).SelectMany(t => t.Root)
-                .SelectMany(section => section.OfType<ViewCell>()).Select(cell => "\n  row: " + string.Join(" | ", All<Label>(cell.View).Select(l => l.Text)))));
-        }
-
-        // Taps the button or the tappable label with this text.
-        static void Tap(Launcher app, Page page, string text)
-        {
-            app.RunOnMainThread(() =>
-            {
-                var view = All<View>(page).First(v => v is Button b && b.Text == text || v is Label l && l.Text == text && l.GestureRecognizers.Count > 0);
-                if (view is Button button)
-                    ((IButtonController)button).SendClicked();
-                else
-                    view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-            });
-        }
-
         static string Answer(Launcher app, string button)
         {
             var dialog = app.WaitForDialog();
@@ -125,11 +105,6 @@ namespace SmartTenancy.Tests
             return file;
         }
 
-        JsonElement Tenant()
-        {
-            return server.Data().GetProperty("Participants").EnumerateArray().Single(p => p.GetProperty("Username").GetString() == "T1001");
-        }
-
         // The last workflow the server recorded: its type, participant and parameters.
         (string type, Guid participant, Dictionary<string, string> values) Workflow()
         {
@@ -144,7 +119,7 @@ namespace SmartTenancy.Tests
             Run(app =>
             {
                 var rents = Open(app, "Rents", "| Rent due | 125.50");
-                string balance = Tenant().GetProperty("Fields").EnumerateArray().Single(f => f.GetProperty("Name").GetString() == "Balance").GetProperty("Value").GetString();
+                string balance = server.Participant("T1001").GetProperty("Fields").EnumerateArray().Single(f => f.GetProperty("Name").GetString() == "Balance").GetProperty("Value").GetString();
                 DateTime due = DateTime.Today.AddDays(-7);
                 var shows = Wait<RentsPage>(app, "£" + SerialisationHelper.XmlDeserializeFromString(balance, typeof(decimal)));
                 Assert.Contains("label: T1001", Shows(app, shows));
@@ -256,7 +231,7 @@ namespace SmartTenancy.Tests
                 Answer(app, "Yes");
                 Assert.Contains("Download Complete", Answer(app, "OK"));
                 string saved = Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "Tenancy agreement.txt");
-                var document = Tenant().GetProperty("Documents").EnumerateArray().Single();
+                var document = server.Participant("T1001").GetProperty("Documents").EnumerateArray().Single();
                 Assert.Equal(document.GetProperty("Data").GetBytesFromBase64(), File.ReadAllBytes(saved));
             });
         }
@@ -306,7 +281,7 @@ namespace SmartTenancy.Tests
                 var staff = app.WaitForPage(p => p is StaffPage && app.RunOnMainThread(() => tenant(p)) != null);
                 Tap(app, staff, app.RunOnMainThread(() => tenant(staff).Text));
                 Open(app, "Repairs", "R-2001: Status = Open");
-                Assert.Equal(Tenant().GetProperty("Id").GetGuid(), Settings.ParticipantId);
+                Assert.Equal(server.Participant("T1001").GetProperty("Id").GetGuid(), Settings.ParticipantId);
             }, "staff", "staff1");
         }
 

@@ -30,29 +30,10 @@ namespace SmartTenancy.Tests
             this.server = server;
         }
 
-        static void TapLabel(Launcher app, Page page, string text)
-        {
-            app.RunOnMainThread(() =>
-            {
-                var label = Find<Label>(page, l => l.Text == text);
-                ((TapGestureRecognizer)label.GestureRecognizers.Last()).SendTapped(label);
-            });
-        }
-
         // The menu once it takes taps again (a tile sets the main page busy until the menu shows again).
         static MainMenuPage Menu(Launcher app)
         {
             return (MainMenuPage)app.WaitForPage(p => p is MainMenuPage && !Xamarin.Forms.Application.Current.MainPage.IsBusy);
-        }
-
-        static string Shows(Launcher app, Page page)
-        {
-            return app.RunOnMainThread(() => Launcher.Describe(page));
-        }
-
-        JsonElement Participant(string username)
-        {
-            return server.Data().GetProperty("Participants").EnumerateArray().First(p => p.GetProperty("Username").ToString() == username);
         }
 
         static string Field(JsonElement participant, string name)
@@ -64,13 +45,13 @@ namespace SmartTenancy.Tests
         // The profile page's title once the tenant's profile has loaded ("Last, First").
         string Loaded()
         {
-            var tenant = Participant("T1001");
+            var tenant = server.Participant("T1001");
             return Field(tenant, "LastName") + ", " + Field(tenant, "FirstName");
         }
 
         JsonElement Message(string subject)
         {
-            return Participant("T1001").GetProperty("Messages").EnumerateArray().First(m => m.GetProperty("Subject").GetString() == subject);
+            return server.Participant("T1001").GetProperty("Messages").EnumerateArray().First(m => m.GetProperty("Subject").GetString() == subject);
         }
 
         string MessageId(string subject)
@@ -80,7 +61,7 @@ namespace SmartTenancy.Tests
 
         bool Registered()
         {
-            return server.Data().GetProperty("Devices").EnumerateArray().Any(d => d.GetProperty("ParticipantId").GetString() == Participant("T1001").GetProperty("Id").GetString());
+            return server.Data().GetProperty("Devices").EnumerateArray().Any(d => d.GetProperty("ParticipantId").GetString() == server.Participant("T1001").GetProperty("Id").GetString());
         }
 
         static void Until(Func<bool> condition)
@@ -101,8 +82,8 @@ namespace SmartTenancy.Tests
             {
                 var page = app.WaitForPage<LoginPage>();
                 int before = Context.StartedIntents.Count;
-                TapLabel(app, page, "Register");
-                TapLabel(app, page, "Forgot Password?");
+                Tap(app, page, "Register");
+                Tap(app, page, "Forgot Password?");
                 var started = Context.StartedIntents.Skip(before).ToList();
                 Assert.All(started, i => Assert.Equal(Intent.ActionView, i.Action));
                 Assert.Equal(new[] { configuration.GetProperty("registerurl").GetString(), configuration.GetProperty("forgotpasswordurl").GetString() },
@@ -120,7 +101,7 @@ namespace SmartTenancy.Tests
                     ("Repairs", typeof(RepairsPage)), ("Documents", typeof(DocumentsPage)), ("News", typeof(NewsPage)),
                     ("Contact Us", typeof(ContactUsPage)), ("Useful Links", typeof(OurServicesPage)) })
                 {
-                    TapLabel(app, Menu(app), caption);
+                    Tap(app, Menu(app), caption);
                     // The news page shows its first tab.
                     var page = app.WaitForPage(p => p.GetType() == type || p.Parent?.GetType() == type);
                     page = page as TabbedPage ?? (page.Parent as TabbedPage) ?? page;
@@ -136,10 +117,10 @@ namespace SmartTenancy.Tests
             Run(ConfigurationName, app =>
             {
                 Login(app, "T1001", "tenant1");
-                TapLabel(app, Menu(app), "Profile");
+                Tap(app, Menu(app), "Profile");
                 string title = Loaded();
                 var page = app.WaitForPage(p => p is ProfilePage && p.Title == title && Find<Label>(p, l => l.Text == "Sam") != null);
-                string number = Field(Participant("T1001"), "MobileNumber");
+                string number = Field(server.Participant("T1001"), "MobileNumber");
                 app.RunOnMainThread(() =>
                 {
                     var mobile = (Entry)All<View>(page).SkipWhile(v => (v as Label)?.Text != "Mobile").OfType<Entry>().First();
@@ -148,7 +129,7 @@ namespace SmartTenancy.Tests
                 });
                 Tap(app, page, "Submit");
                 Menu(app);
-                Assert.Equal(number + "9", Field(Participant("T1001"), "MobileNumber"));
+                Assert.Equal(number + "9", Field(server.Participant("T1001"), "MobileNumber"));
             });
         }
 
@@ -158,10 +139,10 @@ namespace SmartTenancy.Tests
             Run(ConfigurationName, app =>
             {
                 Login(app, "T1001", "tenant1");
-                TapLabel(app, Menu(app), "Profile");
+                Tap(app, Menu(app), "Profile");
                 string title = Loaded();
                 var page = app.WaitForPage(p => p is ProfilePage && p.Title == title);
-                string first = Field(Participant("T1001"), "FirstName");
+                string first = Field(server.Participant("T1001"), "FirstName");
                 app.RunOnMainThread(() => All<Entry>(page).First(e => e.Text == first).Text = "");
                 Tap(app, page, "Submit");
                 var alert = app.WaitForDialog();
@@ -169,7 +150,7 @@ namespace SmartTenancy.Tests
                 Assert.Contains("First name", alert.Message);
                 alert.Answer("Ok");
                 Assert.Same(page, app.RunOnMainThread(() => app.CurrentPage));
-                Assert.Equal(first, Field(Participant("T1001"), "FirstName"));
+                Assert.Equal(first, Field(server.Participant("T1001"), "FirstName"));
             });
         }
 
@@ -202,7 +183,7 @@ namespace SmartTenancy.Tests
                 Login(app, "staff", "staff1");
                 var staff = app.WaitForPage(p => p is StaffPage && Find<Button>(p, b => b.Text.EndsWith("(T1001)")) != null);
                 Tap(app, staff, Find<Button>(staff, b => b.Text.EndsWith("(T1001)")).Text);
-                TapLabel(app, Menu(app), "Profile");
+                Tap(app, Menu(app), "Profile");
                 string title = Loaded();
                 Tap(app, app.WaitForPage(p => p is ProfilePage && p.Title == title), "Contact's Logs");
                 var logs = app.WaitForPage<ContactLogsPage>();
@@ -223,7 +204,7 @@ namespace SmartTenancy.Tests
                 }
                 Func<Page, bool> lists = p => p == logs && Find<Label>(p, l => l.Text == note) != null && Find<Label>(p, l => l.Text == "Rent call") != null;
                 app.WaitForPage(lists);
-                var entries = Participant("T1001").GetProperty("ContactLogs").EnumerateArray().ToList();
+                var entries = server.Participant("T1001").GetProperty("ContactLogs").EnumerateArray().ToList();
                 Assert.Contains(entries, e => e.GetProperty("summary").GetString() == note && e.GetProperty("author").GetString() == Settings.StaffId.ToString());
 
                 // Dates after today hold no entry; back to today, all are listed again.
@@ -260,14 +241,14 @@ namespace SmartTenancy.Tests
             Run(ConfigurationName, app =>
             {
                 Login(app, "T1001", "tenant1");
-                TapLabel(app, Menu(app), "Messages");
+                Tap(app, Menu(app), "Messages");
                 Func<Page, bool> listed = p => p is MessagesPage && All<Button>(p).Count() == 2;
                 var list = app.WaitForPage(listed);
                 app.RunOnMainThread(() => Find<Switch>(list, s => true).IsToggled = true);
                 Until(Registered);
 
                 app.RunOnMainThread(() => list.Navigation.PopAsync());
-                TapLabel(app, Menu(app), "Messages");
+                Tap(app, Menu(app), "Messages");
                 list = app.WaitForPage(p => listed(p) && Find<Switch>(p, s => s.IsToggled) != null);
                 app.RunOnMainThread(() => Find<Switch>(list, s => true).IsToggled = false);
                 Until(() => !Registered());
@@ -303,7 +284,7 @@ namespace SmartTenancy.Tests
                 app.Restart(new Intent("android.intent.action.MAIN").PutExtra("messageid", MessageId("Gas safety check")));
                 var message = app.WaitForPage(p => p is MessagePage && p.Title == "Gas safety check");
                 Tap(app, message, "No");
-                TapLabel(app, Menu(app), "Messages");
+                Tap(app, Menu(app), "Messages");
                 Assert.Equal("No", Message("Gas safety check").GetProperty("Response").GetString());
 
                 // The closed message page leaves the answer to the next one: it goes back to the list.
@@ -326,14 +307,14 @@ namespace SmartTenancy.Tests
             {
                 Login(app, "T1001", "tenant1");
                 var menu = Menu(app);
-                Assert.True(Participant("T1001").GetProperty("LoggedIn").GetBoolean());
+                Assert.True(server.Participant("T1001").GetProperty("LoggedIn").GetBoolean());
                 app.RunOnMainThread(() =>
                 {
                     var logout = Find<Image>(menu, i => (i.Source as FileImageSource)?.File == "logout.png");
                     ((TapGestureRecognizer)logout.GestureRecognizers.Last()).SendTapped(logout);
                 });
                 app.WaitForPage<LoginPage>();
-                Until(() => !Participant("T1001").GetProperty("LoggedIn").GetBoolean());
+                Until(() => !server.Participant("T1001").GetProperty("LoggedIn").GetBoolean());
 
                 // Back within five minutes the menu stays; after more, the login shows.
                 Login(app, "T1001", "tenant1");
