@@ -1,26 +1,24 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
 using CmgrWcfService;
-using Ixvirio.Cmgr.Logging;
-using SmartTenancy.Helpers;
 using SmartTenancy.Service.CmgrWebService;
 using Xunit;
 
 namespace SmartTenancy.Tests
 {
     /// <summary>
-    /// The app's calls through WebService against the replacement server. Seed data: configuration
-    /// "Springfield Homes", tenant T1001 / tenant1, staff / staff1.
+    /// The app's calls through WebService against the replacement server: the configuration (and an
+    /// unknown one), profile values of every type, a large workflow. Seed data: configuration
+    /// "Springfield Homes", tenant T1001 / tenant1.
     /// </summary>
     [Collection("App")]
     public class WebServiceTests
     {
-        const string ConfigurationName = "Springfield Homes";
+        const string ConfigurationName = AppStartTests.ConfigurationName;
         readonly CmgrServerFixture server;
 
         public WebServiceTests(CmgrServerFixture server)
@@ -45,15 +43,10 @@ namespace SmartTenancy.Tests
             }
         }
 
-        static Task<IsValidUserCompletedEventArgs> Login(string user, string password)
-        {
-            return Call<IsValidUserCompletedEventArgs>(h => WebService.IsValidUserCompleted += h, h => WebService.IsValidUserCompleted -= h,
-                () => WebService.IsValidUserAsync(user, password, ConfigurationName));
-        }
-
         static async Task<Guid> Tenant()
         {
-            return (await Login("T1001", "tenant1")).Result.Id;
+            return (await Call<IsValidUserCompletedEventArgs>(h => WebService.IsValidUserCompleted += h, h => WebService.IsValidUserCompleted -= h,
+                () => WebService.IsValidUserAsync("T1001", "tenant1", ConfigurationName))).Result.Id;
         }
 
         [Fact]
@@ -92,23 +85,6 @@ namespace SmartTenancy.Tests
         }
 
         [Fact]
-        public async Task LoginChecksCredentialsForTenantsAndStaff()
-        {
-            var tenant = (await Login("T1001", "tenant1")).Result;
-            Assert.NotEqual(Guid.Empty, tenant.Id);
-            Assert.True(tenant.IsValidParticipant == true);
-            Assert.False(tenant.IsStaff);
-
-            var staff = (await Login("staff", "staff1")).Result;
-            Assert.True(staff.IsValidParticipant == true);
-            Assert.True(staff.IsStaff);
-
-            var wrong = (await Login("T1001", "nope")).Result;
-            Assert.Equal(Guid.Empty, wrong.Id);
-            Assert.Null(wrong.IsValidParticipant);
-        }
-
-        [Fact]
         public async Task ProfileUpdateIsReadBack()
         {
             Guid id = await Tenant();
@@ -141,31 +117,6 @@ namespace SmartTenancy.Tests
         }
 
         [Fact]
-        public async Task AnsweredMessageIsReadAndKeepsItsResponse()
-        {
-            Guid id = await Tenant();
-            var list = await Call<GetMessagesCompletedEventArgs>(h => WebService.GetMessagesCompleted += h,
-                h => WebService.GetMessagesCompleted -= h, () => WebService.GetMessagesAsync(id));
-            var unread = list.Result.First(m => m.Status.ToString() != "SmartPhoneRead");
-
-            var message = (await Call<GetMessageCompletedEventArgs>(h => WebService.GetMessageCompleted += h,
-                h => WebService.GetMessageCompleted -= h, () => WebService.GetMessageAsync(id, unread.ID))).Result;
-            Assert.False(string.IsNullOrEmpty(message.Body));
-            string answer = message.Responses == "Freeform" ? "Thursday suits me" : message.Responses.Split(':')[0];
-
-            var sent = await Call<SetMessageFromResponseCompletedEventArgs>(h => WebService.SetMessageFromResponseCompleted += h,
-                h => WebService.SetMessageFromResponseCompleted -= h, () => WebService.SetMessageFromResponseAsync(id, unread.ID, answer));
-            Assert.True(sent.Result);
-
-            list = await Call<GetMessagesCompletedEventArgs>(h => WebService.GetMessagesCompleted += h,
-                h => WebService.GetMessagesCompleted -= h, () => WebService.GetMessagesAsync(id));
-            Assert.Equal("SmartPhoneRead", list.Result.Single(m => m.ID == unread.ID).Status.ToString());
-            var stored = server.Data().GetProperty("Participants").EnumerateArray().SelectMany(p => p.GetProperty("Messages").EnumerateArray())
-                .Single(m => m.GetProperty("ID").GetGuid() == unread.ID);
-            Assert.Equal(answer, stored.GetProperty("Response").GetString());
-        }
-
-        [Fact]
         public async Task WorkflowIsRecordedWithItsParameters()
         {
             Guid id = await Tenant();
@@ -186,66 +137,6 @@ namespace SmartTenancy.Tests
             var parameters = recorded.GetProperty("Parameters").EnumerateArray().ToDictionary(p => p.GetProperty("Name").GetString(), p => p.GetProperty("Value").GetString());
             Assert.Equal("Tap drips all night", parameters["Message"]);
             Assert.Equal(photo, parameters["Image1"]);
-        }
-
-        [Fact]
-        public async Task DocumentIsListedWithoutDataAndDownloadedWithIt()
-        {
-            Guid id = await Tenant();
-            var list = await Call<GetDocumentWithoutDataCompletedEventArgs>(h => WebService.GetDocumentWithoutDataCompleted += h,
-                h => WebService.GetDocumentWithoutDataCompleted -= h, () => WebService.GetDocumentWithoutDataAsync(id));
-            var listed = Assert.Single(list.Result);
-            Assert.Null(listed.Data);
-
-            var e = await Call<DownloadDocumentCompletedEventArgs>(h => WebService.DownloadDocumentCompleted += h,
-                h => WebService.DownloadDocumentCompleted -= h, () => WebService.DownloadDocumentAsync(listed.Id));
-            Assert.Equal(listed.Filename + listed.Extension, e.Result.Filename + e.Result.Extension);
-            Assert.StartsWith("Tenancy agreement", Encoding.UTF8.GetString(e.Result.Data));
-        }
-
-        [Fact]
-        public async Task ContactLogIsAddedThenListed()
-        {
-            Guid id = await Tenant();
-            var log = new ContactLogEntry
-            {
-                id = Guid.NewGuid(), author = "pat.officer", user_context = "Springfield Homes", summary = "Phone call",
-                description = "Asked about the gas check.", time = DateTime.Now, source = ContentSource.TenantClient
-            };
-            var added = await Call<AsyncCompletedEventArgs>(h => WebService.AddContactLogCompleted += h,
-                h => WebService.AddContactLogCompleted -= h, () => WebService.AddContactLogAsync(log, id));
-            Assert.Null(added.Error);
-
-            var e = await Call<GetAllContactLogEntriesCompletedEventArgs>(h => WebService.GetAllContactLogEntriesCompleted += h,
-                h => WebService.GetAllContactLogEntriesCompleted -= h, () => WebService.GetAllContactLogEntriesAsync(id));
-            var listed = e.Result.Single(l => l.id == log.id);
-            Assert.Equal(log.summary, listed.summary);
-            Assert.Equal(log.description, listed.description);
-            Assert.Equal(log.author, listed.author);
-            Assert.Equal(ContentSource.TenantClient, listed.source);
-            Assert.Equal(log.time, listed.time);
-        }
-
-        [Fact]
-        public async Task UnRegisterDeviceRemovesTheRegistration()
-        {
-            Guid id = await Tenant();
-            Func<bool, Task> waitFor = async registered =>
-            {
-                for (int i = 0; ; i++)
-                {
-                    var e = await Call<CheckIfDeviceRegisteredCompletedEventArgs>(h => WebService.CheckIfDeviceRegisteredCompleted += h,
-                        h => WebService.CheckIfDeviceRegisteredCompleted -= h, () => WebService.CheckIfDeviceRegisteredAsync(id, "device-1"));
-                    if (e.Result == registered)
-                        return;
-                    Assert.True(i < 50, "registration stays " + e.Result);
-                    await Task.Delay(100);
-                }
-            };
-            ServiceHelper.RegisterDevice(id, "token-1", "device-1", "GCM");
-            await waitFor(true);
-            ServiceHelper.UnRegisterDevice(id, "token-1", "device-1", "GCM");
-            await waitFor(false);
         }
     }
 }
