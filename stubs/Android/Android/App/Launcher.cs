@@ -63,11 +63,6 @@ namespace Android.App
             return new Launcher().Watch().Launch(typeof(TActivity));
         }
 
-        public static Launcher Start(Assembly head)
-        {
-            return new Launcher().Watch().Launch(MainLauncherActivity(head));
-        }
-
         Launcher Watch()
         {
             PopupManager.DialogShown += dialogs.Add;
