@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Graphics text painting: a typeface (family and style) and the paint flags.
+// Stand-in for Mono.Android's Android.Graphics text painting: a typeface (its style) and the paint flags.
 using System;
 
 namespace Android.Graphics
@@ -18,23 +18,19 @@ namespace Android.Graphics
         StrikeThruText = 16
     }
 
+    // The stand-in draws no text, so a typeface keeps only its style.
     public class Typeface : Java.Lang.Object
     {
-        public static readonly Typeface Default = new Typeface(null, TypefaceStyle.Normal);
-
-        Typeface(string familyName, TypefaceStyle style)
+        Typeface(TypefaceStyle style)
         {
-            FamilyName = familyName;
             Style = style;
         }
-
-        public string FamilyName { get; }
 
         public TypefaceStyle Style { get; }
 
         public static Typeface Create(string familyName, TypefaceStyle style)
         {
-            return new Typeface(familyName, style);
+            return new Typeface(style);
         }
     }
 }

@@ -1,11 +1,11 @@
-// Stand-in for Mono.Android's Android.OS.Build: the device's Android version (settable, as a test picks a device).
+// Stand-in for Mono.Android's Android.OS.Build: the device's Android version.
 namespace Android.OS
 {
     public static class Build
     {
         public static class VERSION
         {
-            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.P;
+            public static BuildVersionCodes SdkInt { get; } = BuildVersionCodes.P;
         }
     }
 

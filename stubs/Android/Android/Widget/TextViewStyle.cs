@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Widget.TextView, continued: formatted text, the look of the text (colours or
-// colour lists, size in pixels, typeface, paint flags, gravity, one line) and a movement method that takes touches.
+// colour lists, size in pixels, paint flags, gravity, one line) and a movement method that takes touches.
 using Android.App;
 using Android.Content.Res;
 using Android.Graphics;
@@ -22,8 +22,6 @@ namespace Android.Widget
         public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Left;
 
         public bool IsSingleLine { get; private set; }
-
-        public Typeface Typeface { get; private set; } = Typeface.Default;
 
         public float TextSize { get; private set; } = 14 * Application.Context.Resources.DisplayMetrics.Density;
 
@@ -84,9 +82,9 @@ namespace Android.Widget
             TextSize = size * Resources.DisplayMetrics.Density;
         }
 
+        // Android only draws with the typeface.
         public void SetTypeface(Typeface tf, TypefaceStyle style)
         {
-            Typeface = Typeface.Create(tf?.FamilyName, style);
         }
 
         public void SetSingleLine(bool singleLine)
