@@ -131,6 +131,10 @@ namespace WELVEBEX.Tests
         public void FirstStartAsksForTheEulaThenStartsAtTheLoginOrWithASessionAtTheMainPage()
         {
             var privacy = host.Start(firstStart: true).WaitForPage<PrivacyPage>();
+            var (eula, acceptable) = host.Launcher.RunOnMainThread(() =>
+                (((HtmlWebViewSource)AppHost.Descendants(privacy).OfType<LicenseViewerControl>().Single().Source).Html, privacy.FindByName<Button>("btnAccept").IsEnabled));
+            Assert.Contains("END USER", eula, StringComparison.OrdinalIgnoreCase);
+            Assert.False(acceptable);
             host.Launcher.RunOnMainThread(() =>
             {
                 privacy.FindByName<Switch>("switchAccept").IsToggled = true;

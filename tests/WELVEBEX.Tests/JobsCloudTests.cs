@@ -136,18 +136,6 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void FirstStartShowsTheEulaAndAcceptingLeadsToTheLoginForGood()
-        {
-            var privacy = host.Start(firstStart: true).WaitForPage<PrivacyPage>();
-            Assert.Contains("END USER", Ui(() => ((HtmlWebViewSource)All<LicenseViewerControl>(privacy).Single().Source).Html), StringComparison.OrdinalIgnoreCase);
-            Assert.False(Ui(() => privacy.FindByName<Button>("btnAccept").IsEnabled));
-            Ui(() => privacy.FindByName<Switch>("switchAccept").IsToggled = true);
-            Tap(Ui(() => privacy.FindByName<Button>("btnAccept")));
-            L.WaitForPage<LoginActionPanel>();
-            host.Start().WaitForPage<LoginActionPanel>();
-        }
-
-        [Fact]
         public void EachRoleSignsInWithUserNameAndAccessCodeAndLandsWhereItsRoleLeads()
         {
             foreach (var (user, code, role, grid) in new[] { ("installer", "1111", Role.Installer, typeof(Controls.WelvebexGrid.InstallerGrid)), ("inspector", "2222", Role.Inspector, typeof(Controls.WelvebexGrid.InspectorGrid)), ("supervisor", "3333", Role.Supervisor, typeof(Controls.WelvebexGrid.InspectorGrid)) })
