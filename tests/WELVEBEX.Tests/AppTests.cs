@@ -14,7 +14,6 @@ using WELVEBEX.Droid.Controls;
 using WELVEBEX.Messages;
 using WELVEBEX.Model;
 using WELVEBEX.Model.Sqlite;
-using WELVEBEX.Model.Stats;
 using WELVEBEX.Model.Translators;
 using WELVEBEX.ViewModel;
 using WELVEBEX.ViewModel.Controls;
@@ -91,14 +90,6 @@ namespace WELVEBEX.Tests
         public T Run<T>(Func<Task<T>> step)
         {
             return Launcher.RunOnMainThread(step);
-        }
-
-        public static void LoadLanguages()
-        {
-            if (CrossLocalization.Current.Languages.Any())
-                return;
-            using (var reader = new StreamReader(typeof(App).Assembly.GetManifestResourceStream("WELVEBEX.Localization.Languages.csv")))
-                CrossLocalization.Current.LoadLanguagesFromString(reader.ReadToEnd());
         }
 
         public static IEnumerable<Element> Descendants(Element element)
@@ -283,12 +274,20 @@ namespace WELVEBEX.Tests
     }
 
     [Collection(AppCollection.Name)]
-    public class LocalizationAndStatsTests
+    public class LocalizationTests
     {
+        readonly AppHost host;
+
+        public LocalizationTests(AppHost host)
+        {
+            this.host = host;
+        }
+
         [Fact]
         public void EveryTextKeyTheAppReadsIsInTheLanguageTableWithItsPlaceholders()
         {
-            AppHost.LoadLanguages();
+            // The app loads the language table as it starts.
+            host.Start().WaitForPage(page => page != null);
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!Directory.Exists(Path.Combine(dir.FullName, "001_WELVEBEX")))
                 dir = dir.Parent;
@@ -311,39 +310,6 @@ namespace WELVEBEX.Tests
                 var text = string.Format(CrossLocalization.Current[format.Key], args);
                 Assert.All(args, arg => Assert.Contains((string)arg, text));
             }
-        }
-
-        [Fact]
-        public async Task StatisticsGroupTheCrimpsByDayInstallerToolAndSiteWithJob()
-        {
-            AppHost.LoadLanguages();
-            CrimpViewModel Crimp(string tool, string by, string site, int day, bool good)
-            {
-                return new CrimpViewModel { ToolID = tool, CreatedBy = by, SiteName = site, JobName = "Feeder", CrimpDate = new DateTime(2024, 5, day, 10, 0, 0, DateTimeKind.Utc), CrimpResult = good };
-            }
-            var stats = new StatsViewModel
-            {
-                Crimps = new System.Collections.ObjectModel.ObservableCollection<CrimpViewModel>
-                {
-                    Crimp("T1", "ann", "North", 1, true), Crimp("T1", "bob", "North", 1, false), Crimp("T2", "ann", "South", 2, true)
-                },
-                TotalNumberOfCrimps = 5
-            };
-            var modes = new List<string>();
-            stats.PropertyChanged += (sender, e) => modes.Add(e.PropertyName);
-            string Rows() => string.Join("; ", stats.Results.Select(r => $"{r.GroupName} {r.PassedCount}/{r.CrimpsCount}"));
-
-            await stats.Init(CalcMode.ByDay);
-            Assert.Equal("2024-05-01 1/2; 2024-05-02 1/1", Rows());
-            stats.ChangeModeCommand.Execute("2");
-            Assert.Equal("ann 2/2; bob 0/1", Rows());
-            stats.ChangeModeCommand.Execute("3");
-            Assert.Equal("T1 1/2; T2 1/1", Rows());
-            stats.ChangeModeCommand.Execute("4");
-            Assert.Equal("North - Feeder 1/2; South - Feeder 1/1", Rows());
-            Assert.Equal(CalcMode.BySiteAndJobName, stats.CurrentMode);
-            Assert.Contains("CurrentMode", modes);
-            Assert.Equal("3 of 5 crimps", stats.CrimpsCountText);
         }
     }
 }

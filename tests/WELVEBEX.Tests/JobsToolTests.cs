@@ -521,7 +521,7 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void FilterNarrowsTheGridAndClearRestoresIt()
+        public void FilterNarrowsTheGridAndItsStatisticsAndClearRestoresIt()
         {
             var main = SignIn(Role.Installer, (db, work) => Add(db, work, C("L1", 1, "Pole 1"), C("L2", 2, "Tower 2"), C("L3", 3, "Pole 3")));
             var vm = Main(() => (MainPageViewModel)main.BindingContext);
@@ -537,6 +537,13 @@ namespace WELVEBEX.Tests
             Assert.All(Main(() => Rows(main)), r => Assert.Contains(" Pole ", r));
             var clear = Main(() => main.FindByName<View>("BtnClearFilter"));
             Assert.Equal(("POLE", true), Main(() => (vm.FilterValue, Shown<View>(main).Contains(clear))));
+
+            // The statistics of the narrowed grid count its crimps against all of them.
+            Main(() => Toolbar(main, "Stats"));
+            var stats = host.Launcher.WaitForPage<StatsPage>();
+            Assert.Contains("2 of 3 crimps", Main(() => Text(stats)));
+            Main(() => stats.Navigation.PopAsync());
+            host.Launcher.WaitForPage<MainPage>();
 
             Main(() => Tap(clear));
             Until(() => !vm.IsBusy && Rows(main).Count == 3 && All<Label>(main).Any(l => l.Text == "Date"), "cleared");
@@ -572,6 +579,9 @@ namespace WELVEBEX.Tests
             {
                 Main(() => Click(stats, mode.Key));
                 Assert.Equal(mode.Value, Table());
+                // The one underline lit is the chosen mode's.
+                Assert.Equal(new[] { mode.Key }, Main(() => All<SeparatorControl>(stats).Where(s => s.Color == Color.FromHex("#48ADF8"))
+                    .Select(s => ((Button)((StackLayout)s.Parent).Children[0]).Text).ToList()));
             }
         }
 
