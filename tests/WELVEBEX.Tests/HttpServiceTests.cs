@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using CloudServer;
 using Microsoft.AspNetCore.Builder;
 using WELVEBEX.Data;
 using WELVEBEX.Model.Cloud;
@@ -34,8 +33,7 @@ namespace WELVEBEX.Tests
             string file = Path.Combine(dir, "data.json");
             if (data != null)
                 File.WriteAllText(file, data);
-            server = Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + file, "--Logging:LogLevel:Default=Warning" });
-            await server.StartAsync();
+            server = await CloudHost.Serve(file);
             return Client();
         }
 

@@ -38,10 +38,19 @@ namespace WELVEBEX.Tests
             get { return CloudData.Load(DataFile); }
         }
 
+        /// <summary>
+        /// A replacement cloud server on a free 127.0.0.1 port, keeping its data in the file.
+        /// </summary>
+        public static async Task<WebApplication> Serve(string dataFile)
+        {
+            var server = Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + dataFile, "--Logging:LogLevel:Default=Warning" });
+            await server.StartAsync();
+            return server;
+        }
+
         public async Task InitializeAsync()
         {
-            server = Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + DataFile, "--Logging:LogLevel:Default=Warning" });
-            await server.StartAsync();
+            server = await Serve(DataFile);
             Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", server.Urls.First());
         }
 

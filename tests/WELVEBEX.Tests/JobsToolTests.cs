@@ -27,17 +27,17 @@ namespace WELVEBEX.Tests
 {
     /// <summary>
     /// The tool and crimp jobs, worked from the started app as a user works them (taps, entries, swipes, dialogs),
-    /// against the tool of BLE_TOOL_FILE; each reads what the page shows and what the database holds.
+    /// against the tool of BLE_TOOL_FILE (and the replacement cloud server for the jobs); each reads what the page shows
+    /// and what the database holds.
     /// </summary>
     [Collection(AppCollection.Name)]
-    public class JobsToolTests : IDisposable
+    public class JobsToolTests : IClassFixture<CloudHost>, IDisposable
     {
         static readonly DateTime Day = new DateTime(2024, 5, 1, 0, 0, 0, DateTimeKind.Utc);
 
         readonly AppHost host;
         readonly string folder = Directory.CreateTempSubdirectory("jobs").FullName;
         readonly Dictionary<string, string> saved = new Dictionary<string, string>();
-        Microsoft.AspNetCore.Builder.WebApplication server;
 
         public JobsToolTests(AppHost host)
         {
@@ -47,7 +47,6 @@ namespace WELVEBEX.Tests
         public void Dispose()
         {
             host.Launcher?.Stop();
-            server?.DisposeAsync().AsTask().Wait();
             foreach (var variable in saved)
                 Environment.SetEnvironmentVariable(variable.Key, variable.Value);
         }
@@ -109,9 +108,6 @@ namespace WELVEBEX.Tests
         // Signs in through the login page against the replacement cloud server, with an emptied database.
         MainPage LogIn(string user, string code)
         {
-            server = CloudServer.Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + Path.Combine(folder, "cloud.json"), "--Logging:LogLevel:Default=Warning" });
-            server.StartAsync().Wait();
-            Set("CLOUD_SERVICE_URL", server.Urls.First());
             SignIn(Role.Installer);
             host.Run(async () =>
             {
