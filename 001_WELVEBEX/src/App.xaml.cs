@@ -238,7 +238,7 @@ namespace WELVEBEX
 
         private void BlueTooth_DeviceDisconnected(BTCommunication.Model.IBTDevice device)
         {
-            MessagingCenter.Send<Application, DeviceDisconnectedMessage>(Current, DeviceDisconnectedMessage.MessageName, new DeviceDisconnectedMessage(null));
+            MessagingCenter.Send<Application, DeviceDisconnectedMessage>(Current, "DeviceConnectedMessage", new DeviceDisconnectedMessage(null));
         }
 
         private async void BlueTooth_DeviceConnected(BTCommunication.Model.IBTDevice device)

@@ -10,7 +10,7 @@ namespace WELVEBEX.Messages
         /// <summary>
         /// Subscribers must use this constant rather than the class name.
         /// </summary>
-        public const string MessageName = @"DeviceDisconnectedMessage";
+        public const string MessageName = @"DeviceConnectedMessage";
         
         public BTDevice Device { get; set; }
 
