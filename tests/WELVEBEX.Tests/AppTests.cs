@@ -231,22 +231,6 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void ClearingTheLocalDataLeavesAnEmptyUsableDatabaseAndNoCurrentWork()
-        {
-            var work = host.StartSignedIn(Role.Installer);
-            var db = AppHost.App.LocalDatabase;
-            var result = host.Run(async () =>
-            {
-                await db.SaveCrimp(new Crimp { SN = "C1", WorkID = work.ID, Timestamp = DateTime.UtcNow });
-                await new SettingsViewModel().ClearAll();
-                return ((await db.GetCrimpTypes()).Count, (await db.GetWorks(Role.Installer)).Count, await db.GetWork(work.ID));
-            });
-            Assert.Equal((2, 0, (Work)null), result);
-            Assert.Null(AppHost.App.Session.InstallerWorkID);
-            Assert.Null(Properties.UserSession.InstallerWorkID);
-        }
-
-        [Fact]
         public void DeletingAWorkArchivesItsCrimpsAndAnUnknownWorkIsRefused()
         {
             var work = host.StartSignedIn(Role.Inspector);

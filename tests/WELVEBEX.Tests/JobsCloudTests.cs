@@ -379,6 +379,9 @@ namespace WELVEBEX.Tests
                 Assert.Equal("Delete all data stored on this phone?", question.Message);
                 question.Answer("Yes");
                 WaitFor(() => host.Run(() => AppHost.App.LocalDatabase.GetWorks(Role.Installer)).Count, n => n == 0);
+                // An empty database the app can use again (its crimp types seeded anew), and no current work, stored too.
+                Assert.Equal((2, (Work)null), host.Run(async () => ((await AppHost.App.LocalDatabase.GetCrimpTypes()).Count, await AppHost.App.LocalDatabase.GetWork(work.ID))));
+                Assert.Equal(((int?)null, (int?)null), (AppHost.App.Session.InstallerWorkID, Properties.UserSession.InstallerWorkID));
                 Back();
                 main = L.WaitForPage<MainPage>();
                 WaitFor(() => Launcher.Describe(main), d => !d.Contains("13.56") && d.Contains("No site or job selected"));
