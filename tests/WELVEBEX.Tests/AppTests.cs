@@ -11,11 +11,9 @@ using WELVEBEX.Controls;
 using WELVEBEX.Data;
 using WELVEBEX.Droid;
 using WELVEBEX.Droid.Controls;
-using WELVEBEX.Messages;
 using WELVEBEX.Model;
 using WELVEBEX.Model.Sqlite;
 using WELVEBEX.Model.Translators;
-using WELVEBEX.ViewModel;
 using WELVEBEX.ViewModel.Controls;
 using WELVEBEX.Views;
 using Xamarin.Forms;
@@ -203,34 +201,6 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void EditedCrimpAndItsPicturesAreStoredThenUploadedOrArchived()
-        {
-            var work = host.StartSignedIn(Role.Installer);
-            var db = AppHost.App.LocalDatabase;
-            var crimp = new Crimp { SN = "E1", ToolID = "CT 1", WorkID = work.ID, Timestamp = DateTime.UtcNow, IsGood = true, Location = "L1" };
-            host.Run(() => db.SaveCrimp(crimp));
-            var edit = new CrimpViewModel { DbID = crimp.ID, Location = "Pole 7", TorqueImperial = 12.5, Comment = "ok" };
-            var folder = Path.GetDirectoryName(Path.GetTempFileName());
-            edit.ListOfImages.AddRange(new[] { "a.jpg", "b.jpg" }.Select(n => new CrimpPictureData { PictureFilePath = Path.Combine(folder, crimp.ID + n), PictureFileSize = 12, PictureCreateDate = DateTime.Now }));
-
-            // As the details view sends it when it closes.
-            host.Launcher.RunOnMainThread(() => MessagingCenter.Send(Xamarin.Forms.Application.Current, "CrimpUpdatedMessage", new CrimpUpdatedMessage(edit, true, 1)));
-            var stored = WaitFor(() => db.GetCrimp(crimp.ID), c => c.Location == "Pole 7");
-            Assert.Equal((12.5, "ok", "E1"), (stored.Torque.Value, stored.Comment, stored.SN));
-
-            var pictures = WaitFor(() => db.GetPicturesByCrimpID(crimp.ID), p => p.Count == 2);
-            Assert.Equal(2, host.Run(db.GetPictures).Count(p => p.CrimpID == crimp.ID));
-            host.Run(async () =>
-            {
-                await db.SetDateUploaded<CrimpPicture>(new[] { pictures[0].ID });
-                return await db.DeleteCrimpPicture(pictures[1].FilePath);
-            });
-            Assert.DoesNotContain(host.Run(db.GetPictures), p => p.CrimpID == crimp.ID);
-            var after = host.Run(() => db.GetPicturesByCrimpID(crimp.ID));
-            Assert.Equal(new[] { (true, false), (false, true) }, after.OrderBy(p => p.ID).Select(p => (p.DateUploaded.HasValue, p.IsArchived)));
-        }
-
-        [Fact]
         public void DeletingAWorkArchivesItsCrimpsAndAnUnknownWorkIsRefused()
         {
             var work = host.StartSignedIn(Role.Inspector);
@@ -243,17 +213,6 @@ namespace WELVEBEX.Tests
                     (await db.GetWork(work.ID)).IsWorkArchived, await db.DeleteWork(int.MaxValue));
             });
             Assert.Equal((true, true, false, true, false), result);
-        }
-
-        T WaitFor<T>(Func<Task<T>> read, Func<T, bool> done)
-        {
-            for (var until = DateTime.UtcNow.AddSeconds(10); ; )
-            {
-                var value = host.Run(read);
-                if (value != null && done(value) || DateTime.UtcNow > until)
-                    return value;
-                System.Threading.Thread.Sleep(50);
-            }
         }
     }
 

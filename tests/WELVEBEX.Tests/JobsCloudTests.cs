@@ -295,6 +295,7 @@ namespace WELVEBEX.Tests
             Assert.Equal(new byte[] { 0xFF, 0xD8, 7 }, File.ReadAllBytes(Path.Combine(cloud.DataFile + ".pictures", kept.StoredAs)));
             Assert.All(crimps, c => Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetCrimp(c.ID)).DateUploaded));
             Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(crimps[0].ID)).Single().DateUploaded);
+            Assert.DoesNotContain(host.Run(() => AppHost.App.LocalDatabase.GetPictures()), p => p.CrimpID == crimps[0].ID);
             Assert.False(File.Exists(photo));
 
             // An inspector downloads the job: its measurements land in the local database and the grid.

@@ -490,6 +490,8 @@ namespace WELVEBEX.Tests
             Assert.False(File.Exists(pictures[1].FilePath));
             var after = host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(1));
             Assert.Equal(new[] { false, true }, after.OrderBy(p => p.ID).Select(p => p.IsArchived));
+            // Only the kept photo waits for an upload.
+            Assert.Equal(new[] { pictures[0].FilePath }, host.Run(() => AppHost.App.LocalDatabase.GetPictures()).Select(p => p.FilePath));
         }
 
         [Fact]
