@@ -11,12 +11,9 @@ using WELVEBEX.Controls;
 using WELVEBEX.Data;
 using WELVEBEX.Droid;
 using WELVEBEX.Droid.Controls;
-using WELVEBEX.Messages;
 using WELVEBEX.Model;
 using WELVEBEX.Model.Sqlite;
-using WELVEBEX.Model.Stats;
 using WELVEBEX.Model.Translators;
-using WELVEBEX.ViewModel;
 using WELVEBEX.ViewModel.Controls;
 using WELVEBEX.Views;
 using Xamarin.Forms;
@@ -93,14 +90,6 @@ namespace WELVEBEX.Tests
             return Launcher.RunOnMainThread(step);
         }
 
-        public static void LoadLanguages()
-        {
-            if (CrossLocalization.Current.Languages.Any())
-                return;
-            using (var reader = new StreamReader(typeof(App).Assembly.GetManifestResourceStream("WELVEBEX.Localization.Languages.csv")))
-                CrossLocalization.Current.LoadLanguagesFromString(reader.ReadToEnd());
-        }
-
         public static IEnumerable<Element> Descendants(Element element)
         {
             foreach (var child in ((IElementController)element).LogicalChildren)
@@ -131,6 +120,10 @@ namespace WELVEBEX.Tests
         public void FirstStartAsksForTheEulaThenStartsAtTheLoginOrWithASessionAtTheMainPage()
         {
             var privacy = host.Start(firstStart: true).WaitForPage<PrivacyPage>();
+            var (eula, acceptable) = host.Launcher.RunOnMainThread(() =>
+                (((HtmlWebViewSource)AppHost.Descendants(privacy).OfType<LicenseViewerControl>().Single().Source).Html, privacy.FindByName<Button>("btnAccept").IsEnabled));
+            Assert.Contains("END USER", eula, StringComparison.OrdinalIgnoreCase);
+            Assert.False(acceptable);
             host.Launcher.RunOnMainThread(() =>
             {
                 privacy.FindByName<Switch>("switchAccept").IsToggled = true;
@@ -208,50 +201,6 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void EditedCrimpAndItsPicturesAreStoredThenUploadedOrArchived()
-        {
-            var work = host.StartSignedIn(Role.Installer);
-            var db = AppHost.App.LocalDatabase;
-            var crimp = new Crimp { SN = "E1", ToolID = "CT 1", WorkID = work.ID, Timestamp = DateTime.UtcNow, IsGood = true, Location = "L1" };
-            host.Run(() => db.SaveCrimp(crimp));
-            var edit = new CrimpViewModel { DbID = crimp.ID, Location = "Pole 7", TorqueImperial = 12.5, Comment = "ok" };
-            var folder = Path.GetDirectoryName(Path.GetTempFileName());
-            edit.ListOfImages.AddRange(new[] { "a.jpg", "b.jpg" }.Select(n => new CrimpPictureData { PictureFilePath = Path.Combine(folder, crimp.ID + n), PictureFileSize = 12, PictureCreateDate = DateTime.Now }));
-
-            // As the details view sends it when it closes.
-            host.Launcher.RunOnMainThread(() => MessagingCenter.Send(Xamarin.Forms.Application.Current, "CrimpUpdatedMessage", new CrimpUpdatedMessage(edit, true, 1)));
-            var stored = WaitFor(() => db.GetCrimp(crimp.ID), c => c.Location == "Pole 7");
-            Assert.Equal((12.5, "ok", "E1"), (stored.Torque.Value, stored.Comment, stored.SN));
-
-            var pictures = WaitFor(() => db.GetPicturesByCrimpID(crimp.ID), p => p.Count == 2);
-            Assert.Equal(2, host.Run(db.GetPictures).Count(p => p.CrimpID == crimp.ID));
-            host.Run(async () =>
-            {
-                await db.SetDateUploaded<CrimpPicture>(new[] { pictures[0].ID });
-                return await db.DeleteCrimpPicture(pictures[1].FilePath);
-            });
-            Assert.DoesNotContain(host.Run(db.GetPictures), p => p.CrimpID == crimp.ID);
-            var after = host.Run(() => db.GetPicturesByCrimpID(crimp.ID));
-            Assert.Equal(new[] { (true, false), (false, true) }, after.OrderBy(p => p.ID).Select(p => (p.DateUploaded.HasValue, p.IsArchived)));
-        }
-
-        [Fact]
-        public void ClearingTheLocalDataLeavesAnEmptyUsableDatabaseAndNoCurrentWork()
-        {
-            var work = host.StartSignedIn(Role.Installer);
-            var db = AppHost.App.LocalDatabase;
-            var result = host.Run(async () =>
-            {
-                await db.SaveCrimp(new Crimp { SN = "C1", WorkID = work.ID, Timestamp = DateTime.UtcNow });
-                await new SettingsViewModel().ClearAll();
-                return ((await db.GetCrimpTypes()).Count, (await db.GetWorks(Role.Installer)).Count, await db.GetWork(work.ID));
-            });
-            Assert.Equal((2, 0, (Work)null), result);
-            Assert.Null(AppHost.App.Session.InstallerWorkID);
-            Assert.Null(Properties.UserSession.InstallerWorkID);
-        }
-
-        [Fact]
         public void DeletingAWorkArchivesItsCrimpsAndAnUnknownWorkIsRefused()
         {
             var work = host.StartSignedIn(Role.Inspector);
@@ -265,26 +214,23 @@ namespace WELVEBEX.Tests
             });
             Assert.Equal((true, true, false, true, false), result);
         }
-
-        T WaitFor<T>(Func<Task<T>> read, Func<T, bool> done)
-        {
-            for (var until = DateTime.UtcNow.AddSeconds(10); ; )
-            {
-                var value = host.Run(read);
-                if (value != null && done(value) || DateTime.UtcNow > until)
-                    return value;
-                System.Threading.Thread.Sleep(50);
-            }
-        }
     }
 
     [Collection(AppCollection.Name)]
-    public class LocalizationAndStatsTests
+    public class LocalizationTests
     {
+        readonly AppHost host;
+
+        public LocalizationTests(AppHost host)
+        {
+            this.host = host;
+        }
+
         [Fact]
         public void EveryTextKeyTheAppReadsIsInTheLanguageTableWithItsPlaceholders()
         {
-            AppHost.LoadLanguages();
+            // The app loads the language table as it starts.
+            host.Start().WaitForPage(page => page != null);
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!Directory.Exists(Path.Combine(dir.FullName, "001_WELVEBEX")))
                 dir = dir.Parent;
@@ -307,39 +253,6 @@ namespace WELVEBEX.Tests
                 var text = string.Format(CrossLocalization.Current[format.Key], args);
                 Assert.All(args, arg => Assert.Contains((string)arg, text));
             }
-        }
-
-        [Fact]
-        public async Task StatisticsGroupTheCrimpsByDayInstallerToolAndSiteWithJob()
-        {
-            AppHost.LoadLanguages();
-            CrimpViewModel Crimp(string tool, string by, string site, int day, bool good)
-            {
-                return new CrimpViewModel { ToolID = tool, CreatedBy = by, SiteName = site, JobName = "Feeder", CrimpDate = new DateTime(2024, 5, day, 10, 0, 0, DateTimeKind.Utc), CrimpResult = good };
-            }
-            var stats = new StatsViewModel
-            {
-                Crimps = new System.Collections.ObjectModel.ObservableCollection<CrimpViewModel>
-                {
-                    Crimp("T1", "ann", "North", 1, true), Crimp("T1", "bob", "North", 1, false), Crimp("T2", "ann", "South", 2, true)
-                },
-                TotalNumberOfCrimps = 5
-            };
-            var modes = new List<string>();
-            stats.PropertyChanged += (sender, e) => modes.Add(e.PropertyName);
-            string Rows() => string.Join("; ", stats.Results.Select(r => $"{r.GroupName} {r.PassedCount}/{r.CrimpsCount}"));
-
-            await stats.Init(CalcMode.ByDay);
-            Assert.Equal("2024-05-01 1/2; 2024-05-02 1/1", Rows());
-            stats.ChangeModeCommand.Execute("2");
-            Assert.Equal("ann 2/2; bob 0/1", Rows());
-            stats.ChangeModeCommand.Execute("3");
-            Assert.Equal("T1 1/2; T2 1/1", Rows());
-            stats.ChangeModeCommand.Execute("4");
-            Assert.Equal("North - Feeder 1/2; South - Feeder 1/1", Rows());
-            Assert.Equal(CalcMode.BySiteAndJobName, stats.CurrentMode);
-            Assert.Contains("CurrentMode", modes);
-            Assert.Equal("3 of 5 crimps", stats.CrimpsCountText);
         }
     }
 }

@@ -38,10 +38,19 @@ namespace WELVEBEX.Tests
             get { return CloudData.Load(DataFile); }
         }
 
+        /// <summary>
+        /// A replacement cloud server on a free 127.0.0.1 port, keeping its data in the file.
+        /// </summary>
+        public static async Task<WebApplication> Serve(string dataFile)
+        {
+            var server = Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + dataFile, "--Logging:LogLevel:Default=Warning" });
+            await server.StartAsync();
+            return server;
+        }
+
         public async Task InitializeAsync()
         {
-            server = Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + DataFile, "--Logging:LogLevel:Default=Warning" });
-            await server.StartAsync();
+            server = await Serve(DataFile);
             Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", server.Urls.First());
         }
 
@@ -133,18 +142,6 @@ namespace WELVEBEX.Tests
             Fill(login.AccessCodeEntry, code);
             Tap(login.NextButton);
             return login;
-        }
-
-        [Fact]
-        public void FirstStartShowsTheEulaAndAcceptingLeadsToTheLoginForGood()
-        {
-            var privacy = host.Start(firstStart: true).WaitForPage<PrivacyPage>();
-            Assert.Contains("END USER", Ui(() => ((HtmlWebViewSource)All<LicenseViewerControl>(privacy).Single().Source).Html), StringComparison.OrdinalIgnoreCase);
-            Assert.False(Ui(() => privacy.FindByName<Button>("btnAccept").IsEnabled));
-            Ui(() => privacy.FindByName<Switch>("switchAccept").IsToggled = true);
-            Tap(Ui(() => privacy.FindByName<Button>("btnAccept")));
-            L.WaitForPage<LoginActionPanel>();
-            host.Start().WaitForPage<LoginActionPanel>();
         }
 
         [Fact]
@@ -298,6 +295,7 @@ namespace WELVEBEX.Tests
             Assert.Equal(new byte[] { 0xFF, 0xD8, 7 }, File.ReadAllBytes(Path.Combine(cloud.DataFile + ".pictures", kept.StoredAs)));
             Assert.All(crimps, c => Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetCrimp(c.ID)).DateUploaded));
             Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(crimps[0].ID)).Single().DateUploaded);
+            Assert.DoesNotContain(host.Run(() => AppHost.App.LocalDatabase.GetPictures()), p => p.CrimpID == crimps[0].ID);
             Assert.False(File.Exists(photo));
 
             // An inspector downloads the job: its measurements land in the local database and the grid.
@@ -382,6 +380,9 @@ namespace WELVEBEX.Tests
                 Assert.Equal("Delete all data stored on this phone?", question.Message);
                 question.Answer("Yes");
                 WaitFor(() => host.Run(() => AppHost.App.LocalDatabase.GetWorks(Role.Installer)).Count, n => n == 0);
+                // An empty database the app can use again (its crimp types seeded anew), and no current work, stored too.
+                Assert.Equal((2, (Work)null), host.Run(async () => ((await AppHost.App.LocalDatabase.GetCrimpTypes()).Count, await AppHost.App.LocalDatabase.GetWork(work.ID))));
+                Assert.Equal(((int?)null, (int?)null), (AppHost.App.Session.InstallerWorkID, Properties.UserSession.InstallerWorkID));
                 Back();
                 main = L.WaitForPage<MainPage>();
                 WaitFor(() => Launcher.Describe(main), d => !d.Contains("13.56") && d.Contains("No site or job selected"));

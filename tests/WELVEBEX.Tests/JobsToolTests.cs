@@ -27,17 +27,17 @@ namespace WELVEBEX.Tests
 {
     /// <summary>
     /// The tool and crimp jobs, worked from the started app as a user works them (taps, entries, swipes, dialogs),
-    /// against the tool of BLE_TOOL_FILE; each reads what the page shows and what the database holds.
+    /// against the tool of BLE_TOOL_FILE (and the replacement cloud server for the jobs); each reads what the page shows
+    /// and what the database holds.
     /// </summary>
     [Collection(AppCollection.Name)]
-    public class JobsToolTests : IDisposable
+    public class JobsToolTests : IClassFixture<CloudHost>, IDisposable
     {
         static readonly DateTime Day = new DateTime(2024, 5, 1, 0, 0, 0, DateTimeKind.Utc);
 
         readonly AppHost host;
         readonly string folder = Directory.CreateTempSubdirectory("jobs").FullName;
         readonly Dictionary<string, string> saved = new Dictionary<string, string>();
-        Microsoft.AspNetCore.Builder.WebApplication server;
 
         public JobsToolTests(AppHost host)
         {
@@ -47,7 +47,6 @@ namespace WELVEBEX.Tests
         public void Dispose()
         {
             host.Launcher?.Stop();
-            server?.DisposeAsync().AsTask().Wait();
             foreach (var variable in saved)
                 Environment.SetEnvironmentVariable(variable.Key, variable.Value);
         }
@@ -109,9 +108,6 @@ namespace WELVEBEX.Tests
         // Signs in through the login page against the replacement cloud server, with an emptied database.
         MainPage LogIn(string user, string code)
         {
-            server = CloudServer.Server.Build(new[] { "--urls=http://127.0.0.1:0", "--CLOUD_DATA_FILE=" + Path.Combine(folder, "cloud.json"), "--Logging:LogLevel:Default=Warning" });
-            server.StartAsync().Wait();
-            Set("CLOUD_SERVICE_URL", server.Urls.First());
             SignIn(Role.Installer);
             host.Run(async () =>
             {
@@ -494,6 +490,8 @@ namespace WELVEBEX.Tests
             Assert.False(File.Exists(pictures[1].FilePath));
             var after = host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(1));
             Assert.Equal(new[] { false, true }, after.OrderBy(p => p.ID).Select(p => p.IsArchived));
+            // Only the kept photo waits for an upload.
+            Assert.Equal(new[] { pictures[0].FilePath }, host.Run(() => AppHost.App.LocalDatabase.GetPictures()).Select(p => p.FilePath));
         }
 
         [Fact]
@@ -521,7 +519,7 @@ namespace WELVEBEX.Tests
         }
 
         [Fact]
-        public void FilterNarrowsTheGridAndClearRestoresIt()
+        public void FilterNarrowsTheGridAndItsStatisticsAndClearRestoresIt()
         {
             var main = SignIn(Role.Installer, (db, work) => Add(db, work, C("L1", 1, "Pole 1"), C("L2", 2, "Tower 2"), C("L3", 3, "Pole 3")));
             var vm = Main(() => (MainPageViewModel)main.BindingContext);
@@ -537,6 +535,13 @@ namespace WELVEBEX.Tests
             Assert.All(Main(() => Rows(main)), r => Assert.Contains(" Pole ", r));
             var clear = Main(() => main.FindByName<View>("BtnClearFilter"));
             Assert.Equal(("POLE", true), Main(() => (vm.FilterValue, Shown<View>(main).Contains(clear))));
+
+            // The statistics of the narrowed grid count its crimps against all of them.
+            Main(() => Toolbar(main, "Stats"));
+            var stats = host.Launcher.WaitForPage<StatsPage>();
+            Assert.Contains("2 of 3 crimps", Main(() => Text(stats)));
+            Main(() => stats.Navigation.PopAsync());
+            host.Launcher.WaitForPage<MainPage>();
 
             Main(() => Tap(clear));
             Until(() => !vm.IsBusy && Rows(main).Count == 3 && All<Label>(main).Any(l => l.Text == "Date"), "cleared");
@@ -572,6 +577,9 @@ namespace WELVEBEX.Tests
             {
                 Main(() => Click(stats, mode.Key));
                 Assert.Equal(mode.Value, Table());
+                // The one underline lit is the chosen mode's.
+                Assert.Equal(new[] { mode.Key }, Main(() => All<SeparatorControl>(stats).Where(s => s.Color == Color.FromHex("#48ADF8"))
+                    .Select(s => ((Button)((StackLayout)s.Parent).Children[0]).Text).ToList()));
             }
         }
 
