@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content.PM;
 using Android.OS;
 using HockeyApp.Android;
 using HockeyApp.Android.Metrics;
@@ -54,6 +55,14 @@ namespace WELVEBEX.Droid
 
 			var metrics = Resources.DisplayMetrics;
 			LoadApplication(new App((int)(metrics.WidthPixels / metrics.Density), (int)(metrics.HeightPixels / metrics.Density)));
+		}
+
+		/// <summary>
+		/// The answer to the location request (code 0); scanning works once it is granted.
+		/// </summary>
+		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
+		{
+			base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 		}
 	}
 }
