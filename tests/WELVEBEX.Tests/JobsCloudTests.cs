@@ -111,7 +111,7 @@ namespace WELVEBEX.Tests
             Tap(button);
         }
 
-        void Tap(Page page, string text)
+        void Tap(Element page, string text)
         {
             Tap(Ui(() => All<Button>(page).First(b => b.Text == text)));
         }
@@ -324,6 +324,54 @@ namespace WELVEBEX.Tests
             done.Answer("OK");
             var m = cloud.Data.Measurements["J1"].Single(x => (string)x["Connection"]["SerialNumber"] == "UP-2");
             Assert.Equal(("inspector", false, "loose", "installer"), ((string)m["Inspections"][0]["UserName"], (bool)m["Inspections"][0]["IsApproved"], (string)m["Inspections"][0]["Comment"], (string)m["CreatedBy"]["Name"]));
+        }
+
+        [Fact]
+        public void AfterAChangeOfUserAPictureAddedInTheDetailsIsStoredOnceAndUploaded()
+        {
+            string picked = Path.Combine(Path.GetDirectoryName(cloud.DataFile), "picked.png");
+            File.WriteAllBytes(picked, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+            Environment.SetEnvironmentVariable("PICK_PHOTO_FILE", picked);
+            try
+            {
+                var login = StartAtLogin();
+                Ui(() => AppHost.App.LocalDatabase.ClearAll());
+                SignIn(login, "installer", "1111");
+                var main = ChooseJob(L.WaitForPage<MainPage>(), "J1");
+                var crimp = AddCrimp(Properties.UserSession.InstallerWorkID.Value, "PIC-1");
+                // Each sign-in and job choice shows a main page of its own, with a grid of its own.
+                OpenMenu(main, "Menu", "Change user");
+                SignIn(L.WaitForPage<LoginActionPanel>(), "installer", "1111");
+                main = L.WaitForPage<MainPage>();
+                WaitFor(() => GridSerials(main), sns => sns.SequenceEqual(new[] { "PIC-1" }));
+
+                Ui(() =>
+                {
+                    var grid = All<DevExpress.Mobile.DataGrid.GridControl>(main).Single();
+                    var row = All<DevExpress.Mobile.DataGrid.Internal.RowContainer>(grid).Single(r => r.RowHandle == 0);
+                    ((DevExpress.Mobile.Core.IGestureRecognizerDelegate)grid).GestureRecognized(DevExpress.Mobile.Core.Gesture.SingleTap, new DevExpress.Mobile.Core.TapGestureData(row, Point.Zero));
+                });
+                var details = main.FindByName<CrimpDetailsView>("crimpDetailsView");
+                WaitFor(() => Ui(() => main.FindByName<View>("crimpDetailsPopupView").IsVisible), shown => shown);
+                Ui(() => ((TapGestureRecognizer)details.FindByName<View>("AddPicture").GestureRecognizers[0]).SendTapped(details));
+                WaitFor(() => Ui(() => details.FindByName<Grid>("PreviewGalleryGrid").Children.Count), n => n == 1);
+                Tap(details, "Close");
+                WaitFor(() => host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(crimp.ID)).Count, n => n > 0);
+
+                OpenMenu(main, "Data", "Upload");
+                var upload = L.WaitForPage<UploadActionPanel>();
+                WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
+                Next(upload);
+                var done = L.WaitForDialog();
+                Assert.Equal("1 crimps and 1 pictures uploaded.", done.Message);
+                done.Answer("OK");
+                Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetCrimp(crimp.ID)).DateUploaded);
+                Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(crimp.ID)).Single().DateUploaded);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PICK_PHOTO_FILE", null);
+            }
         }
 
         void Toolbar(Page page, string text)

@@ -126,24 +126,29 @@ namespace WELVEBEX.Controls.WelvebexGrid
             App.IsGridRefreshNeeded = true;
         }
 
+        // The grid that subscribed last: the one of the main page that shows.
+        private static WelvebexMainTableView _subscribedView;
+
         /// <summary>
-        /// Unsubscribes before subscribing, so calling this again does not add duplicate handlers.
+        /// Unsubscribes the grid that subscribed last (this one, or that of a main page since
+        /// replaced) before subscribing, so only the shown main page's grid handles the messages.
         /// </summary>
         public void AddSubscription()
         {
-            MessagingCenter.Unsubscribe<Application, CrimpUpdatedMessage>(this, "CrimpUpdatedMessage");
-            MessagingCenter.Unsubscribe<Application, CrimpRetrievedMessage>(this, "CrimpRetrievedMessage");
-            MessagingCenter.Unsubscribe<Application, CrimpsUploadedMessage>(this, "CrimpsUploadedMessage");
-            MessagingCenter.Unsubscribe<Application, ShowHideOverlayMessage>(this, "ShowHideOverlayMessage");
+            var previous = _subscribedView ?? this;
+            _subscribedView = this;
+            MessagingCenter.Unsubscribe<Application, CrimpUpdatedMessage>(previous, "CrimpUpdatedMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpRetrievedMessage>(previous, "CrimpRetrievedMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpsUploadedMessage>(previous, "CrimpsUploadedMessage");
+            MessagingCenter.Unsubscribe<Application, ShowHideOverlayMessage>(previous, "ShowHideOverlayMessage");
             // CrimpsDownloadedMessage is keyed on the "CrimpsUploadedMessage" string, the same
             // string the upload subscription uses. The typed argument keeps the two apart.
-            MessagingCenter.Unsubscribe<Application, CrimpsDownloadedMessage>(this, "CrimpsUploadedMessage");
-            MessagingCenter.Unsubscribe<Application, CrimpNextPreviousMessage>(this, "CrimpNextPreviousMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpsDownloadedMessage>(previous, "CrimpsUploadedMessage");
+            MessagingCenter.Unsubscribe<Application, CrimpNextPreviousMessage>(previous, "CrimpNextPreviousMessage");
 
 
-            // The view is the subscriber and Application.Current the sender filter, so the Unsubscribe
-            // calls above match these entries and MainPage's own ones (subscribed as
-            // Application.Current) do not.
+            // The view is the subscriber and Application.Current the sender filter, so MainPage's
+            // own entries (subscribed as Application.Current) are not matched by the calls above.
             MessagingCenter.Subscribe<Application, CrimpUpdatedMessage>(this, "CrimpUpdatedMessage", OnCrimpUpdatedMessage, Application.Current);
             MessagingCenter.Subscribe<Application, CrimpRetrievedMessage>(this, "CrimpRetrievedMessage", OnCrimpRetrievedMessage, Application.Current);
             MessagingCenter.Subscribe<Application, CrimpsUploadedMessage>(this, "CrimpsUploadedMessage", OnCrimpsUploadedMessage, Application.Current);
