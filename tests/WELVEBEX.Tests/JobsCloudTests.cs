@@ -335,7 +335,13 @@ namespace WELVEBEX.Tests
             try
             {
                 var login = StartAtLogin();
-                Ui(() => AppHost.App.LocalDatabase.ClearAll());
+                // The local data emptied once the started app has made its database.
+                host.Run(async () =>
+                {
+                    await AppHost.App.LocalDatabase.GetCrimpTypes();
+                    AppHost.App.LocalDatabase.ClearAll();
+                    return 0;
+                });
                 SignIn(login, "installer", "1111");
                 var main = ChooseJob(L.WaitForPage<MainPage>(), "J1");
                 var crimp = AddCrimp(Properties.UserSession.InstallerWorkID.Value, "PIC-1");
