@@ -221,17 +221,21 @@ namespace SmartTenancy.Tests
                     ((ISearchBarController)bar).OnSearchButtonPressed();
                 });
                 app.WaitForPage(p => p == logs && Find<Label>(p, l => l.Text == "Rent call") == null);
-                app.RunOnMainThread(() =>
+                // The search cleared, all are listed again; the first row, tapped, is the one View opens.
+                app.RunOnMainThread(() => bar.Text = "");
+                app.WaitForPage(lists);
+                var grid = Find<GridControl>(logs, g => true);
+                void View(Func<RowContainer, bool> row, string shown)
                 {
-                    var grid = Find<GridControl>(logs, g => true);
-                    var row = All<RowContainer>(grid).Single(r => r.RowHandle >= 0 && Find<Label>(r, l => l.Text == note) != null);
-                    ((IGestureRecognizerDelegate)grid).GestureRecognized(Gesture.SingleTap, new TapGestureData(row, Point.Zero));
-                });
-                Tap(app, logs, "  View Contact Log Entry  ");
-                var view = app.WaitForPage<ContactLogPage>();
-                Assert.Contains("label: " + note + " noted by staff", Shows(app, view));
-                Tap(app, view, "Back to Contact Logs");
-                app.WaitForPage(p => p == logs);
+                    app.RunOnMainThread(() => ((IGestureRecognizerDelegate)grid).GestureRecognized(Gesture.SingleTap, new TapGestureData(All<RowContainer>(grid).Single(r => r.RowHandle >= 0 && row(r)), Point.Zero)));
+                    Tap(app, logs, "  View Contact Log Entry  ");
+                    var view = app.WaitForPage<ContactLogPage>();
+                    Assert.Contains("label: " + shown, Shows(app, view));
+                    Tap(app, view, "Back to Contact Logs");
+                    app.WaitForPage(lists);
+                }
+                View(r => r.RowHandle == 0, app.RunOnMainThread(() => ((Ixvirio.Cmgr.Logging.ContactLogEntry)grid.GetRow(0).DataObject).description));
+                View(r => Find<Label>(r, l => l.Text == note) != null, note + " noted by staff");
             });
         }
 

@@ -78,7 +78,8 @@ namespace DevExpress.Mobile.DataGrid {
 			return dataSource?.GetRow(rowHandle, null);
 		}
 		/// <summary>
-		/// -1 when no row is selected. A new source starts with its first row selected.
+		/// -1 when no row is selected. A new source starts with its first row selected, and
+		/// SelectionChanged tells so.
 		/// </summary>
 		public int SelectedRowHandle {
 			get { return dataSource == null ? -1 : dataSource.SelectedRow; }
@@ -166,6 +167,8 @@ namespace DevExpress.Mobile.DataGrid {
 				dataSource = new ListGridDataSource((IEnumerable)source);
 			AttachSource();
 			RefreshData();
+			// The new source's selection (its first row, if any) is reported like any other.
+			SelectionChanged?.Invoke(this, new RowEventArgs(SelectedRowHandle));
 		}
 		void AttachSource() {
 			if(dataSource == null) return;
