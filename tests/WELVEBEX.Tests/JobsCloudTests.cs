@@ -263,6 +263,20 @@ namespace WELVEBEX.Tests
             Assert.Equal(("J2", "S1", Role.Installer), (work.JobID, work.SiteID, work.Role));
         }
 
+        /// <summary>
+        /// Uploads through the Data menu's upload panel and answers the dialog that tells what went up.
+        /// </summary>
+        void Upload(MainPage main, string uploaded)
+        {
+            OpenMenu(main, "Data", "Upload");
+            var upload = L.WaitForPage<UploadActionPanel>();
+            WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
+            Next(upload);
+            var done = L.WaitForDialog();
+            Assert.Equal(uploaded, done.Message);
+            done.Answer("OK");
+        }
+
         [Fact]
         public void UploadedCrimpsAndAPictureReachTheServerAndComeBackThroughADownload()
         {
@@ -280,13 +294,7 @@ namespace WELVEBEX.Tests
             main = host.Start().WaitForPage<MainPage>();
             WaitFor(() => GridSerials(main), sns => sns.Contains("UP-1"));
 
-            OpenMenu(main, "Data", "Upload");
-            var upload = L.WaitForPage<UploadActionPanel>();
-            WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
-            Next(upload);
-            var done = L.WaitForDialog();
-            Assert.Equal("2 crimps and 1 pictures uploaded.", done.Message);
-            done.Answer("OK");
+            Upload(main, "2 crimps and 1 pictures uploaded.");
             WaitFor(() => GridSerials(L.WaitForPage<MainPage>()), sns => !sns.Contains("UP-1"));
 
             var data = cloud.Data;
@@ -315,13 +323,7 @@ namespace WELVEBEX.Tests
             inspected.IsApproved = false;
             inspected.Comment = "loose";
             host.Run(() => AppHost.App.LocalDatabase.SaveCrimp(inspected));
-            OpenMenu(main, "Data", "Upload");
-            upload = L.WaitForPage<UploadActionPanel>();
-            WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
-            Next(upload);
-            done = L.WaitForDialog();
-            Assert.Equal("1 crimps uploaded.", done.Message);
-            done.Answer("OK");
+            Upload(main, "1 crimps uploaded.");
             var m = cloud.Data.Measurements["J1"].Single(x => (string)x["Connection"]["SerialNumber"] == "UP-2");
             Assert.Equal(("inspector", false, "loose", "installer"), ((string)m["Inspections"][0]["UserName"], (bool)m["Inspections"][0]["IsApproved"], (string)m["Inspections"][0]["Comment"], (string)m["CreatedBy"]["Name"]));
         }
@@ -364,13 +366,7 @@ namespace WELVEBEX.Tests
                 Tap(details, "Close");
                 WaitFor(() => host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(crimp.ID)).Count, n => n > 0);
 
-                OpenMenu(main, "Data", "Upload");
-                var upload = L.WaitForPage<UploadActionPanel>();
-                WaitFor(() => Ui(() => All<WorkSetItem>(upload).Count()), n => n > 0);
-                Next(upload);
-                var done = L.WaitForDialog();
-                Assert.Equal("1 crimps and 1 pictures uploaded.", done.Message);
-                done.Answer("OK");
+                Upload(main, "1 crimps and 1 pictures uploaded.");
                 Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetCrimp(crimp.ID)).DateUploaded);
                 Assert.NotNull(host.Run(() => AppHost.App.LocalDatabase.GetPicturesByCrimpID(crimp.ID)).Single().DateUploaded);
             }
