@@ -232,7 +232,8 @@ namespace SmartTenancy.Tests
                     var view = app.WaitForPage<ContactLogPage>();
                     Assert.Contains("label: " + shown, Shows(app, view));
                     Tap(app, view, "Back to Contact Logs");
-                    app.WaitForPage(lists);
+                    // The list fetched again on return has landed once it leaves no row selected (View disabled).
+                    app.WaitForPage(p => lists(p) && !Find<Button>(p, b => b.Text == "  View Contact Log Entry  ").IsEnabled);
                 }
                 View(r => r.RowHandle == 0, app.RunOnMainThread(() => ((Ixvirio.Cmgr.Logging.ContactLogEntry)grid.GetRow(0).DataObject).description));
                 View(r => Find<Label>(r, l => l.Text == note) != null, note + " noted by staff");

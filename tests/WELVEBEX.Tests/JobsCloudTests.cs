@@ -429,10 +429,11 @@ namespace WELVEBEX.Tests
                 var question = L.WaitForDialog();
                 Assert.Equal("Delete all data stored on this phone?", question.Message);
                 question.Answer("Yes");
-                WaitFor(() => host.Run(() => AppHost.App.LocalDatabase.GetWorks(Role.Installer)).Count, n => n == 0);
-                // An empty database the app can use again (its crimp types seeded anew), and no current work, stored too.
-                Assert.Equal((2, (Work)null), host.Run(async () => ((await AppHost.App.LocalDatabase.GetCrimpTypes()).Count, await AppHost.App.LocalDatabase.GetWork(work.ID))));
-                Assert.Equal(((int?)null, (int?)null), (AppHost.App.Session.InstallerWorkID, Properties.UserSession.InstallerWorkID));
+                // No current work, stored too: ClearAll drops it once the database is dropped.
+                WaitFor(() => Ui(() => (AppHost.App.Session.InstallerWorkID, Properties.UserSession.InstallerWorkID)), w => w == (null, null));
+                // An empty database the app can use again (its crimp types seeded anew).
+                Assert.Equal((0, 2, (Work)null), host.Run(async () => ((await AppHost.App.LocalDatabase.GetWorks(Role.Installer)).Count,
+                    (await AppHost.App.LocalDatabase.GetCrimpTypes()).Count, await AppHost.App.LocalDatabase.GetWork(work.ID))));
                 Back();
                 main = L.WaitForPage<MainPage>();
                 WaitFor(() => Launcher.Describe(main), d => !d.Contains("13.56") && d.Contains("No site or job selected"));
