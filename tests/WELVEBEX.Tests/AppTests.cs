@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Plugin.Localization;
 using WELVEBEX.Controls;
+using WELVEBEX.Controls.WelvebexGrid;
 using WELVEBEX.Data;
 using WELVEBEX.Droid;
 using WELVEBEX.Droid.Controls;
@@ -69,7 +70,8 @@ namespace WELVEBEX.Tests
         }
 
         /// <summary>
-        /// Starts the app signed in with the given role on a new work of its own, showing the main page.
+        /// Starts the app signed in with the given role on a new work of its own, showing the main page once its grid
+        /// has loaded.
         /// </summary>
         public Work StartSignedIn(Role role)
         {
@@ -77,11 +79,16 @@ namespace WELVEBEX.Tests
             var work = new Work { JobID = "J-" + Guid.NewGuid(), JobName = "Feeder", SiteID = "S1", SiteName = "North yard", Role = role };
             Launcher.RunOnMainThread(async () =>
             {
+                // Earlier tests' works are archived: the grid takes a transferred tool record it already lists for a repeat.
+                await App.LocalDatabase.DeleteWork((await App.LocalDatabase.GetWorks(role)).Select(w => w.WorkData.ID).ToList());
                 await App.LocalDatabase.CreateWork(work);
                 Xamarin.Forms.Application.Current.Properties["FirstRun"] = "true";
                 await Properties.SaveUserSession(new UserSession { Username = "ann", Role = role, InstallerWorkID = work.ID });
             });
-            Start().WaitForPage<MainPage>();
+            // The main page's first grid load ends binding its grid to the view model it built; a crimp stored before
+            // that would be loaded with the works and then again from the tool's message.
+            Start().WaitForPage(page => page is MainPage main && Launcher.RunOnMainThread(() =>
+                main.FindByName<ContentView>("gridContentView").Content is WelvebexMainTableView grid && grid.BindingContext == grid.ViewModel));
             return work;
         }
 
