@@ -456,9 +456,6 @@ namespace WELVEBEX.Tests
             var db = AppHost.App.LocalDatabase;
             host.Run(async () =>
             {
-                foreach (var set in await db.GetWorks(Role.Installer))
-                    if (set.WorkData.ID != work.ID)
-                        await db.DeleteWork(set.WorkData.ID);
                 foreach (var crimp in crimps)
                 {
                     crimp.WorkID = work.ID;
