@@ -592,6 +592,70 @@ namespace WELVEBEX.Tests
             }
         }
 
+        [Fact]
+        public void SignInsAndADownloadThatFailOnTheServerLeaveTheirPanelsReadyForAnotherTry()
+        {
+            // A server of its own: an installer of a company with no jobs and a user of a role the app does not know.
+            string dataFile = Path.Combine(Path.GetDirectoryName(cloud.DataFile), "other.json");
+            new CloudData { Users = new List<CloudUser>
+            {
+                new CloudUser { Id = "2", Name = "inspector", Role = "Inspector", CompanyId = "C1", AccessCode = "2222" },
+                new CloudUser { Id = "6", Name = "nojobs", Role = "Installer", CompanyId = "C2", AccessCode = "6666" },
+                new CloudUser { Id = "7", Name = "guest", Role = "Guest", CompanyId = "C1", AccessCode = "7777" }
+            } }.Save(dataFile);
+            var server = CloudHost.Serve(dataFile).Result;
+            var url = Environment.GetEnvironmentVariable("CLOUD_SERVICE_URL");
+            Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", server.Urls.First());
+            try
+            {
+                var main = StartOffline("Quarry", "Pump house");
+                OpenMenu(main, "Data", "Upload");
+                var access = L.WaitForPage<AccessCodeActionPanel>();
+                bool Loading(Element panel) => Ui(() => All<OverlayLoadingView>(panel).Any(v => v.IsVisible));
+                Fill(access.userNameEntry, "nojobs");
+                Fill(access.accessCodeEntry, "6666");
+                TapLit(access._loginButton);
+                WaitFor(() => Ui(() => access.accessCodeEntry.ValidationText), t => t == "The access code is not valid");
+                WaitFor(() => Loading(access), loading => !loading);
+
+                Fill(access.userNameEntry, "guest");
+                Fill(access.accessCodeEntry, "7777");
+                TapLit(access._loginButton);
+                var error = L.WaitForDialog();
+                Assert.Equal("Error", error.Title);
+                error.Answer("OK");
+                WaitFor(() => Loading(access), loading => !loading);
+
+                // The inspector's download fails with the server gone; the job list takes taps again.
+                Fill(access.userNameEntry, "inspector");
+                Fill(access.accessCodeEntry, "2222");
+                TapLit(access._loginButton);
+                OpenMenu(L.WaitForPage<MainPage>(), "Data", "Download");
+                var jobs = L.WaitForPage<JobSelectionActionPanel>();
+                TapJob(jobs, "J1");
+                server.StopAsync().Wait();
+                bool shown = false, hidden = false;
+                Ui(() =>
+                {
+                    foreach (var view in All<OverlayLoadingView>(jobs))
+                        view.PropertyChanged += (sender, e) =>
+                        {
+                            if (e.PropertyName == "IsVisible")
+                                (shown, hidden) = (shown || view.IsVisible, shown && !view.IsVisible);
+                        };
+                });
+                TapLit(Ui(() => All<Button>(jobs).Single(b => b.AutomationId == "autoNextButton")));
+                WaitFor(() => hidden, done => done);
+                TapJob(jobs, "J1");
+                WaitFor(() => Ui(() => All<JobItem>(jobs).Select(j => (DataModel.JobViewModel)j.BindingContext).Single(j => j.JobID == "J1").IsSelected), selected => !selected);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CLOUD_SERVICE_URL", url);
+                server.DisposeAsync().AsTask().Wait();
+            }
+        }
+
         List<string> GridSerials(MainPage main)
         {
             return Ui(() => ((Controls.WelvebexGrid.WelvebexMainTableView)main.FindByName<ContentView>("gridContentView").Content).ViewModel.GetAllCrimps().Select(c => c.SerialNumber).ToList());

@@ -524,14 +524,18 @@ namespace WELVEBEX.Tests
             var main = SignIn(Role.Installer, (db, work) => Add(db, work, C("L1", 1, "Pole 1"), C("L2", 2, "Tower 2"), C("L3", 3, "Pole 3")));
             var vm = Main(() => (MainPageViewModel)main.BindingContext);
             var menu = Main(() => main.FindByName<View>("filterMenu"));
-            Main(() => Click(main, "Filter"));
-            Until(() => menu.IsVisible, "the filter menu");
-            Main(() =>
+            void Filter(string text, int rows)
             {
-                menu.FindByName<Entry>("EntryFilter").Text = "POLE";
-                Click(menu, "Filter");
-            });
-            Until(() => !vm.IsBusy && !menu.IsVisible && Rows(main).Count == 2, "filtered");
+                Main(() => Click(main, "Filter"));
+                Until(() => menu.IsVisible, "the filter menu");
+                Main(() =>
+                {
+                    menu.FindByName<Entry>("EntryFilter").Text = text;
+                    Click(menu, "Filter");
+                });
+                Until(() => !vm.IsBusy && !menu.IsVisible && Rows(main).Count == rows, "filtered");
+            }
+            Filter("POLE", 2);
             Assert.All(Main(() => Rows(main)), r => Assert.Contains(" Pole ", r));
             var clear = Main(() => main.FindByName<View>("BtnClearFilter"));
             Assert.Equal(("POLE", true), Main(() => (vm.FilterValue, Shown<View>(main).Contains(clear))));
@@ -546,6 +550,16 @@ namespace WELVEBEX.Tests
             Main(() => Tap(clear));
             Until(() => !vm.IsBusy && Rows(main).Count == 3 && All<Label>(main).Any(l => l.Text == "Date"), "cleared");
             Assert.Equal(("", false), Main(() => (menu.FindByName<Entry>("EntryFilter").Text, Shown<View>(main).Contains(clear))));
+
+            // A crimp transferred while a filter is set shows in the narrowed grid when it matches (the work's site).
+            Filter("north", 3);
+            host.Run(async () =>
+            {
+                await AppHost.App.BlueTooth.ConnectDevice(AppHost.App.BlueTooth.TestDevice);
+                return 0;
+            });
+            Overlay(main, () => DataMenu(main, "Last crimp"));
+            Until(() => Rows(main).Count == 4, "the transferred crimp listed");
         }
 
         [Fact]

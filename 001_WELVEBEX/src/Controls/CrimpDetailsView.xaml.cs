@@ -765,7 +765,9 @@ namespace WELVEBEX.Controls
 
                             Device.BeginInvokeOnMainThread(async () =>
                             {
-                                await SavePictureAndAddToGallery(t.Result.GetStream(), t.Result.Path);
+                                using (var file = t.Result)
+                                using (var stream = file.GetStream())
+                                    await SavePictureAndAddToGallery(stream, file.Path);
                             });
                         });
                 }

@@ -166,11 +166,15 @@ namespace WELVEBEX.Controls
 
             _isActionInProgress = true;
 
-            // If the action throws, _isActionInProgress stays true and every later Transfer call
-            // returns without doing anything.
-            var result = await action(args);
-
-            _isActionInProgress = false;
+            bool result;
+            try
+            {
+                result = await action(args);
+            }
+            finally
+            {
+                _isActionInProgress = false;
+            }
 
             // The menu closes and the sub-views hide only on success; on false they stay open so
             // the user can adjust the input.

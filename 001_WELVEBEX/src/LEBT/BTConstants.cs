@@ -12,7 +12,7 @@ namespace WELVEBEX.LEBT
         public static readonly Guid DeviceNameCharactID = new Guid("00002a00-0000-1000-8000-00805f9b34fb");
 
         // Device Information Service/Characteristic Defines
-        public static readonly Guid FWRevisionStringCharactID = new Guid("00000000-0000-0000-0000-000000002A26");
+        public static readonly Guid FWRevisionStringCharactID = new Guid("00002a26-0000-1000-8000-00805f9b34fb");
 
         /// <summary>
         /// Standard 16-bit Generic Access service 0x1800 expanded into the Bluetooth base UUID, the

@@ -12,7 +12,7 @@ namespace WELVEBEX.Messages
         /// </summary>
         public const string MessageName = @"BluetoothCommunicationExceptionOccuredMessage";
 
-        private Exception ExceptionReceived { get; set; }
+        public Exception ExceptionReceived { get; set; }
 
         /// <summary>
         /// Wraps the exception raised during device communication so it can be broadcast.

@@ -70,9 +70,9 @@ namespace WELVEBEX.ViewModel
 
         public void RefreshFilteredCrimps()
         {
-            // Runs only when no filter is set: it clears the filtered list and pushes the empty
-            // phrase to the main page model.
-            if (string.IsNullOrEmpty(_filterPhrase))
+            // Runs only while a filter is set: it rebuilds the filtered list from the full one, so
+            // crimps added or removed since the filter was applied show in the filtered grid.
+            if (!string.IsNullOrEmpty(_filterPhrase))
             {
                 FilterResults(_filterPhrase);
                 SetFilteredValue(_filterPhrase);

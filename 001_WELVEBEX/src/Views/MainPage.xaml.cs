@@ -717,8 +717,8 @@ namespace WELVEBEX.Views
 
             await HideMenus();
 
-            // The overlay fades to 0.8 rather than 0 before it is hidden.
-            await overlayMenuView.FadeTo(0.8, 400, Easing.Linear);
+            // The overlay fades out before it is hidden.
+            await overlayMenuView.FadeTo(0, 400, Easing.Linear);
 
             overlayMenuView.IsVisible = false;
 

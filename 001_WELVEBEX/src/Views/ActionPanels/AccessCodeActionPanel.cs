@@ -183,7 +183,7 @@ namespace WELVEBEX.Views.ActionPanels
             }
 
             // When the access code is empty the flag is released here; on the other path it is
-            // released only by ShowAuthError's call to ResetControlsState, so a successful sign-in
+            // released only by ResetControlsState after a failed sign-in, so a successful sign-in
             // leaves the panel busy.
             if (!String.IsNullOrEmpty(accessCodeEntry.Text) && accessCodeEntry.Text.Length > 0)
             {
@@ -270,9 +270,11 @@ namespace WELVEBEX.Views.ActionPanels
             }
             catch (Exception ex)
             {
-                // An exception here shows the message but does not hide the progress indicator or
-                // clear IsBussy, so further sign-in attempts are ignored until the entries change.
+                // An exception here shows the message, then hides the progress indicator and
+                // clears IsBussy so the user can sign in again.
                 await MessageCenter.DispayError(ex.Message, CrossLocalization.Current["errorTitle"]);
+                HideProgress();
+                await ResetControlsState();
             }
         }
 
@@ -333,6 +335,9 @@ namespace WELVEBEX.Views.ActionPanels
                 accessCodeEntry.ValidationText = CrossLocalization.Current["accessCodeValidationText"];
                 accessCodeEntry.LineColor = Color.Red;
                 userNameEntry.LineColor = Color.Red;
+                HideProgress();
+                await ResetControlsState();
+                await _loginButton.FadeTo(1, 200);
 			}
 			else
             {

@@ -390,6 +390,7 @@ namespace WELVEBEX.Views.ActionPanels
             {
                 HideProgress();
                 search.IsEnabled = true;
+                IsBussy = false;
             }
         }
 

@@ -156,11 +156,16 @@ namespace WELVEBEX.Views.ActionPanels
                     return;
                 }
    
-                // On a false result IsBussy stays true and the button stays dimmed, so after a
-                // failed save neither the button nor Completed will retry.
+                // On a false result the button is faded back and IsBussy cleared, so the user can
+                // retry.
                 if(await SaveWork())
                 {
                     await App.WELVEBEXApp.ResetMainPage(false);
+                }
+                else
+                {
+                    await nextButton.FadeTo(1, 300);
+                    IsBussy = false;
                 }
 
             }

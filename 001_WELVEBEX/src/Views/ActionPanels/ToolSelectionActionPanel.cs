@@ -295,7 +295,9 @@ namespace WELVEBEX.Views.ActionPanels
                     // The view-model device is matched back to the discovered Plugin.BLE device by
                     // Id. Only devices seen during the current scan can be found here.
                     var serv = App.WELVEBEXApp.BlueTooth.DiscoveredDevices.FirstOrDefault(x => x.Device.Id == dev.Id);
-                    // The connection attempt is cancelled after 10000 ms (10 s).
+                    // The connection attempt is cancelled after 10000 ms (10 s); each attempt
+                    // gets a token source of its own.
+                    connCancelationTokenSrc = new System.Threading.CancellationTokenSource();
                     connCancelationTokenSrc.CancelAfter(10000);
                     await App.WELVEBEXApp.BlueTooth.ConnectDevice(serv, connCancelationTokenSrc.Token);
                     // The timeout is detected after ConnectDevice returns by checking the token
@@ -424,6 +426,7 @@ namespace WELVEBEX.Views.ActionPanels
 		private void PopulateData()
 		{
 			itemsGrid.RowDefinitions.Clear();
+			itemsGrid.Children.Clear();
 			for (int i = 0; i < _viewModel.Devices.Count; i++)
 			{
 				CreateNewRow(_viewModel.Devices[i]);

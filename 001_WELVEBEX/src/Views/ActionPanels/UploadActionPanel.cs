@@ -240,7 +240,7 @@ namespace WELVEBEX.Views.ActionPanels
                 }
                 catch(Exception ex)
                 {
-                    throw ex;
+                    await MessageCenter.DispayError(ex.Message, "Error");
                 }
             }
             finally
