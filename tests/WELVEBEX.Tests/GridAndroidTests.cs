@@ -327,6 +327,14 @@ namespace WELVEBEX.Tests
             Assert.True(progress.Count > 2, string.Join(",", progress));
             Assert.Equal(progress.OrderBy(value => value), progress);
             Assert.Equal((false, 0), (bar.IsVisible, bar.Progress));
+
+            // Torn down, the grid's renderer and its scroll view's let go of their elements.
+            var pulledScroll = On(() => Platform.GetRenderer(AppHost.Descendants(pulled).OfType<ExtendedScrollView>().Single()));
+            On(() =>
+            {
+                pulledScroll.SetElement(null);
+                Platform.GetRenderer(pulled).SetElement(null);
+            });
         }
 
         [Fact]

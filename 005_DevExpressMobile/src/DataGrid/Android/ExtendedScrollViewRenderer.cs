@@ -139,9 +139,8 @@ namespace DevExpress.Mobile.DataGrid.Android {
             if(registrar != null) {
                 registrar.RegisterNativeScrollView(this);
             }
-            // Casts registrar without a null check, so the new element must be an
-            // ExtendedScrollView.
-            if(((ExtendedScrollView)registrar).Parent is GridControl) {
+            // A new element, when there is one, must be an ExtendedScrollView.
+            if(registrar != null && ((ExtendedScrollView)registrar).Parent is GridControl) {
                 this.isRefreshData = ((GridControl)((ExtendedScrollView)registrar).Parent).IsPullToRefreshEnabled;
             }
         }

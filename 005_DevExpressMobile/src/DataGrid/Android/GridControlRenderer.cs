@@ -20,8 +20,7 @@ namespace DevExpress.Mobile.DataGrid.Android {
 			GridControlHelper.SetRendererLoaded(true);
 		}
 		/// <summary>
-		/// Unregisters the old element and registers the new one. The theme cast assumes NewElement
-		/// is non-null.
+		/// Unregisters the old element and registers the new one, if there is one.
 		/// </summary>
 		protected override void OnElementChanged(ElementChangedEventArgs<Grid> e) {
 			base.OnElementChanged(e);
@@ -36,7 +35,7 @@ namespace DevExpress.Mobile.DataGrid.Android {
 				if(droidService != null)
 					droidService.SetNativeGrid(gridControl, this);
 			}
-			if(!((IAndroidThemeChanger)e.NewElement).IsThemeChanged) {
+			if(e.NewElement != null && !((IAndroidThemeChanger)e.NewElement).IsThemeChanged) {
 				((IAndroidThemeChanger)e.NewElement).RefreshTheme();
 			}
 		}
