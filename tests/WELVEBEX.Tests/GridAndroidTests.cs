@@ -298,6 +298,11 @@ namespace WELVEBEX.Tests
             Assert.Equal("", seen.During(() => Tap(box)));
             On(() => gestures.Register(box, seen, Gesture.SingleTap));
             Assert.Equal("SingleTap", seen.During(() => Tap(box)));
+            // A second callback of the box, unregistered, leaves the first one its taps.
+            var other = new Recorder();
+            On(() => gestures.Register(box, other, Gesture.SingleTap));
+            On(() => gestures.Unregister(box, other));
+            Assert.Equal("SingleTap", seen.During(() => Tap(box)));
         }
 
         [Fact]
@@ -346,6 +351,8 @@ namespace WELVEBEX.Tests
             var text = On(() => ((LabelControlRenderer)Platform.GetRenderer(cell)).Control);
             Assert.Equal(failed.Location, text.Text);
             Assert.Equal(13 * text.Resources.DisplayMetrics.Density, text.TextSize);
+            On(() => cell.FontSize = 20);
+            Assert.Equal(20 * text.Resources.DisplayMetrics.Density, text.TextSize);
             Assert.Equal(Argb(Color.FromHex("FF6600")), text.CurrentTextColor);
             On(() => cell.FontUnderline = true);
             Assert.Equal(Android.Graphics.PaintFlags.UnderlineText, text.PaintFlags & (Android.Graphics.PaintFlags.UnderlineText | Android.Graphics.PaintFlags.StrikeThruText));
