@@ -185,7 +185,16 @@ namespace SmartTenancy.Tests
                 Tap(app, staff, Find<Button>(staff, b => b.Text.EndsWith("(T1001)")).Text);
                 Tap(app, Menu(app), "Profile");
                 string title = Loaded();
-                Tap(app, app.WaitForPage(p => p is ProfilePage && p.Title == title), "Contact's Logs");
+                var profile = app.WaitForPage(p => p is ProfilePage && p.Title == title);
+                // A search pressed as the page opens, before its first list has come, finds nothing yet.
+                app.RunOnMainThread(async () =>
+                {
+                    ((IButtonController)Find<Button>(profile, b => b.Text == "Contact's Logs")).SendClicked();
+                    await System.Threading.Tasks.Task.Yield();
+                    var early = Find<SearchBar>(app.CurrentPage, b => true);
+                    early.Text = "boiler";
+                    ((ISearchBarController)early).OnSearchButtonPressed();
+                });
                 var logs = app.WaitForPage<ContactLogsPage>();
                 string note = "Boiler visit " + Guid.NewGuid().ToString("N").Substring(0, 6);
                 foreach (var summary in new[] { note, "Rent call" })
@@ -198,14 +207,22 @@ namespace SmartTenancy.Tests
                     {
                         var editors = All<Editor>(add).ToList();
                         editors[0].Text = summary;
-                        editors[1].Text = summary + " noted by staff";
+                        // The rent call goes without a description.
+                        if (summary == note)
+                            editors[1].Text = summary + " noted by staff";
                     });
-                    Tap(app, add, "Add Contact Log");
+                    // Tapped twice before the answer: one entry is sent.
+                    var submit = Find<Button>(add, b => b.Text == "Add Contact Log");
+                    app.RunOnMainThread(() =>
+                    {
+                        ((IButtonController)submit).SendClicked();
+                        ((IButtonController)submit).SendClicked();
+                    });
                 }
                 Func<Page, bool> lists = p => p == logs && Find<Label>(p, l => l.Text == note) != null && Find<Label>(p, l => l.Text == "Rent call") != null;
                 app.WaitForPage(lists);
                 var entries = server.Participant("T1001").GetProperty("ContactLogs").EnumerateArray().ToList();
-                Assert.Contains(entries, e => e.GetProperty("summary").GetString() == note && e.GetProperty("author").GetString() == Settings.StaffId.ToString());
+                Assert.Single(entries, e => e.GetProperty("summary").GetString() == note && e.GetProperty("author").GetString() == Settings.StaffId.ToString());
 
                 // Dates after today hold no entry; back to today, all are listed again.
                 var start = Find<DatePicker>(logs, d => true);

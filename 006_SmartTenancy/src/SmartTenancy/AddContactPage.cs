@@ -139,7 +139,7 @@ namespace SmartTenancy
 		void AddClicked(object sender, EventArgs e)
 		{
 			// While the main page reports busy, clicks are ignored so a second entry is not sent
-			// during another operation.
+			// during another operation or before this one is answered.
 			var isBusy = App.Current.MainPage.IsBusy;
 
 			if(!isBusy){
@@ -157,6 +157,7 @@ namespace SmartTenancy
 
 				// With no connection nothing is sent and the page stays open.
 				if (App.Current.CheckForInternet ()) {
+					App.Current.MainPage.IsBusy = true;
 					WebService.AddContactLogAsync (log, Settings.ParticipantId);
 				}
 			}
@@ -189,6 +190,7 @@ namespace SmartTenancy
 			//Return to the previous page
 			Device.BeginInvokeOnMainThread(async () =>
 			{
+				App.Current.MainPage.IsBusy = false;
 				await Navigation.PopModalAsync();
 			});
 		}

@@ -22,7 +22,7 @@ namespace SmartTenancy
         ContactLogEntry[] Logs;
         Boolean AddClicked = false;
 
-        List<ContactLogEntry> list;
+        List<ContactLogEntry> list = new List<ContactLogEntry>();
         List<ContactLogEntry> currentsearchlist;
         public ContactLogsPage()
         {
@@ -257,12 +257,12 @@ namespace SmartTenancy
             currentsearchlist = new List<ContactLogEntry>();
             foreach (ContactLogEntry log in list)
             {
-                // Each of these fields must be non-null for the comparison. The search text also
-                // comes from the bar, so both must be set when the search is submitted.
-                if (log.author.ToUpper().Contains(searchText.ToUpper()) ||
-                    log.description.ToUpper().Contains(searchText.ToUpper()) ||
-                    log.user_context.ToUpper().Contains(searchText.ToUpper()) ||
-                 log.summary.ToUpper().Contains(searchText.ToUpper()))
+                // A field left empty (null) matches as empty text. The search text comes from the
+                // bar, so it must be set when the search is submitted.
+                if ((log.author ?? "").ToUpper().Contains(searchText.ToUpper()) ||
+                    (log.description ?? "").ToUpper().Contains(searchText.ToUpper()) ||
+                    (log.user_context ?? "").ToUpper().Contains(searchText.ToUpper()) ||
+                 (log.summary ?? "").ToUpper().Contains(searchText.ToUpper()))
                 {
                     currentsearchlist.Add(log);
 
