@@ -172,6 +172,7 @@ namespace SmartTenancy.Tests
                 Assert.Equal("Incorrect Username or Password", alert.Message);
                 alert.Answer("OK");
                 Assert.IsType<LoginPage>(app.RunOnMainThread(() => app.CurrentPage));
+                Assert.False(app.RunOnMainThread(() => page.IsBusy));
             });
         }
 

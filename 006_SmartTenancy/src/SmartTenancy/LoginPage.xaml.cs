@@ -34,8 +34,8 @@ namespace SmartTenancy
             {
                 usernameText.Text = Settings.Username;
             }
-            // New recognizers are created and added on every appearance, so returning to this page
-            // stacks more handlers on each label.
+            // New recognizers are created and added on every appearance and removed when the page
+            // disappears, so each label holds one.
             forgotPasswordTapRecognizer = new TapGestureRecognizer()
             {
                 Command = new Command(() => OnTapForgotPassword())
@@ -54,14 +54,16 @@ namespace SmartTenancy
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            forgotPasswordLabel.GestureRecognizers.Remove(forgotPasswordTapRecognizer);
+            registerLabel.GestureRecognizers.Remove(registerTapRecognizer);
             Service.CmgrWebService.WebService.IsValidUserCompleted -= IsValidResult;
         }
 
         private async void OnLoginClicked(object sender, EventArgs e)
         {
             {
-                // Busy is set before the connection check and is cleared only by a successful
-                // validation.
+                // Busy is set before the connection check and cleared by the service's answer; a
+                // failed check or call shows the error page instead.
                 Device.BeginInvokeOnMainThread(() =>
                     {
                         App.Current.MainPage.IsBusy = true;
@@ -122,12 +124,14 @@ namespace SmartTenancy
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
+                                App.Current.MainPage.IsBusy = false;
                                 DisplayAlert("Error", "You do not have the required permissions to login to this type", "OK");
                             });
                         }
                         else {
                             Device.BeginInvokeOnMainThread(() =>
                             {
+                                App.Current.MainPage.IsBusy = false;
                                 DisplayAlert("Error", "Incorrect Username or Password", "OK");
                             });
                         }
@@ -136,6 +140,7 @@ namespace SmartTenancy
                 else
                 {
                     // Reached when the service returns no validation result at all.
+                    App.Current.MainPage.IsBusy = false;
                     DisplayAlert("Error", "Incorrect Username or Password", "OK");
                 }
             }
