@@ -607,7 +607,8 @@ namespace SmartTenancy
 				App.Current.WebServiceError();
 				return;
 			}
-			// A false result means the service refused the update rather than failing the call.
+			// A false result means the service refused the update rather than failing the call;
+			// the page then stays open with the entries.
 			if(!e.Result)
 			{
 				Device.BeginInvokeOnMainThread(() =>
@@ -615,6 +616,7 @@ namespace SmartTenancy
 					App.Current.MainPage.IsBusy = false;
 					DisplayAlert("Failed. Error:700", "Failed to updated profile, please contact support.", "Ok");
 				});
+				return;
 			}
 			Device.BeginInvokeOnMainThread(() =>
 			{
