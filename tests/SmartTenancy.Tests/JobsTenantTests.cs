@@ -331,11 +331,12 @@ namespace SmartTenancy.Tests
                 Login(app, "T1001", "tenant1");
                 var menu = Menu(app);
                 Assert.True(server.Participant("T1001").GetProperty("LoggedIn").GetBoolean());
-                app.RunOnMainThread(() =>
+                void Logout(Page shown) => app.RunOnMainThread(() =>
                 {
-                    var logout = Find<Image>(menu, i => (i.Source as FileImageSource)?.File == "logout.png");
+                    var logout = Find<Image>(shown, i => (i.Source as FileImageSource)?.File == "logout.png");
                     ((TapGestureRecognizer)logout.GestureRecognizers.Last()).SendTapped(logout);
                 });
+                Logout(menu);
                 app.WaitForPage<LoginPage>();
                 Until(() => !server.Participant("T1001").GetProperty("LoggedIn").GetBoolean());
 
@@ -350,6 +351,14 @@ namespace SmartTenancy.Tests
                 slept.SetValue(App.Current, DateTime.Now.AddMinutes(-6));
                 app.Restart();
                 app.WaitForPage<LoginPage>();
+
+                // Staff acting for the tenant log out their own id; the tenant stays logged in.
+                Login(app, "staff", "staff1");
+                var staff = app.WaitForPage(p => p is StaffPage && Find<Button>(p, b => b.Text.EndsWith("(T1001)")) != null);
+                Tap(app, staff, Find<Button>(staff, b => b.Text.EndsWith("(T1001)")).Text);
+                Logout(Menu(app));
+                Until(() => !server.Participant("staff").GetProperty("LoggedIn").GetBoolean());
+                Assert.True(server.Participant("T1001").GetProperty("LoggedIn").GetBoolean());
             });
         }
 

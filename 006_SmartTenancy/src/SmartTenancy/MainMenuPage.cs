@@ -66,7 +66,7 @@ namespace SmartTenancy
             Title = "Welcome"; 
 			
             // If there is no configuration, no grid is built and Content stays unset. The tile
-            // images would then be null when OnAppearing adds recognizers to them.
+            // images are then null, and OnAppearing and OnDisappearing leave them alone.
             var config = SmartTenancy.Configuration.Settings.Configuration;
 
 			// The grid has five equal rows and two equal columns, with 10-unit spacing and
@@ -454,6 +454,7 @@ namespace SmartTenancy
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            if (grid == null) { return; }
 
             // Recognizers are made fresh each time the page appears and released in
             // OnDisappearing. This way a hidden menu does not answer taps, and a recognizer is
@@ -501,6 +502,7 @@ namespace SmartTenancy
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            if (grid == null) { return; }
 
             // Removal must use the same recognizer instances added in OnAppearing. Nulling the
             // fields comes afterwards, because doing it first would leave the old recognizers
@@ -806,8 +808,9 @@ namespace SmartTenancy
         void OnTapLogout()
         {
             // The result of this call is not awaited, so Logout runs straight away without waiting
-            // for the web service reply.
-            WebService.LogoutParticipantAsync(SmartTenancy.Configuration.Settings.ParticipantId);
+            // for the web service reply. Staff acting for a tenant log out their own id, as the
+            // staff page does.
+            WebService.LogoutParticipantAsync(SmartTenancy.Configuration.Settings.IsStaff ? SmartTenancy.Configuration.Settings.StaffId : SmartTenancy.Configuration.Settings.ParticipantId);
             App.Current.Logout();
         }
     }
