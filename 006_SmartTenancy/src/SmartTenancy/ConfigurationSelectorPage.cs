@@ -31,14 +31,17 @@ namespace SmartTenancy
             var layout = new StackLayout { Children = { scroller } };
             layout.BackgroundColor = Color.FromHex("#333333");
             Content = layout;
-            // Subscribed once in the constructor but removed on every disappearance, so a later
-            // appearance requests names without a handler on this page.
+            // Subscribed here and again on each later appearance, and removed on every
+            // disappearance.
             Service.CmgrWebService.WebService.GetConfigurationNamesCompleted += ConfigurationNamesReturned;
         }
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Removed first, so the constructor's handler is not attached twice.
+            Service.CmgrWebService.WebService.GetConfigurationNamesCompleted -= ConfigurationNamesReturned;
+            Service.CmgrWebService.WebService.GetConfigurationNamesCompleted += ConfigurationNamesReturned;
             if (App.Current.CheckForInternet())
             {
                 Service.CmgrWebService.WebService.GetConfigurationNamesAsync();
@@ -55,14 +58,14 @@ namespace SmartTenancy
         {
             try
             {
-                // There is no return after reporting the error, so reading Result next throws and
-                // the empty catch swallows it.
+                // On an error the error page is shown and Result is not read.
                 if (e.Error != null)
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         App.Current.WebServiceError();
                     });
+                    return;
                 }
                 var list = e.Result;
                 // A single configuration skips the choice and is stored as the active one straight
@@ -78,6 +81,8 @@ namespace SmartTenancy
                     // worker thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        // A page shown again lists the names once.
+                        stack.Children.Clear();
                         stack.Children.Add(new DeepLabel()
                         {
                             Text = "Please select a configuration to use", Margin=new Thickness(5,5,5,25)
