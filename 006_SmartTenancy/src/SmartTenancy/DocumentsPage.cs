@@ -45,7 +45,7 @@ namespace SmartTenancy
                 Margin = new Thickness(10, 0, 0, 0)
             });
             // Handlers go on the shared static client, so they stay attached until OnDisappearing
-            // removes them.
+            // removes them; OnAppearing attaches them again.
             Service.CmgrWebService.WebService.GetDocumentWithoutDataCompleted += DocumentsReturned;
             Service.CmgrWebService.WebService.DownloadDocumentCompleted += DownloadCompleted;
         }
@@ -53,10 +53,15 @@ namespace SmartTenancy
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Removed first, so the constructor's handlers are not attached twice.
+            Service.CmgrWebService.WebService.GetDocumentWithoutDataCompleted -= DocumentsReturned;
+            Service.CmgrWebService.WebService.DownloadDocumentCompleted -= DownloadCompleted;
+            Service.CmgrWebService.WebService.GetDocumentWithoutDataCompleted += DocumentsReturned;
+            Service.CmgrWebService.WebService.DownloadDocumentCompleted += DownloadCompleted;
             if (App.Current.CheckForInternet())
             {
-                // The list only loads when a connection check passes, and each appearance adds
-                // rows to the existing stack without clearing it first.
+                // The list only loads when a connection check passes; each listing replaces the
+                // rows of the one before.
                 Service.CmgrWebService.WebService.GetDocumentWithoutDataAsync(Settings.ParticipantId);
             }
         }
@@ -79,9 +84,10 @@ namespace SmartTenancy
                     App.Current.WebServiceError();
                     return;
                 }
-                // Copying into a new list means an empty result shows the "no documents" message
-                // rather than a blank page.
-                documents = new List<CmgrWcfService.Document>(e.Result);
+                // Copying into a new list means an empty or null result shows the "no documents"
+                // message rather than a blank page.
+                documents = new List<CmgrWcfService.Document>(e.Result ?? new CmgrWcfService.Document[0]);
+                stack.Children.Clear();
                 if (documents == null || documents.Count == 0)
                 {
                     stack.Children.Add(new DeepLabel()
