@@ -38,8 +38,8 @@ namespace SmartTenancy
 			var stack2 = new StackLayout { Orientation = StackOrientation.Horizontal };
 			stack2.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Date: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
 			// Only the date part of the entry time is shown, so the time of day is dropped and the
-			// text follows the device culture's default format.
-			SmartTenancy.CustomRenderer.DeepLabel label2 = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.time.Date.ToString(), Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
+			// text follows the device culture's short date format.
+			SmartTenancy.CustomRenderer.DeepLabel label2 = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.time.ToShortDateString(), Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
 			stack2.Children.Add(label2);
 			layout.Children.Add(stack2);
 
