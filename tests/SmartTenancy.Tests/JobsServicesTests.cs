@@ -236,19 +236,35 @@ namespace SmartTenancy.Tests
             });
         }
 
+        // Changes the server's data (the first configuration's menu items, then the whole data), the server stopped meanwhile.
+        void Edit(Action<JsonNode, JsonNode> change)
+        {
+            server.Stop();
+            var data = JsonNode.Parse(File.ReadAllText(server.DataFile));
+            change(data["Configurations"][0]["Configuration"], data);
+            File.WriteAllText(server.DataFile, data.ToJsonString());
+            server.Restart();
+        }
+
         [Fact]
         public void NewsListsTheNewest30FeedItemsAndOpensAnArticle()
         {
-            // 29 older items besides the two of the seed: one too many for the page.
-            server.Stop();
-            var data = JsonNode.Parse(File.ReadAllText(server.DataFile));
-            for (int i = 1; i <= 29; i++)
-                data["News"].AsArray().Add(new JsonObject { ["Title"] = "Notice " + i, ["Link"] = "http://example.org/" + i, ["Description"] = "-", ["PubDate"] = DateTime.Today.AddDays(-10 - i), ["Guid"] = "notice-" + i });
-            File.WriteAllText(server.DataFile, data.ToJsonString());
-            server.Restart();
+            // 29 older items besides the two of the seed: one too many for the page; and a second feed whose server never answers.
+            using var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            Edit((configuration, data) =>
+            {
+                for (int i = 1; i <= 29; i++)
+                    data["News"].AsArray().Add(new JsonObject { ["Title"] = "Notice " + i, ["Link"] = "http://example.org/" + i, ["Description"] = "-", ["PubDate"] = DateTime.Today.AddDays(-10 - i), ["Guid"] = "notice-" + i });
+                configuration["newsMenuItem"]["newsfeeds"].AsArray().Add(new JsonObject { ["title"] = "Silent news", ["url"] = "http://" + silent.LocalEndpoint + "/rss", ["colour"] = "#ff0000" });
+            });
             Run(app =>
             {
-                var page = Open(app, "News", "label: Notice 28");
+                // The tab shows (the app takes steps) while the feeds load; the silent one, failing, adds nothing.
+                Tap(app, app.WaitForPage<MainMenuPage>(), "News");
+                app.WaitForPage<SmartTenancy.NewsPages.NewsRSSTabPage>();
+                silent.Stop();
+                var page = Wait<Page>(app, "label: Notice 28");
                 string shows = Shows(app, page);
                 Assert.True(shows.IndexOf("Summer fun day") < shows.IndexOf("New repairs line") && shows.IndexOf("New repairs line") < shows.IndexOf("Notice 1\n"));
                 Assert.DoesNotContain("Notice 29", shows);

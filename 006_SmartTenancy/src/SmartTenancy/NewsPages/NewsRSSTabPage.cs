@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
 using SmartTenancy.NewsPages;
@@ -44,57 +45,62 @@ namespace SmartTenancy.NewsPages
 
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
 
-            // Clears the previous rows so that returning to the tab does not duplicate them.
-            stack.Children.Clear();
-
             List<Feed> feeds = new List<Feed>();
 
-            foreach (var news in Configuration.Settings.Configuration.newsMenuItem.newsfeeds)
+            // The feeds are downloaded off the main thread, so the app keeps responding while they
+            // load.
+            await Task.Run(() =>
             {
-                // A feed that cannot be fetched or parsed adds no items. The remaining feeds still
-                // load.
-                try
+                foreach (var news in Configuration.Settings.Configuration.newsMenuItem.newsfeeds)
                 {
-                    // DTDs are ignored, so a feed that declares a DOCTYPE still parses instead of
-                    // being rejected.
-                    var readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
-
-                    using (var reader = XmlReader.Create(news.url, readerSettings))
+                    // A feed that cannot be fetched or parsed adds no items. The remaining feeds still
+                    // load.
+                    try
                     {
-                        // ToList runs the whole projection first. One item that lacks title, link,
-                        // description, pubDate or guid, or has an unparsable date, throws and
-                        // drops every item of that feed.
-                        foreach (var feed in XDocument.Load(reader).Element("rss")
-                                                      .Element("channel")
-                                                      .Elements("item")
-                                                      .Select(item => new Feed
-                                                      {
-                                                          Title = item.Element("title").Value,
-                                                          Link = item.Element("link").Value,
-                                                          Description = item.Element("description").Value,
-                                                          PublicationDate = DateTime.Parse(item.Element("pubDate").Value),
-                                                          GUID = item.Element("guid").Value,
-                                                          Color = news.colour
+                        // DTDs are ignored, so a feed that declares a DOCTYPE still parses instead of
+                        // being rejected.
+                        var readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
 
-                                                      }).ToList())
+                        using (var reader = XmlReader.Create(news.url, readerSettings))
                         {
-                            // Add the feed to the appropriate list
-                            {
-                                feeds.Add(feed);
+                            // ToList runs the whole projection first. One item that lacks title, link,
+                            // description, pubDate or guid, or has an unparsable date, throws and
+                            // drops every item of that feed.
+                            foreach (var feed in XDocument.Load(reader).Element("rss")
+                                                          .Element("channel")
+                                                          .Elements("item")
+                                                          .Select(item => new Feed
+                                                          {
+                                                              Title = item.Element("title").Value,
+                                                              Link = item.Element("link").Value,
+                                                              Description = item.Element("description").Value,
+                                                              PublicationDate = DateTime.Parse(item.Element("pubDate").Value),
+                                                              GUID = item.Element("guid").Value,
+                                                              Color = news.colour
 
+                                                          }).ToList())
+                            {
+                                // Add the feed to the appropriate list
+                                {
+                                    feeds.Add(feed);
+
+                                }
                             }
                         }
                     }
-                }
-                catch (Exception)
-                {
+                    catch (Exception)
+                    {
 
+                    }
                 }
-            }
+            });
+
+            // Clears the previous rows so that returning to the tab does not duplicate them.
+            stack.Children.Clear();
 
             // The arguments are swapped in Compare so the newest items come first.
             feeds.Sort((x, y) => DateTime.Compare(y.PublicationDate, x.PublicationDate));
@@ -139,9 +145,9 @@ namespace SmartTenancy.NewsPages
                 stackNews.Children.Add(titleLabel);
 
                 Label dateLabel = new Label();
-                // Drops the last three characters of the default date text. For example,
-                // "05/12/2016 14:30:15" becomes "05/12/2016 14:30".
-                dateLabel.Text = feed.PublicationDate.ToString().Substring(0, feed.PublicationDate.ToString().Length - 3);
+                // The culture's short date and time, without seconds. For example,
+                // "05/12/2016 14:30", or "5/12/2016 2:30 PM" where the clock has 12 hours.
+                dateLabel.Text = feed.PublicationDate.ToString("g");
                 dateLabel.StyleId = feed.Link;
                 dateLabel.TextColor = Color.FromRgb(180, 180, 150);
                 dateLabel.FontSize = 18;
@@ -198,8 +204,9 @@ namespace SmartTenancy.NewsPages
             if (result)
             {
                 // The link comes from the label's StyleId. A value that is not an absolute URI
-                // makes the Uri constructor throw.
-                Device.OpenUri(new Uri(label.StyleId));
+                // opens nothing.
+                if (Uri.TryCreate(label.StyleId, UriKind.Absolute, out Uri uri))
+                    Device.OpenUri(uri);
             }
         }
 
