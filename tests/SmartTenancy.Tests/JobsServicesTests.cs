@@ -277,10 +277,15 @@ namespace SmartTenancy.Tests
         [Fact]
         public void UsefulLinkOpensInTheBrowser()
         {
+            // A link given as a phone number, no address.
+            Edit((configuration, data) => configuration["usefulMenuItem"]["links"].AsArray().Add(new JsonObject { ["displayName"] = "Call us", ["url"] = "0123 456 789" }));
             Run(app =>
             {
                 var page = Open(app, "Useful Links", "label: Springfield Homes");
                 Assert.Contains("label: Office hours: Monday to Friday, 9am to 5pm.", Shows(app, page));
+                Tap(app, page, "Call us");
+                Answer(app, "Yes");
+                Assert.Contains("This is an invalid link.", Answer(app, "Ok"));
                 Tap(app, page, "Springfield Homes");
                 Answer(app, "Yes");
                 string link = server.Data().GetProperty("Configurations")[0].GetProperty("Configuration").GetProperty("usefulMenuItem").GetProperty("links")[0].GetProperty("url").GetString();

@@ -100,14 +100,16 @@ namespace SmartTenancy
 				var result = await DisplayAlert("Follow Link", "Would you like to follow this link?", "Yes", "No");
 				if (result)
 				{
+					var url = ((DeepLabel)sender).StyleId;
+					if (!url.ToLowerInvariant().Contains("http://") && !url.ToLowerInvariant().Contains("https://"))
+					{
+						url = "http://" + url;
+					}
+					// Read inside the try, so a link that is no valid address shows the alert below.
+					var uri = new Uri(url);
 					Device.BeginInvokeOnMainThread(() =>
 						{
-							var url = ((DeepLabel)sender).StyleId;
-							if (!url.ToLowerInvariant().Contains("http://") && !url.ToLowerInvariant().Contains("https://"))
-							{
-								url = "http://" + url;
-							}
-							Device.OpenUri(new Uri(url));
+							Device.OpenUri(uri);
 						});
 				}
 			}
