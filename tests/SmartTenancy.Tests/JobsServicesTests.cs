@@ -147,11 +147,19 @@ namespace SmartTenancy.Tests
         [Fact]
         public void RepairRequestWithResizedPhotoLocationAndTimesIsRecorded()
         {
+            // An electrician's week listed first for the same Monday, with no Monday times.
+            Edit((configuration, data) =>
+            {
+                var times = configuration["repairMenuItem"]["repairTimes"].AsArray();
+                var electrical = times.Single(t => (string)t["jobType"] == "Electrical").DeepClone();
+                electrical["monday"]["times"] = new JsonArray();
+                times.Insert(0, electrical);
+            });
             With("PICK_PHOTO_FILE", Photo(), () => With("GEO_POSITION", "51.5,-0.12", () => Run(app =>
             {
                 var repairs = Open(app, "Repairs", "R-1987: Status = Closed");
-                string date = DateTime.Today.AddDays(-3).ToString();
-                Assert.Contains("R-2001: Status = Open\n  label: " + date.Substring(0, date.Length - 3) + "\n  label: Springfield Plumbing\n  label: Kitchen tap leaking",
+                string date = DateTime.Today.AddDays(-3).ToString("g");
+                Assert.Contains("R-2001: Status = Open\n  label: " + date + "\n  label: Springfield Plumbing\n  label: Kitchen tap leaking",
                     Shows(app, repairs).Replace("\r", ""));
                 Assert.Equal(new[] { Color.Green, Color.Red }, app.RunOnMainThread(() => All<BoxView>(repairs).Where(b => b.WidthRequest == 5).Select(b => b.BackgroundColor).ToArray()));
 
@@ -160,12 +168,20 @@ namespace SmartTenancy.Tests
                 app.RunOnMainThread(() =>
                 {
                     var pickers = All<Picker>(form).ToList();
+                    pickers[0].SelectedItem = "Kitchen";
+                    pickers[1].SelectedItem = "Plumbing";
+                    pickers[2].SelectedItem = "Leaking tap";
+                    All<Editor>(form).Single().Text = "Water stands in the sink";
+                    // Another location empties the sub-categories: nothing to send until one is chosen.
                     pickers[0].SelectedItem = "Bathroom";
+                    Assert.False(Find<Button>(form, b => b.Text == "See Summary").IsEnabled || Find<Button>(form, b => b.Text == "Select a Time").IsEnabled);
                     pickers[1].SelectedItem = "Plumbing";
                     pickers[2].SelectedItem = "Blocked sink";
                     pickers[3].SelectedItem = "Phone Call";
-                    All<Editor>(form).Single().Text = "Water stands in the sink";
                 });
+                // A repair recorded meanwhile is listed on return.
+                Edit((configuration, data) => data["Participants"].AsArray().First(p => (string)p["Username"] == "T1001")["Repairs"].AsArray().Add(
+                    new JsonObject { ["JobNumber"] = "R-2002", ["Status"] = "Open", ["Date"] = DateTime.Today, ["Contractor"] = "-", ["Description"] = "-" }));
                 Tap(app, form, "Add Image");
                 Answer(app, "Gallery");
                 Tap(app, form, "Select a GeoLocation");
@@ -178,7 +194,7 @@ namespace SmartTenancy.Tests
                 Wait<RepairContactUsPage>(app, "button: 1 Times Selected");
                 Tap(app, form, "See Summary");
                 Assert.Contains("Sub-Category: Blocked sink\nMessage: Water stands in the sink\nImages Count: 1", Answer(app, "Yes"));
-                app.WaitForPage<RepairsPage>();
+                Wait<RepairsPage>(app, "R-2002: Status = Open");
 
                 var (type, participant, values) = Workflow();
                 Assert.Equal(("Repairs", Settings.ParticipantId), (type, participant));

@@ -267,12 +267,17 @@ namespace SmartTenancy
 
         private void CheckFields(object sender, EventArgs e)
         {
-            // This only ever enables the buttons. Clearing the message or changing the subcategory
-            // later does not disable them again.
+            // Clearing the message, or a new location or category emptying the subcategory list,
+            // disables the buttons again.
             if (subcategoryDeepPicker.SelectedIndex >= 0 && subcategoryDeepPicker.Items.Count > 0 && subcategoryDeepPicker.Items[subcategoryDeepPicker.SelectedIndex] != "Select a Type" && !string.IsNullOrEmpty(messageDeepEntry.Text))
             {
                 availableTimeBtn.IsEnabled = true;
                 sendDeepButton.IsEnabled = true;
+            }
+            else
+            {
+                availableTimeBtn.IsEnabled = false;
+                sendDeepButton.IsEnabled = false;
             }
         }
 
@@ -376,6 +381,12 @@ namespace SmartTenancy
                     {
                         DisplayAlert("Contact Us Unsuccessful", "Unable to submit your query, could you please contact support to report this issue", "OK");
                     }
+                    // The photos are done with once the page closes; until then a new send and
+                    // the thumbnails read them again.
+                    foreach (MediaFile file in files)
+                    {
+                        file.Dispose();
+                    }
                     ((NavigationPage)App.Current.MainPage).PopAsync();
                 });
             }
@@ -419,11 +430,10 @@ namespace SmartTenancy
                     {
                         using (var memoryStream = new MemoryStream())
                         {
-                            file.GetStream().CopyTo(memoryStream);
-                            // The stream is copied fully before the file is disposed. After this
-                            // point the MediaFile in the files list can no longer supply its
-                            // stream.
-                            file.Dispose();
+                            using (var stream = file.GetStream())
+                            {
+                                stream.CopyTo(memoryStream);
+                            }
                             var byteArray = memoryStream.ToArray();
                             // The platform IImageHelper resizes the raw bytes before base64
                             // encoding, so the sent size depends on that helper and not on the
@@ -455,10 +465,10 @@ namespace SmartTenancy
                     fieldValues.Add(new DictionaryValue() { Name = "JobType", Value = jobtype });
                     fieldValues.Add(new DictionaryValue() { Name = "Availability", Value = availability });
                     fieldValues.Add(new DictionaryValue() { Name = "Message", Value = message });
-                    // These use the current culture's number format. They stay 0 when no
+                    // These use the invariant number format (a decimal point). They stay 0 when no
                     // geolocation was set, because the fields start at their default value.
-                    fieldValues.Add(new DictionaryValue() { Name = "LocationLongitude", Value = longitude.ToString() });
-                    fieldValues.Add(new DictionaryValue() { Name = "LocationLatitude", Value = latitude.ToString() });
+                    fieldValues.Add(new DictionaryValue() { Name = "LocationLongitude", Value = longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+                    fieldValues.Add(new DictionaryValue() { Name = "LocationLatitude", Value = latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) });
 
                     int size = 0;
                     foreach (DictionaryValue content in fieldValues)

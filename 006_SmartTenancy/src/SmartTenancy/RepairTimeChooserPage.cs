@@ -26,10 +26,16 @@ namespace SmartTenancy
         /// change.
         /// </summary>
         List<string> dates = new List<string>();
+        /// <summary>
+        /// The job type whose slots are drawn, or null when no week matched it and the weeks of
+        /// every job type are offered.
+        /// </summary>
+        string jobtype;
 
         public RepairTimeChooserPage(RepairContactUsPage frompage, string jobtype)
         {
             this.FromPage = frompage;
+            this.jobtype = jobtype;
             var Base = new StackLayout() { Orientation = StackOrientation.Vertical };
             stack = new StackLayout() { VerticalOptions = LayoutOptions.FillAndExpand };
             ScrollView scrollview = new ScrollView() { VerticalOptions = LayoutOptions.FillAndExpand, Content = stack };
@@ -70,6 +76,7 @@ namespace SmartTenancy
             // type, that starts no more than 15 days from now.
             if (weekSelectorPicker.Items.Count <= 0)
             {
+                this.jobtype = null;
                 foreach (var repairtime in Configuration.Settings.Configuration.repairMenuItem.repairTimes)
                 {
                     // TimeSpan.Days truncates, so a week starting 15 days and 20 hours ahead
@@ -104,11 +111,14 @@ namespace SmartTenancy
             stack.Children.Clear();
             foreach (var repairtime in Configuration.Settings.Configuration.repairMenuItem.repairTimes)
             {
+                // Entries of another job type are skipped, and their weeks not recorded.
+                if (jobtype != null && repairtime.jobType != jobtype)
+                    continue;
                 if (repairtime.weekCommencing.Date.ToString().Substring(0, 10) == weekSelectorPicker.Items[weekSelectorPicker.SelectedIndex].ToString().Substring(0, 10))
                 {
-                    // If the same week start appears in more than one repairTimes entry, only the
-                    // first is drawn. The key is recorded at the end of every iteration, whether
-                    // it matched or not.
+                    // If the same week start appears in more than one repairTimes entry of the job
+                    // type, only the first is drawn. The key is recorded at the end of each such
+                    // iteration, whether it matched or not.
                     if (!dates.Contains(repairtime.weekCommencing.Date.ToString().Substring(0, 10)))
                     {
                         stack.Children.Add(new DeepLabel { Text = "Monday - " + repairtime.weekCommencing.Date, FontSize = 18 });

@@ -48,14 +48,17 @@ namespace SmartTenancy
 
 			footerStack.Children.Add(contactButton);
 
-			// Subscribed once here but removed in OnDisappearing, so after the page is shown a
-			// second time results are no longer handled.
+			// Subscribed here for the first appearance; OnDisappearing removes it and OnAppearing
+			// subscribes it again.
 			WebService.GetRepairsCompleted += RepairsReturned;
 		}
 
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			// Removed first, so that the constructor's subscription is not doubled.
+			WebService.GetRepairsCompleted -= RepairsReturned;
+			WebService.GetRepairsCompleted += RepairsReturned;
 
 			// No request is made without a participant id or a connection, so the list keeps
 			// whatever it showed before.
@@ -127,9 +130,9 @@ namespace SmartTenancy
 				subStack.Children.Add(titleLabel);
 
 				DeepLabel subLabel = new DeepLabel();
-				// Drops the last three characters of the date text, whatever the culture's format
-				// puts there.
-				subLabel.Text = repair.Date.ToString().Substring(0, repair.Date.ToString().Length - 3);
+				// The culture's short date and time, without seconds (and with AM/PM where the
+				// clock has 12 hours).
+				subLabel.Text = repair.Date.ToString("g");
 				subLabel.TextColor = Color.FromRgb(180, 180, 150);
 				subLabel.FontSize = 18;
 				subStack.Children.Add(subLabel);
