@@ -249,12 +249,15 @@ namespace SmartTenancy
         void CheckFields(object sender, EventArgs e)
         {
             
-            // This only ever enables the button. Clearing the message afterwards leaves it
-            // enabled.
+            // Clearing the message afterwards disables the button again.
             if(typeDeepPicker.Items.Count != 0 && typeDeepPicker.SelectedIndex >= 0 && typeDeepPicker.Items[typeDeepPicker.SelectedIndex] != "Select a Type" && 
                 !string.IsNullOrEmpty(messageDeepEntry.Text))
             {
                 sendDeepButton.IsEnabled = true;
+            }
+            else
+            {
+                sendDeepButton.IsEnabled = false;
             }
         }
         void TriggerWorkflowReturned(object sender, TriggerWorkflowCompletedEventArgs e)
@@ -276,6 +279,12 @@ namespace SmartTenancy
 
                         DisplayAlert("Contact Is Unsuccessful", "Unable to submit your query, could you please contact support to report this issue", "OK");
 
+                    }
+                    // The photos are done with once the page closes; until then a new send and
+                    // the thumbnails read them again.
+                    foreach (Plugin.Media.Abstractions.MediaFile file in files)
+                    {
+                        file.Dispose();
                     }
 
                     ((NavigationPage)App.Current.MainPage).PopAsync();
@@ -305,10 +314,10 @@ namespace SmartTenancy
 
                             using(System.IO.MemoryStream ms = new System.IO.MemoryStream())
                             {
-                                // The whole photo must be copied into memory before the MediaFile
-                                // is disposed on the next line.
-                                file.GetStream().CopyTo(ms);
-                                file.Dispose();
+                                using (var stream = file.GetStream())
+                                {
+                                    stream.CopyTo(ms);
+                                }
 
                                 // Convert byte[] to Base64 String
                                 string base64String = Convert.ToBase64String(ms.ToArray());
@@ -329,11 +338,10 @@ namespace SmartTenancy
                         values.Add(new DictionaryValue { Name = "Message", Value = message });
                         values.Add(new DictionaryValue { Name = "ContactType", Value = contacttype });
                         values.Add(new DictionaryValue { Name = "CommunicationType", Value = commtype });
-                        // If no location was fetched, both coordinates are sent as 0. ToString()
-                        // uses the device's current culture, so the decimal separator can differ
-                        // between devices.
-                        values.Add(new DictionaryValue { Name = "LocationLongitude", Value = longitude.ToString() });
-                        values.Add(new DictionaryValue { Name = "LocationLatitude", Value = latitude.ToString() });
+                        // If no location was fetched, both coordinates are sent as 0. They use the
+                        // invariant number format, a decimal point on every device.
+                        values.Add(new DictionaryValue { Name = "LocationLongitude", Value = longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+                        values.Add(new DictionaryValue { Name = "LocationLatitude", Value = latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) });
 
                         string rentsCaption = "Rents";
                         if (!string.IsNullOrEmpty(SmartTenancy.Configuration.Settings.Configuration.rentsMenuItem.caption))
