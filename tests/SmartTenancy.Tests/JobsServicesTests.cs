@@ -131,6 +131,9 @@ namespace SmartTenancy.Tests
 
                 Tap(app, rents, "Contact Us");
                 var form = app.WaitForPage<ContactUsPage>();
+                // A transaction recorded meanwhile is listed on return, each earlier one still once.
+                Edit((configuration, data) => data["Participants"].AsArray().First(p => (string)p["Username"] == "T1001")["Transactions"].AsArray().Add(
+                    new JsonObject { ["Transaction_Date"] = DateTime.Today, ["Transaction_Type"] = "Refund", ["Transaction_Amount"] = -10.00m }));
                 app.RunOnMainThread(() =>
                 {
                     All<Picker>(form).First().SelectedItem = "Rents";
@@ -138,7 +141,8 @@ namespace SmartTenancy.Tests
                 });
                 Tap(app, form, "See Summary");
                 Answer(app, "Yes");
-                app.WaitForPage<RentsPage>();
+                string listed = Shows(app, Wait<RentsPage>(app, "| Refund | -10.00"));
+                Assert.Equal(listed.IndexOf("| Payment | -450.00"), listed.LastIndexOf("| Payment | -450.00"));
                 var workflow = Workflow();
                 Assert.Equal(("Rents", Settings.ParticipantId, "Can I pay fortnightly?"), (workflow.type, workflow.participant, workflow.values["Message"]));
             });

@@ -9,8 +9,8 @@ using Xamarin.Forms;
 namespace SmartTenancy { 
 	/// <summary>
 	/// This page shows the tenant's balance, tenancy reference and recent transactions from the web
-	/// service. The handlers are attached in the constructor, and the requests are sent each time
-	/// the page appears.
+	/// service. The handlers are attached in the constructor and again each time the page appears,
+	/// when the requests are sent.
 	/// </summary>
 	public class RentsPage : ContentPage { 
 		StackLayout stack;
@@ -244,6 +244,13 @@ namespace SmartTenancy {
 			}
 			CmgrWcfService.Transaction[] transactionsarray = e.Result;
 			decimal totalbalance = 0;
+			// The rows of an earlier load go first (the heading row stays), so a page shown again
+			// lists each transaction once.
+			Device.BeginInvokeOnMainThread (() => {
+				while (mainsection.Count > 1) {
+					mainsection.RemoveAt (1);
+				}
+			});
 			foreach (CmgrWcfService.Transaction transaction in transactionsarray) {
 				StackLayout tablerow = new StackLayout {
 					Orientation = StackOrientation.Horizontal,
@@ -264,7 +271,9 @@ namespace SmartTenancy {
 
 			}
 			if (Settings.Configuration.rentsMenuItem.calculateBalance) {
-				balanceLabel.Text = "£" + totalbalance;
+				Device.BeginInvokeOnMainThread (() => {
+					balanceLabel.Text = "£" + totalbalance;
+				});
 			}
 			// The busy flag is cleared only after transactions arrive. The error path returns
 			// before reaching this line.
@@ -275,7 +284,7 @@ namespace SmartTenancy {
 
 		/// <summary>
 		/// The service handlers are detached so that a hidden page no longer reacts to service
-		/// results.
+		/// results; OnAppearing attaches them again.
 		/// </summary>
 		protected override void OnDisappearing () {
 			base.OnDisappearing ();
@@ -286,6 +295,13 @@ namespace SmartTenancy {
 
 		protected override void OnAppearing () {
 			base.OnAppearing ();
+			// Removed first, so that the constructor's subscriptions are not doubled.
+			WebService.GetTransactionsCompleted -= TransactionsReturned;
+			WebService.GetBalanceCompleted -= GetBalanceCompleted;
+			WebService.GetServiceParticipantCompleted -= ParticipantReturned;
+			WebService.GetTransactionsCompleted += TransactionsReturned;
+			WebService.GetBalanceCompleted += GetBalanceCompleted;
+			WebService.GetServiceParticipantCompleted += ParticipantReturned;
 			// Nothing is requested without a participant id or an internet connection. In that
 			// case the labels keep their defaults of £0.00 and empty.
 			if (Settings.ParticipantId != Guid.Empty && App.Current.CheckForInternet()) {
