@@ -288,6 +288,11 @@ namespace SmartTenancy.Tests
                 app.Stop();
                 app.Restart(new Intent("android.intent.action.MAIN").PutExtra("messageid", MessageId("Gas safety check")));
                 var message = app.WaitForPage(p => p is MessagePage && p.Title == "Gas safety check");
+                // A second one's notification, its message closed unanswered, leaves the first answering.
+                app.Stop();
+                app.Restart(new Intent("android.intent.action.MAIN").PutExtra("messageid", MessageId("Residents' survey")));
+                Tap(app, app.WaitForPage(p => p is MessagePage && p.Title == "Residents' survey"), "Back to Messages");
+                app.WaitForPage(p => p == message);
                 Tap(app, message, "No");
                 Tap(app, Menu(app), "Messages");
                 Assert.Equal("No", Message("Gas safety check").GetProperty("Response").GetString());

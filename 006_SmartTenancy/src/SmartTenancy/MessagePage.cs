@@ -25,7 +25,8 @@ namespace SmartTenancy
 
 
 				// These handlers subscribe to a shared service object; they are removed when the
-				// page disappears, so a closed page does not answer (and pop) for another one.
+				// page disappears, so a closed page does not answer (and pop) for another one, and
+				// attached again when it shows.
 				SmartTenancy.Service.CmgrWebService.WebService.GetMessageCompleted += MessageReturned;
 				SmartTenancy.Service.CmgrWebService.WebService.SetMessageFromResponseCompleted += ResponseCompleted;
 
@@ -36,6 +37,14 @@ namespace SmartTenancy
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
+			if (messageid != Guid.Empty)
+			{
+				// Removed first, so that the constructor's subscriptions are not doubled.
+				SmartTenancy.Service.CmgrWebService.WebService.GetMessageCompleted -= MessageReturned;
+				SmartTenancy.Service.CmgrWebService.WebService.SetMessageFromResponseCompleted -= ResponseCompleted;
+				SmartTenancy.Service.CmgrWebService.WebService.GetMessageCompleted += MessageReturned;
+				SmartTenancy.Service.CmgrWebService.WebService.SetMessageFromResponseCompleted += ResponseCompleted;
+			}
 			if (App.Current.CheckForInternet())
 			{
 				// The fetch runs on every appearance, so returning to this page rebuilds its whole
