@@ -131,6 +131,9 @@ namespace SmartTenancy.Tests
 
                 Tap(app, rents, "Contact Us");
                 var form = app.WaitForPage<ContactUsPage>();
+                // A transaction recorded meanwhile is listed on return, each earlier one still once.
+                Edit((configuration, data) => data["Participants"].AsArray().First(p => (string)p["Username"] == "T1001")["Transactions"].AsArray().Add(
+                    new JsonObject { ["Transaction_Date"] = DateTime.Today, ["Transaction_Type"] = "Refund", ["Transaction_Amount"] = -10.00m }));
                 app.RunOnMainThread(() =>
                 {
                     All<Picker>(form).First().SelectedItem = "Rents";
@@ -138,7 +141,8 @@ namespace SmartTenancy.Tests
                 });
                 Tap(app, form, "See Summary");
                 Answer(app, "Yes");
-                app.WaitForPage<RentsPage>();
+                string listed = Shows(app, Wait<RentsPage>(app, "| Refund | -10.00"));
+                Assert.Equal(listed.IndexOf("| Payment | -450.00"), listed.LastIndexOf("| Payment | -450.00"));
                 var workflow = Workflow();
                 Assert.Equal(("Rents", Settings.ParticipantId, "Can I pay fortnightly?"), (workflow.type, workflow.participant, workflow.values["Message"]));
             });
@@ -147,11 +151,19 @@ namespace SmartTenancy.Tests
         [Fact]
         public void RepairRequestWithResizedPhotoLocationAndTimesIsRecorded()
         {
+            // An electrician's week listed first for the same Monday, with no Monday times.
+            Edit((configuration, data) =>
+            {
+                var times = configuration["repairMenuItem"]["repairTimes"].AsArray();
+                var electrical = times.Single(t => (string)t["jobType"] == "Electrical").DeepClone();
+                electrical["monday"]["times"] = new JsonArray();
+                times.Insert(0, electrical);
+            });
             With("PICK_PHOTO_FILE", Photo(), () => With("GEO_POSITION", "51.5,-0.12", () => Run(app =>
             {
                 var repairs = Open(app, "Repairs", "R-1987: Status = Closed");
-                string date = DateTime.Today.AddDays(-3).ToString();
-                Assert.Contains("R-2001: Status = Open\n  label: " + date.Substring(0, date.Length - 3) + "\n  label: Springfield Plumbing\n  label: Kitchen tap leaking",
+                string date = DateTime.Today.AddDays(-3).ToString("g");
+                Assert.Contains("R-2001: Status = Open\n  label: " + date + "\n  label: Springfield Plumbing\n  label: Kitchen tap leaking",
                     Shows(app, repairs).Replace("\r", ""));
                 Assert.Equal(new[] { Color.Green, Color.Red }, app.RunOnMainThread(() => All<BoxView>(repairs).Where(b => b.WidthRequest == 5).Select(b => b.BackgroundColor).ToArray()));
 
@@ -160,12 +172,20 @@ namespace SmartTenancy.Tests
                 app.RunOnMainThread(() =>
                 {
                     var pickers = All<Picker>(form).ToList();
+                    pickers[0].SelectedItem = "Kitchen";
+                    pickers[1].SelectedItem = "Plumbing";
+                    pickers[2].SelectedItem = "Leaking tap";
+                    All<Editor>(form).Single().Text = "Water stands in the sink";
+                    // Another location empties the sub-categories: nothing to send until one is chosen.
                     pickers[0].SelectedItem = "Bathroom";
+                    Assert.False(Find<Button>(form, b => b.Text == "See Summary").IsEnabled || Find<Button>(form, b => b.Text == "Select a Time").IsEnabled);
                     pickers[1].SelectedItem = "Plumbing";
                     pickers[2].SelectedItem = "Blocked sink";
                     pickers[3].SelectedItem = "Phone Call";
-                    All<Editor>(form).Single().Text = "Water stands in the sink";
                 });
+                // A repair recorded meanwhile is listed on return.
+                Edit((configuration, data) => data["Participants"].AsArray().First(p => (string)p["Username"] == "T1001")["Repairs"].AsArray().Add(
+                    new JsonObject { ["JobNumber"] = "R-2002", ["Status"] = "Open", ["Date"] = DateTime.Today, ["Contractor"] = "-", ["Description"] = "-" }));
                 Tap(app, form, "Add Image");
                 Answer(app, "Gallery");
                 Tap(app, form, "Select a GeoLocation");
@@ -178,7 +198,7 @@ namespace SmartTenancy.Tests
                 Wait<RepairContactUsPage>(app, "button: 1 Times Selected");
                 Tap(app, form, "See Summary");
                 Assert.Contains("Sub-Category: Blocked sink\nMessage: Water stands in the sink\nImages Count: 1", Answer(app, "Yes"));
-                app.WaitForPage<RepairsPage>();
+                Wait<RepairsPage>(app, "R-2002: Status = Open");
 
                 var (type, participant, values) = Workflow();
                 Assert.Equal(("Repairs", Settings.ParticipantId), (type, participant));
@@ -236,19 +256,35 @@ namespace SmartTenancy.Tests
             });
         }
 
+        // Changes the server's data (the first configuration's menu items, then the whole data), the server stopped meanwhile.
+        void Edit(Action<JsonNode, JsonNode> change)
+        {
+            server.Stop();
+            var data = JsonNode.Parse(File.ReadAllText(server.DataFile));
+            change(data["Configurations"][0]["Configuration"], data);
+            File.WriteAllText(server.DataFile, data.ToJsonString());
+            server.Restart();
+        }
+
         [Fact]
         public void NewsListsTheNewest30FeedItemsAndOpensAnArticle()
         {
-            // 29 older items besides the two of the seed: one too many for the page.
-            server.Stop();
-            var data = JsonNode.Parse(File.ReadAllText(server.DataFile));
-            for (int i = 1; i <= 29; i++)
-                data["News"].AsArray().Add(new JsonObject { ["Title"] = "Notice " + i, ["Link"] = "http://example.org/" + i, ["Description"] = "-", ["PubDate"] = DateTime.Today.AddDays(-10 - i), ["Guid"] = "notice-" + i });
-            File.WriteAllText(server.DataFile, data.ToJsonString());
-            server.Restart();
+            // 29 older items besides the two of the seed: one too many for the page; and a second feed whose server never answers.
+            using var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            Edit((configuration, data) =>
+            {
+                for (int i = 1; i <= 29; i++)
+                    data["News"].AsArray().Add(new JsonObject { ["Title"] = "Notice " + i, ["Link"] = "http://example.org/" + i, ["Description"] = "-", ["PubDate"] = DateTime.Today.AddDays(-10 - i), ["Guid"] = "notice-" + i });
+                configuration["newsMenuItem"]["newsfeeds"].AsArray().Add(new JsonObject { ["title"] = "Silent news", ["url"] = "http://" + silent.LocalEndpoint + "/rss", ["colour"] = "#ff0000" });
+            });
             Run(app =>
             {
-                var page = Open(app, "News", "label: Notice 28");
+                // The tab shows (the app takes steps) while the feeds load; the silent one, failing, adds nothing.
+                Tap(app, app.WaitForPage<MainMenuPage>(), "News");
+                app.WaitForPage<SmartTenancy.NewsPages.NewsRSSTabPage>();
+                silent.Stop();
+                var page = Wait<Page>(app, "label: Notice 28");
                 string shows = Shows(app, page);
                 Assert.True(shows.IndexOf("Summer fun day") < shows.IndexOf("New repairs line") && shows.IndexOf("New repairs line") < shows.IndexOf("Notice 1\n"));
                 Assert.DoesNotContain("Notice 29", shows);
@@ -261,10 +297,15 @@ namespace SmartTenancy.Tests
         [Fact]
         public void UsefulLinkOpensInTheBrowser()
         {
+            // A link given as a phone number, no address.
+            Edit((configuration, data) => configuration["usefulMenuItem"]["links"].AsArray().Add(new JsonObject { ["displayName"] = "Call us", ["url"] = "0123 456 789" }));
             Run(app =>
             {
                 var page = Open(app, "Useful Links", "label: Springfield Homes");
                 Assert.Contains("label: Office hours: Monday to Friday, 9am to 5pm.", Shows(app, page));
+                Tap(app, page, "Call us");
+                Answer(app, "Yes");
+                Assert.Contains("This is an invalid link.", Answer(app, "Ok"));
                 Tap(app, page, "Springfield Homes");
                 Answer(app, "Yes");
                 string link = server.Data().GetProperty("Configurations")[0].GetProperty("Configuration").GetProperty("usefulMenuItem").GetProperty("links")[0].GetProperty("url").GetString();
