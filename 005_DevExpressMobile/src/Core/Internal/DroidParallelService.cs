@@ -19,7 +19,7 @@ namespace DevExpress.Mobile.Core.Internal {
         /// value.
         /// </summary>
         public void ForEach<TLocal>(int fromInclusive, int toExclusive, int rangeSize, Func<TLocal> init, Func<Tuple<int, int>, TLocal, TLocal> partial, Action<TLocal> final) {
-            System.Threading.Tasks.Parallel.ForEach(Partitioner.Create(fromInclusive, toExclusive, rangeSize), init, (range, state, func) => partial(range, func), final);
+            System.Threading.Tasks.Parallel.ForEach(Partitioner.Create(fromInclusive, toExclusive, rangeSize), init, (range, state, local) => partial(range, local), final);
         }
     }
 }

@@ -85,14 +85,14 @@ namespace DevExpress.Mobile.DataGrid.Android {
                             pullToRefreshView.Visibility = true;
                             // deltaY is negative when pulling down, so subtracting it grows
                             // Progress. For example, a delta of -10 points raises Progress by 10.
-                            int multiply = (int)DXAndroidUtils.PixelToDevicePoints(this, deltaY);
+                            int pullDelta = (int)DXAndroidUtils.PixelToDevicePoints(this, deltaY);
                             // Crossing 100 starts the refresh and nudges the offset one point down
                             // from the top.
-                            if(pullToRefreshView.Progress - multiply >= 100) {
+                            if(pullToRefreshView.Progress - pullDelta >= 100) {
                                 refreshing = true;
                                 (Element as IExtendedScrollView)?.SetOffset(new Point(DXAndroidUtils.PixelToDevicePoints(this, 0), DXAndroidUtils.PixelToDevicePoints(this, 1)));
                             }
-                            pullToRefreshView.Progress -= multiply;
+                            pullToRefreshView.Progress -= pullDelta;
                             // Returning false keeps the pull from scrolling the content while the
                             // bar absorbs it.
                             return false;

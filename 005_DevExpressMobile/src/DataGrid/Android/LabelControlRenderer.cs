@@ -40,10 +40,10 @@ namespace DevExpress.Mobile.DataGrid.Android {
 		}
 		protected void UpdateLabelAppearance() {
 			string text = (Element as DevExpress.Mobile.DataGrid.Internal.LabelControl).LabelText;
-			ThemeFontAttributes fa = new ThemeFontAttributes(Element.FontFamily, Element.FontSize, Element.FontAttributes, Element.TextColor);
+			ThemeFontAttributes fontAttributes = new ThemeFontAttributes(Element.FontFamily, Element.FontSize, Element.FontAttributes, Element.TextColor);
 			// Formatted text, when present, takes precedence over LabelText.
-			FormattedString inputChars = Element.FormattedText ?? text;
-			Control.TextFormatted = inputChars.ToAttributed(fa.FontObject, Element.TextColor, Control);
+			FormattedString formattedText = Element.FormattedText ?? text;
+			Control.TextFormatted = formattedText.ToAttributed(fontAttributes.FontObject, Element.TextColor, Control);
 		}
 		protected void UpdateTextColor() {
 			Control.SetTextColor(Element.TextColor.ToAndroid());
