@@ -81,8 +81,7 @@ namespace WELVEBEX.IO.Sqlite
         {
             await initialization;
             // Newest inspection first.
-            var x = await db.Table<Inspection>().Where(x1 => x1.CrimpID == crimpID).OrderByDescending(Value => Value.Created).ToListAsync();
-            return x;
+            return await db.Table<Inspection>().Where(x => x.CrimpID == crimpID).OrderByDescending(Value => Value.Created).ToListAsync();
         }
         internal async Task<List<Inspection>> GetInspectionsByCrimpIDs(int[] crimpIDs)
         {
@@ -91,8 +90,7 @@ namespace WELVEBEX.IO.Sqlite
             // example, {3, 7} gives "IN (3,7)". An empty array gives "IN ()", which SQLite accepts
             // and which matches no rows.
             string ids = string.Join(",", crimpIDs);
-            var x = await db.QueryAsync<Inspection>(string.Format("SELECT * FROM Inspection WHERE CrimpID IN ({0}) ORDER BY Created DESC;", ids));
-            return x;
+            return await db.QueryAsync<Inspection>(string.Format("SELECT * FROM Inspection WHERE CrimpID IN ({0}) ORDER BY Created DESC;", ids));
         }
 
         /// <summary>
@@ -440,8 +438,7 @@ namespace WELVEBEX.IO.Sqlite
         internal async Task<List<CrimpPicture>> GetPicturesByCrimpID(int crimpID)
         {
             await initialization;
-            var x = await db.Table<CrimpPicture>().Where(x1 => x1.CrimpID == crimpID).ToListAsync();
-            return x;
+            return await db.Table<CrimpPicture>().Where(x => x.CrimpID == crimpID).ToListAsync();
         }
 
         internal async Task<CrimpPicture> GetPictureByFilePath(string filePath)
