@@ -140,8 +140,8 @@ namespace WELVEBEX
                 DeviceNameCharactID = LEBT.BTConstants.DeviceNameCharactID,
                 FWRevisionStringCharactID = LEBT.BTConstants.FWRevisionStringCharactID,
                 NeedEncryption = true,
-                DecryptionFunc = D,
-                EncryptionFunc = E,
+                DecryptionFunc = Decrypt,
+                EncryptionFunc = Encrypt,
                 UnknownBLEDeviceDefaultName = CrossLocalization.Current["unknownBLEDeviceDefaultName"]
             };
 
@@ -358,14 +358,14 @@ namespace WELVEBEX
         /// <summary>
         /// The BLE layer calls this; it passes straight through to SecService.Dec.
         /// </summary>
-        private byte[] D(byte[] d, byte[] p)
+        private byte[] Decrypt(byte[] data, byte[] password)
         {
-            return SecService.Dec(d, p);
+            return SecService.Dec(data, password);
         }
 
-        private byte[] E(byte[] d, byte[] p)
+        private byte[] Encrypt(byte[] data, byte[] password)
         {
-            return SecService.Enc(d, p);
+            return SecService.Enc(data, password);
         }
 
         /// <summary>
