@@ -153,10 +153,10 @@ namespace WELVEBEX.ViewModel
             await App.WELVEBEXApp.SaveUserSession();
         }
 
-        private Role ParseUserRole(UserResponseJsonTypes.GetUserResponse r)
+        private Role ParseUserRole(UserResponseJsonTypes.GetUserResponse userResponse)
         {
-            if (r.User == null) return Role.Undefined;
-            return (Role)Enum.Parse(typeof(Role), r.User.Role);
+            if (userResponse.User == null) return Role.Undefined;
+            return (Role)Enum.Parse(typeof(Role), userResponse.User.Role);
         }
     }
 }
