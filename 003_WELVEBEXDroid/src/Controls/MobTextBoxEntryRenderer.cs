@@ -33,9 +33,9 @@ namespace WELVEBEX.Droid.Controls
                 border = new GradientDrawable();
                 border.SetStroke(1, lineColor);
                 border.SetGradientType(GradientType.LinearGradient);
-                LayerDrawable ld = new LayerDrawable(new Drawable[] { border });
-                ld.SetLayerInset(0, -2, -2, -2, 2);
-                Control.SetBackground(ld);
+                LayerDrawable background = new LayerDrawable(new Drawable[] { border });
+                background.SetLayerInset(0, -2, -2, -2, 2);
+                Control.SetBackground(background);
                 // Removing before adding keeps a single subscription when OnElementChanged runs
                 // again for the same control.
                 Control.FocusChange -= new System.EventHandler<Android.Views.View.FocusChangeEventArgs>(Control_FocusChange);

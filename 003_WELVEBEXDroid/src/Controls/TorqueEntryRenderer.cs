@@ -34,11 +34,11 @@ namespace WELVEBEX.Droid.Controls
                 border = new GradientDrawable();
                 border.SetStroke(1, lineColor);
                 border.SetGradientType(GradientType.LinearGradient);
-                LayerDrawable ld = new LayerDrawable(new Drawable[] { border });
+                LayerDrawable background = new LayerDrawable(new Drawable[] { border });
                 // Insets are left, top, right, bottom. The -2 sides extend past the view, so a 1
                 // or 2 px stroke there falls outside it, while the bottom edge stays 2 px inside.
-                ld.SetLayerInset(0, -2, -2, -2, 2);
-                Control.SetBackground(ld);
+                background.SetLayerInset(0, -2, -2, -2, 2);
+                Control.SetBackground(background);
                 TorqueEntry view = (TorqueEntry)Element;
                 if (Element != null)
                 {
