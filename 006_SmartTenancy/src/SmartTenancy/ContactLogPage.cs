@@ -20,49 +20,49 @@ namespace SmartTenancy
 			var scroll = new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = layout };
 			this.Content = new StackLayout { Children = { scroll }, BackgroundColor = Color.FromHex("#333333") };
 
-			var stack = new StackLayout { Orientation = StackOrientation.Horizontal };
-			stack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Author: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
-			SmartTenancy.CustomRenderer.DeepLabel label = new SmartTenancy.CustomRenderer.DeepLabel { FontSize = 16, Margin = new Thickness(5, 5, 5, 5), Text = entry.author };
-			stack.Children.Add(label);
-			layout.Children.Add(stack);
+			var authorStack = new StackLayout { Orientation = StackOrientation.Horizontal };
+			authorStack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Author: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
+			SmartTenancy.CustomRenderer.DeepLabel authorLabel = new SmartTenancy.CustomRenderer.DeepLabel { FontSize = 16, Margin = new Thickness(5, 5, 5, 5), Text = entry.author };
+			authorStack.Children.Add(authorLabel);
+			layout.Children.Add(authorStack);
 
 			// UserContext
-			var stack1 = new StackLayout { Orientation = StackOrientation.Horizontal };
-			stack1.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "User Context: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
-			SmartTenancy.CustomRenderer.DeepLabel label1 = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.user_context, Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
-			stack1.Children.Add(label1);
-			layout.Children.Add(stack1);
+			var userContextStack = new StackLayout { Orientation = StackOrientation.Horizontal };
+			userContextStack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "User Context: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
+			SmartTenancy.CustomRenderer.DeepLabel userContextLabel = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.user_context, Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
+			userContextStack.Children.Add(userContextLabel);
+			layout.Children.Add(userContextStack);
 
 
 			// Date
-			var stack2 = new StackLayout { Orientation = StackOrientation.Horizontal };
-			stack2.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Date: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
+			var dateStack = new StackLayout { Orientation = StackOrientation.Horizontal };
+			dateStack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Date: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
 			// Only the date part of the entry time is shown, so the time of day is dropped and the
 			// text follows the device culture's short date format.
-			SmartTenancy.CustomRenderer.DeepLabel label2 = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.time.ToShortDateString(), Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
-			stack2.Children.Add(label2);
-			layout.Children.Add(stack2);
+			SmartTenancy.CustomRenderer.DeepLabel dateLabel = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.time.ToShortDateString(), Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
+			dateStack.Children.Add(dateLabel);
+			layout.Children.Add(dateStack);
 
 			// Summary
-			var stack3 = new StackLayout { Orientation = StackOrientation.Vertical };
-			stack3.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Summary: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
-			SmartTenancy.CustomRenderer.DeepLabel label3 = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.summary, Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
-			stack3.Children.Add(label3);
-			layout.Children.Add(stack3);
+			var summaryStack = new StackLayout { Orientation = StackOrientation.Vertical };
+			summaryStack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Summary: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
+			SmartTenancy.CustomRenderer.DeepLabel summaryLabel = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.summary, Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
+			summaryStack.Children.Add(summaryLabel);
+			layout.Children.Add(summaryStack);
 
 			// Summary and description use vertical stacks so long text wraps under its heading
 			// instead of being squeezed beside it.
-			var stack4 = new StackLayout { Orientation = StackOrientation.Vertical };
-			stack4.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Description: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
-			SmartTenancy.CustomRenderer.DeepLabel label4 = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.description, Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
-			stack4.Children.Add(label4);
-			layout.Children.Add(stack4);
+			var descriptionStack = new StackLayout { Orientation = StackOrientation.Vertical };
+			descriptionStack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = "Description: ", FontSize = 18, FontAttributes = FontAttributes.Bold, Margin = new Thickness(5, 5, 5, 5) });
+			SmartTenancy.CustomRenderer.DeepLabel descriptionLabel = new SmartTenancy.CustomRenderer.DeepLabel { Text = entry.description, Margin = new Thickness(5, 5, 5, 5), FontSize = 16 };
+			descriptionStack.Children.Add(descriptionLabel);
+			layout.Children.Add(descriptionStack);
 
-			var layout2 = new StackLayout();
-			SmartTenancy.CustomRenderer.DeepButton button3 = new SmartTenancy.CustomRenderer.DeepButton { Text = "Back to Contact Logs", Margin = new Thickness(5, 5, 5, 5) };
-			button3.Clicked += ReturnDeepButtonClicked;
-			layout2.Children.Add(button3);
-			layout.Children.Add(layout2);
+			var returnStack = new StackLayout();
+			SmartTenancy.CustomRenderer.DeepButton returnButton = new SmartTenancy.CustomRenderer.DeepButton { Text = "Back to Contact Logs", Margin = new Thickness(5, 5, 5, 5) };
+			returnButton.Clicked += ReturnDeepButtonClicked;
+			returnStack.Children.Add(returnButton);
+			layout.Children.Add(returnStack);
 		}
 
 		protected override void OnAppearing()

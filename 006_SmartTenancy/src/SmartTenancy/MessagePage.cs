@@ -116,16 +116,16 @@ namespace SmartTenancy
 
 
 					// Date sent
-					var stack1 = new StackLayout();
-					stack1.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = message.MessageDate.ToString(), TextColor = Color.FromRgb(205, 205, 205), Margin = new Thickness(15, 0, 0, 0), FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(SmartTenancy.CustomRenderer.DeepLabel)) });
-					stack1.Children.Add(new BoxView { Color = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 2 });
-					layout.Children.Add(stack1);
+					var datestack = new StackLayout();
+					datestack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Text = message.MessageDate.ToString(), TextColor = Color.FromRgb(205, 205, 205), Margin = new Thickness(15, 0, 0, 0), FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(SmartTenancy.CustomRenderer.DeepLabel)) });
+					datestack.Children.Add(new BoxView { Color = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 2 });
+					layout.Children.Add(datestack);
 
 					// Body
-					var stack0 = new StackLayout();
-					stack0.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Margin = new Thickness(5, 0, 0, 0), Text = message.Body, TextColor = Color.White, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(SmartTenancy.CustomRenderer.DeepLabel)) });
-					stack0.Children.Add(new BoxView { Color = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 2 });
-					layout.Children.Add(stack0);
+					var bodystack = new StackLayout();
+					bodystack.Children.Add(new SmartTenancy.CustomRenderer.DeepLabel { Margin = new Thickness(5, 0, 0, 0), Text = message.Body, TextColor = Color.White, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(SmartTenancy.CustomRenderer.DeepLabel)) });
+					bodystack.Children.Add(new BoxView { Color = Color.White, HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 2 });
+					layout.Children.Add(bodystack);
 
 
 
@@ -162,9 +162,9 @@ namespace SmartTenancy
 							{
 								if (!string.IsNullOrEmpty(responsesplit[i]))
 								{
-									SmartTenancy.CustomRenderer.DeepButton temp = new SmartTenancy.CustomRenderer.DeepButton { Margin = new Thickness(5, 5, 5, 5), BackgroundColor = Color.Gray, TextColor = Color.White, Text = responsesplit[i] };
-									temp.Clicked += ResponseDeepButtonClicked;
-									responselayout.Children.Add(temp);
+									SmartTenancy.CustomRenderer.DeepButton answerButton = new SmartTenancy.CustomRenderer.DeepButton { Margin = new Thickness(5, 5, 5, 5), BackgroundColor = Color.Gray, TextColor = Color.White, Text = responsesplit[i] };
+									answerButton.Clicked += ResponseDeepButtonClicked;
+									responselayout.Children.Add(answerButton);
 								}
 							}
 						}

@@ -129,25 +129,25 @@ namespace SmartTenancy
 				titleLabel.FontSize = 22;
 				subStack.Children.Add(titleLabel);
 
-				DeepLabel subLabel = new DeepLabel();
+				DeepLabel dateLabel = new DeepLabel();
 				// The culture's short date and time, without seconds (and with AM/PM where the
 				// clock has 12 hours).
-				subLabel.Text = repair.Date.ToString("g");
-				subLabel.TextColor = Color.FromRgb(180, 180, 150);
-				subLabel.FontSize = 18;
-				subStack.Children.Add(subLabel);
+				dateLabel.Text = repair.Date.ToString("g");
+				dateLabel.TextColor = Color.FromRgb(180, 180, 150);
+				dateLabel.FontSize = 18;
+				subStack.Children.Add(dateLabel);
 
-				DeepLabel subContent = new DeepLabel();
-				subContent.Text = repair.Contractor;
-				subContent.TextColor = Color.FromRgb(189, 189, 189);
-				subContent.FontSize = 18;
-				subStack.Children.Add(subContent);
+				DeepLabel contractorLabel = new DeepLabel();
+				contractorLabel.Text = repair.Contractor;
+				contractorLabel.TextColor = Color.FromRgb(189, 189, 189);
+				contractorLabel.FontSize = 18;
+				subStack.Children.Add(contractorLabel);
 
-				DeepLabel subContent2 = new DeepLabel();
-				subContent2.Text = repair.Description;
-				subContent2.TextColor = Color.FromRgb(242, 242, 242);
-				subContent2.FontSize = 16;
-				subStack.Children.Add(subContent2);
+				DeepLabel descriptionLabel = new DeepLabel();
+				descriptionLabel.Text = repair.Description;
+				descriptionLabel.TextColor = Color.FromRgb(242, 242, 242);
+				descriptionLabel.FontSize = 16;
+				subStack.Children.Add(descriptionLabel);
 
 				mainStack.Children.Add(subStack);
 
