@@ -36,22 +36,22 @@ namespace SmartTenancy
         {
             this.FromPage = frompage;
             this.jobtype = jobtype;
-            var Base = new StackLayout() { Orientation = StackOrientation.Vertical };
+            var headerStack = new StackLayout() { Orientation = StackOrientation.Vertical };
             stack = new StackLayout() { VerticalOptions = LayoutOptions.FillAndExpand };
             ScrollView scrollview = new ScrollView() { VerticalOptions = LayoutOptions.FillAndExpand, Content = stack };
-            var removebtn = new StackLayout();
+            var footerStack = new StackLayout();
 
             // Three parts: the fixed header with the intro text and week picker, the scrolling
             // slot list, and the return button pinned below the list.
-            var base2 = new StackLayout();
-            base2.Children.Add(Base);
-            base2.Children.Add(scrollview);
-            base2.Children.Add(removebtn);
-            base2.BackgroundColor = Color.FromHex("#333333");
+            var rootStack = new StackLayout();
+            rootStack.Children.Add(headerStack);
+            rootStack.Children.Add(scrollview);
+            rootStack.Children.Add(footerStack);
+            rootStack.BackgroundColor = Color.FromHex("#333333");
 
-            this.Content = base2;
+            this.Content = rootStack;
 
-            Base.Children.Add(new DeepLabel
+            headerStack.Children.Add(new DeepLabel
             {
                 Text = "These times represent the times that you are available for a repair. Selecting these times does not book an appointment, confirmation of a booking will be sent to you later.",
                 FontSize = 16,
@@ -59,7 +59,7 @@ namespace SmartTenancy
                 Margin = new Thickness(5, 5, 0, 0)
             });
 
-            Base.Children.Add(new DeepLabel { Text = "Week Beginning: ", FontSize = 18, TextColor = Color.White, Margin = new Thickness(5, 5, 0, 0), WidthRequest = 150 });
+            headerStack.Children.Add(new DeepLabel { Text = "Week Beginning: ", FontSize = 18, TextColor = Color.White, Margin = new Thickness(5, 5, 0, 0), WidthRequest = 150 });
             weekSelectorPicker = new DeepPicker { HorizontalOptions = LayoutOptions.FillAndExpand };
             weekSelectorPicker.Margin = new Thickness(0, 5, 5, 0);
 
@@ -89,14 +89,14 @@ namespace SmartTenancy
             // This is set after the SelectedIndexChanged handler is attached, so the change runs
             // WeekChanged and draws the first week's slots as soon as the page is built.
             weekSelectorPicker.SelectedIndex = 0;
-            Base.Children.Add(weekSelectorPicker);
+            headerStack.Children.Add(weekSelectorPicker);
 
-            var backbtn_Aptechk_Tests = new DeepButton();
-            backbtn_Aptechk_Tests.Clicked += ReturnTime;
-            backbtn_Aptechk_Tests.Margin = new Thickness(5, 0, 5, 5);
-            backbtn_Aptechk_Tests.Text = "Return Selected Times";
-            backbtn_Aptechk_Tests.HorizontalOptions = new LayoutOptions { Alignment = LayoutAlignment.Fill };
-            removebtn.Children.Add(backbtn_Aptechk_Tests);
+            var backbtn = new DeepButton();
+            backbtn.Clicked += ReturnTime;
+            backbtn.Margin = new Thickness(5, 0, 5, 5);
+            backbtn.Text = "Return Selected Times";
+            backbtn.HorizontalOptions = new LayoutOptions { Alignment = LayoutAlignment.Fill };
+            footerStack.Children.Add(backbtn);
         }
 
         /// <summary>
