@@ -328,9 +328,9 @@ namespace SmartTenancy
                                 // "%!Image2!%" + base64 + "%!egamI2!%" under the name "Image2".
                                 var startTag = "%!Image" + i + "!%";
                                 var endTag = "%!egamI" + i + "!%";
-                                string id = startTag + base64String + endTag;
+                                string value = startTag + base64String + endTag;
 
-                                values.Add(new DictionaryValue { Name = "Image" + i, Value = id });
+                                values.Add(new DictionaryValue { Name = "Image" + i, Value = value });
                                 i++;
 
                             }
@@ -469,8 +469,8 @@ namespace SmartTenancy
         }
         private async void OnTapImage(object sender, EventArgs e)
         {
-            bool b = await this.DisplayAlert("Remove Image", "Would you like to remove this image?", "Yes", "No");
-            if (b)
+            bool answer = await this.DisplayAlert("Remove Image", "Would you like to remove this image?", "Yes", "No");
+            if (answer)
             {
                 var el = (FFImageLoading.Forms.CachedImage)sender;
                 imageslayout.Children.Remove(el);

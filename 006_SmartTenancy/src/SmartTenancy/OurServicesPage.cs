@@ -78,10 +78,10 @@ namespace SmartTenancy
 
 				// The URL rides in StyleId so one shared tap recognizer can read it from the
 				// tapped label.
-				var image = new DeepLabel { Text = link.displayName, StyleId = link.url, FontSize = 18, TextColor = Color.FromHex("#0645AD"), Margin = new Thickness(15) };
-				image.GestureRecognizers.Add(tapRecognizer);
+				var linkLabel = new DeepLabel { Text = link.displayName, StyleId = link.url, FontSize = 18, TextColor = Color.FromHex("#0645AD"), Margin = new Thickness(15) };
+				linkLabel.GestureRecognizers.Add(tapRecognizer);
 
-				subStack.Children.Add(image);
+				subStack.Children.Add(linkLabel);
 
 				stack.Children.Add(subStack);
 			}

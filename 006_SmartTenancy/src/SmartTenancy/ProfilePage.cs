@@ -75,9 +75,9 @@ namespace SmartTenancy
 			// precedence over a user-defined field.
 			managedFields.AddRange(Settings.UserDefinedFields);
 
-			foreach (var v in Properties)
+			foreach (var property in Properties)
 			{
-				managedFields.Add(new PropertyField { Name = v.Name, Type = v.PropertyType.Name });
+				managedFields.Add(new PropertyField { Name = property.Name, Type = property.PropertyType.Name });
 			}
 
 			// Only the first visible row gets 10 units of top padding; every later row gets none.
@@ -87,28 +87,28 @@ namespace SmartTenancy
 				
 				if (field.visible == true)
 				{
-					StackLayout hdn = new StackLayout();
-					hdn.Orientation = StackOrientation.Horizontal;
-					hdn.VerticalOptions = LayoutOptions.StartAndExpand;
+					StackLayout fieldRow = new StackLayout();
+					fieldRow.Orientation = StackOrientation.Horizontal;
+					fieldRow.VerticalOptions = LayoutOptions.StartAndExpand;
 					if (firstrun)
 					{
-						hdn.Padding = new Thickness(5, 10, 0, 0);
+						fieldRow.Padding = new Thickness(5, 10, 0, 0);
 						firstrun = false;
 					}
 					else
 					{
-						hdn.Padding = new Thickness(5, 0, 0, 0);
+						fieldRow.Padding = new Thickness(5, 0, 0, 0);
 					}
 					// Required labels are 12 narrower than plain ones so that the label plus the
 					// asterisk take about the same width.
 					if (field.required == true)
 					{
-						hdn.Children.Add(new DeepLabel { Text = field.displayName, WidthRequest = 138 });
-						hdn.Children.Add(new DeepLabel { Text = "*", TextColor = Color.Red });
+						fieldRow.Children.Add(new DeepLabel { Text = field.displayName, WidthRequest = 138 });
+						fieldRow.Children.Add(new DeepLabel { Text = "*", TextColor = Color.Red });
 					}
 					else
 					{
-						hdn.Children.Add(new DeepLabel { Text = field.displayName, WidthRequest = 150 });
+						fieldRow.Children.Add(new DeepLabel { Text = field.displayName, WidthRequest = 150 });
 					}
 					PropertyField pf = null;
 
@@ -153,7 +153,7 @@ namespace SmartTenancy
 								{
 									address.IsEnabled = false;
 								}
-								hdn.Children.Add(address);
+								fieldRow.Children.Add(address);
 								// Dictionary.Add throws if the same fieldName appears twice among
 								// the visible configured fields.
 								controls.Add(field.fieldName, address);
@@ -176,7 +176,7 @@ namespace SmartTenancy
 								{
 									deepEntry.IsEnabled = false;
 								}
-								hdn.Children.Add(deepEntry);
+								fieldRow.Children.Add(deepEntry);
 								controls.Add(field.fieldName, deepEntry);
 							}
 							break;
@@ -192,24 +192,24 @@ namespace SmartTenancy
 							{
 								deepDatePicker.IsEnabled = false;
 							}
-							hdn.Children.Add(deepDatePicker);
+							fieldRow.Children.Add(deepDatePicker);
 							controls.Add(field.fieldName, deepDatePicker);
 							break;
 						case "Boolean":
-							Switch s = new Switch
+							Switch booleanSwitch = new Switch
 							{
 								HorizontalOptions = LayoutOptions.CenterAndExpand,
 								VerticalOptions = LayoutOptions.StartAndExpand,
 								Margin = new Thickness(0.0, 0.0, 5.0, 0.0)
 							};
-							s.Margin = new Thickness(0, 0, 10, 0);
-							s.MinimumWidthRequest = 80;
+							booleanSwitch.Margin = new Thickness(0, 0, 10, 0);
+							booleanSwitch.MinimumWidthRequest = 80;
 							if (field.enabled == false && Settings.IsStaff == false)
 							{
-								s.IsEnabled = false;
+								booleanSwitch.IsEnabled = false;
 							}
-							hdn.Children.Add(s);
-							controls.Add(field.fieldName, s);
+							fieldRow.Children.Add(booleanSwitch);
+							controls.Add(field.fieldName, booleanSwitch);
 							break;
 						case "ParticipantTitles":
 
@@ -230,7 +230,7 @@ namespace SmartTenancy
 							deepPickerTitle.Items.Add("Ms");
 							deepPickerTitle.Items.Add("Dr");
 							deepPickerTitle.Items.Add("Prof");
-							hdn.Children.Add(deepPickerTitle);
+							fieldRow.Children.Add(deepPickerTitle);
 							controls.Add(field.fieldName, deepPickerTitle);
 							break;
 						case "ParticipantGenders":
@@ -247,7 +247,7 @@ namespace SmartTenancy
 							deepPickerGender.Items.Add("Unknown");
 							deepPickerGender.Items.Add("Male");
 							deepPickerGender.Items.Add("Female");
-							hdn.Children.Add(deepPickerGender);
+							fieldRow.Children.Add(deepPickerGender);
 							controls.Add(field.fieldName, deepPickerGender);
 							break;
 						case "ParticipantCommunicationMethods":
@@ -267,7 +267,7 @@ namespace SmartTenancy
 							deepPickerComms.Items.Add("WhatsApp");
 							deepPickerComms.Items.Add("SmartPhone");
 							deepPickerComms.Items.Add("Broadcast");
-							hdn.Children.Add(deepPickerComms);
+							fieldRow.Children.Add(deepPickerComms);
 							controls.Add(field.fieldName, deepPickerComms);
 							break;
 						case "ParticipantType":
@@ -289,7 +289,7 @@ namespace SmartTenancy
 							{
 								deepPickerType.Items.Add(type);
 							}
-							hdn.Children.Add(deepPickerType);
+							fieldRow.Children.Add(deepPickerType);
 							controls.Add(field.fieldName, deepPickerType);
 							break;
 						case "Language":
@@ -309,7 +309,7 @@ namespace SmartTenancy
 							{
 								deepPickerLang.Items.Add(lang);
 							}
-							hdn.Children.Add(deepPickerLang);
+							fieldRow.Children.Add(deepPickerLang);
 							controls.Add(field.fieldName, deepPickerLang);
 							break;
 						case "Ethnicity":
@@ -329,7 +329,7 @@ namespace SmartTenancy
 							{
 								deepPickerEthnic.Items.Add(ethnic);
 							}
-							hdn.Children.Add(deepPickerEthnic);
+							fieldRow.Children.Add(deepPickerEthnic);
 							controls.Add(field.fieldName, deepPickerEthnic);
 							break;
 						case "Disability":
@@ -349,12 +349,12 @@ namespace SmartTenancy
 							{
 								deepPickerDis.Items.Add(dis);
 							}
-							hdn.Children.Add(deepPickerDis);
+							fieldRow.Children.Add(deepPickerDis);
 							controls.Add(field.fieldName, deepPickerDis);
 							break;
 					}
 					
-					profileContent.Children.Add(hdn);
+					profileContent.Children.Add(fieldRow);
 				}
 			}
 
@@ -650,24 +650,24 @@ namespace SmartTenancy
 				// result skips the household request at the end.
 				if(householdField == field.Name)
 				{
-					String obj="";
+					String householdValue="";
 					if(field.Type == "Decimal")
 					{
-						obj = ((decimal)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(decimal))).ToString();
+						householdValue = ((decimal)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(decimal))).ToString();
 					}
 					else if(field.Type == "Int32")
 					{
-						obj = ((int)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(int))).ToString();
+						householdValue = ((int)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(int))).ToString();
 					}
 					else if(field.Type == "Boolean")
 					{
-						obj = ((bool)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(bool))).ToString();
+						householdValue = ((bool)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(bool))).ToString();
 					}
 					else
 					{
-						obj = (string)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(string));
+						householdValue = (string)SerialisationHelper.XmlDeserializeFromString(field.Value, typeof(string));
 					}
-					householdusedField = obj;
+					householdusedField = householdValue;
 				}
 
 

@@ -438,10 +438,10 @@ namespace SmartTenancy
                             // The platform IImageHelper resizes the raw bytes before base64
                             // encoding, so the sent size depends on that helper and not on the
                             // original photo.
-                            string s = Convert.ToBase64String(DependencyService.Get<IImageHelper>().ResizeImage(byteArray));
+                            string base64String = Convert.ToBase64String(DependencyService.Get<IImageHelper>().ResizeImage(byteArray));
                             string start = "%!Image" + x + "!%";
                             string end = "%!egamI" + x + "!%";
-                            var value = start + s + end;
+                            var value = start + base64String + end;
                             fieldValues.Add(new DictionaryValue() { Name = "Image" + x, Value = value });
                             x++;
                         }
