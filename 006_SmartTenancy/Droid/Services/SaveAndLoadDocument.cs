@@ -12,11 +12,11 @@ namespace SmartTenancy.Droid.Services
     /// </summary>
     public class SaveAndLoadDocument : ISaveAndLoadDocument
     {
-        public bool SaveDocument(string filename, byte[] text)
+        public bool SaveDocument(string filename, byte[] data)
         {
             try
             {
-                File.WriteAllBytes(Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, filename), text);
+                File.WriteAllBytes(Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, filename), data);
                 return true;
             }
             catch (Exception)

@@ -5,6 +5,6 @@ namespace SmartTenancy.Interfaces
 		/// <summary>
 		/// Stores raw document bytes under the given file name; false reports failure.
 		/// </summary>
-		bool SaveDocument(string filename, byte[] text);		
+		bool SaveDocument(string filename, byte[] data);		
 	}
 }
