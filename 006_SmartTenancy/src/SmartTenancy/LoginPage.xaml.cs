@@ -108,7 +108,7 @@ namespace SmartTenancy
                             {
                                 App.Current.MainPage.IsBusy = false;
                             });
-                            ((IDictionary<String, Object>)App.Current.Properties)["IsLoggedIn"] = true;
+                            App.Current.Properties["IsLoggedIn"] = true;
                             ilm.ShowMainPage(false);
                         }
                         catch(Exception)

@@ -112,9 +112,7 @@ namespace SmartTenancy.Configuration
         /// </summary>
         private static SmartphoneConfiguration GetDefaultConfiguration()
         {
-            var config = new SmartphoneConfiguration();
-
-            return config;
+            return new SmartphoneConfiguration();
         }
 
         static List<string> languages;
