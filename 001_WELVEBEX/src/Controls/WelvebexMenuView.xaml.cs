@@ -22,7 +22,7 @@ namespace WELVEBEX.Controls
             BindingContext = new CrimpViewModel();
         }
 
-        async void OnMenu1Clicked(object sender, EventArgs e)
+        async void OnSelectJobClicked(object sender, EventArgs e)
         {
             // The check and set happen under one lock, so two quick taps can't both pass. All four
             // handlers share this flag, so a tap on any button is ignored until the current
@@ -64,7 +64,7 @@ namespace WELVEBEX.Controls
             }
         }
 
-        async void OnMenu2Clicked(object sender, EventArgs e)
+        async void OnSelectToolClicked(object sender, EventArgs e)
         {
             lock (syncObject)
             {
