@@ -82,7 +82,7 @@ namespace WELVEBEX.Views.ActionPanels
         /// </summary>
         async void Init(IList<WELVEBEX.Model.Cloud.JobsResponseJsonTypes.Job> jobs, bool multiselect)
         {
-            IList<Job> j = null;
+            IList<Job> jobList = null;
             if (jobs == null)
             {
                 GetJobsResponse response = null;
@@ -102,11 +102,11 @@ namespace WELVEBEX.Views.ActionPanels
 
                 if (response != null && response.HttpResponse.IsSuccess && response.Jobs != null)
                 {
-                    j = response.Jobs;
+                    jobList = response.Jobs;
                     // The second OrderBy replaces the first as the primary key, so jobs end up
                     // ordered by site name, and the job name order survives only as a tie-break
                     // within one site because the LINQ sort is stable.
-                    j = j.OrderBy(x => x.Name).OrderBy(x => x.Site.Name).ToList();
+                    jobList = jobList.OrderBy(x => x.Name).OrderBy(x => x.Site.Name).ToList();
                 }
                 else
                 {
@@ -117,9 +117,9 @@ namespace WELVEBEX.Views.ActionPanels
                 }
             }
             else
-                j = jobs;
+                jobList = jobs;
 
-            viewModel = new JobSelectionViewModel(this.Navigation, j, multiselect);
+            viewModel = new JobSelectionViewModel(this.Navigation, jobList, multiselect);
 
             InitializeJobSelectionPanel();
 
@@ -245,24 +245,24 @@ namespace WELVEBEX.Views.ActionPanels
             {
                 if (viewModel.Jobs[i].IsVisible)
                 {
-                    var jb = new JobItem()
+                    var jobItem = new JobItem()
                     {
                         HorizontalOptions = new LayoutOptions(LayoutAlignment.Fill, true),
                         VerticalOptions = new LayoutOptions(LayoutAlignment.Fill, true)
                     };
-                    jb.BindingContext = viewModel.Jobs[i];
-                    jb.SetBinding(JobItem.IsVisibleProperty, "IsVisible");
-                    jb.SetBinding(JobItem.IsSelectedProperty, "IsSelected");
+                    jobItem.BindingContext = viewModel.Jobs[i];
+                    jobItem.SetBinding(JobItem.IsVisibleProperty, "IsVisible");
+                    jobItem.SetBinding(JobItem.IsSelectedProperty, "IsSelected");
 
-                    jb.ItemTapped += Jb_ItemTapped;
+                    jobItem.ItemTapped += JobItem_ItemTapped;
 
                     itemsGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
-                    itemsGrid.Children.Add(jb, 0, itemsGrid.RowDefinitions.Count - 1);
+                    itemsGrid.Children.Add(jobItem, 0, itemsGrid.RowDefinitions.Count - 1);
                 }
             }
         }
 
-        async void Jb_ItemTapped(object sender, ItemTappedEventArgs e)
+        async void JobItem_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             if (IsBussy)
                 return;

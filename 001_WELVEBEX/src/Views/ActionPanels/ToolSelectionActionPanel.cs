@@ -294,12 +294,12 @@ namespace WELVEBEX.Views.ActionPanels
                 {
                     // The view-model device is matched back to the discovered Plugin.BLE device by
                     // Id. Only devices seen during the current scan can be found here.
-                    var serv = App.WELVEBEXApp.BlueTooth.DiscoveredDevices.FirstOrDefault(x => x.Device.Id == dev.Id);
+                    var discoveredDevice = App.WELVEBEXApp.BlueTooth.DiscoveredDevices.FirstOrDefault(x => x.Device.Id == dev.Id);
                     // The connection attempt is cancelled after 10000 ms (10 s); each attempt
                     // gets a token source of its own.
                     connCancelationTokenSrc = new System.Threading.CancellationTokenSource();
                     connCancelationTokenSrc.CancelAfter(10000);
-                    await App.WELVEBEXApp.BlueTooth.ConnectDevice(serv, connCancelationTokenSrc.Token);
+                    await App.WELVEBEXApp.BlueTooth.ConnectDevice(discoveredDevice, connCancelationTokenSrc.Token);
                     // The timeout is detected after ConnectDevice returns by checking the token
                     // source, and the user gets a timeout message instead of a generic error.
                     if (connCancelationTokenSrc.IsCancellationRequested)
@@ -342,7 +342,7 @@ namespace WELVEBEX.Views.ActionPanels
 		private async void NextButton_Clicked (object sender, EventArgs e)
 		{
 			// IsBussy blocks re-entry while a connect is in progress. It is also set when the
-			// panel is built, so Next does nothing until a tool is tapped and Jb_ItemTapped clears
+			// panel is built, so Next does nothing until a tool is tapped and ToolItem_ItemTapped clears
 			// it.
 			if (IsBussy)
 				return;
@@ -438,7 +438,7 @@ namespace WELVEBEX.Views.ActionPanels
 			ToolItem view = new ToolItem() { HorizontalOptions = new LayoutOptions (LayoutAlignment.Fill, true), VerticalOptions = new LayoutOptions(LayoutAlignment.Fill, true) };
 			view.BindingContext = btDevice;
 			view.SetBinding (ToolItem.IsSelectedProperty, "IsSelected");
-			view.ItemTapped += Jb_ItemTapped;
+			view.ItemTapped += ToolItem_ItemTapped;
 			itemsGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
 			// The row index is the child count before the add, so each new tool goes into the row
 			// definition added just above it. This keeps RowDefinitions and Children in step, one
@@ -446,7 +446,7 @@ namespace WELVEBEX.Views.ActionPanels
 			itemsGrid.Children.Add(view, 0, itemsGrid.Children.Count);
 		}
 		
-		async void Jb_ItemTapped (object sender, ItemTappedEventArgs e)
+		async void ToolItem_ItemTapped (object sender, ItemTappedEventArgs e)
 		{
 			if (e != null && e.Item != null) {
 				// The tapped item's text is parsed as a Guid and matched against the device Ids.

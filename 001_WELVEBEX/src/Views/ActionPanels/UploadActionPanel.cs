@@ -219,8 +219,8 @@ namespace WELVEBEX.Views.ActionPanels
                         }
                     }
 
-                    var sws = viewModel.Works.FirstOrDefault(x => x.IsSelected);
-                    if (sws != null)
+                    var selectedWorkSet = viewModel.Works.FirstOrDefault(x => x.IsSelected);
+                    if (selectedWorkSet != null)
                     {
                         var response = await App.WELVEBEXApp.HttpService.GetJobs();
                         if (!response.HttpResponse.IsSuccess)
@@ -234,7 +234,7 @@ namespace WELVEBEX.Views.ActionPanels
                         // A successful response with no job list opens nothing.
                         if (response.Jobs != null)
                         {
-                            await Navigation.PushAsync(new JobSelectionActionPanel(response.Jobs, sws.WorkSetID));
+                            await Navigation.PushAsync(new JobSelectionActionPanel(response.Jobs, selectedWorkSet.WorkSetID));
                         }
                     }
                 }
