@@ -582,7 +582,7 @@ namespace WELVEBEX.Controls
 
 			int y = 0;
 			int x = 0;
-			int cont = 0;
+			int count = 0;
 
 			PreviewGalleryGrid.Children.Clear();
 
@@ -595,17 +595,17 @@ namespace WELVEBEX.Controls
 
 			foreach (var picture in this.ViewModel.ListOfImages)
 			{
-                if ((_picturePicker.FileExists(picture.PictureFilePath)) && cont < 10)
+                if ((_picturePicker.FileExists(picture.PictureFilePath)) && count < 10)
 				{
 					var picSource = ImageSource.FromFile(picture.PictureFilePath);
 
-					if (cont == 5)
+					if (count == 5)
 					{
 						y = 1;
 						x = 0;
 					}
 
-					var mobstack = new MobImageWithData
+					var thumbnail = new MobImageWithData
 					{
 						Source = picSource,
 						HeightRequest = 50,
@@ -615,13 +615,13 @@ namespace WELVEBEX.Controls
 						FilePath = picture.PictureFilePath
 					};
 
-					mobstack.GestureRecognizers.Add(imageTapRecognizer);
+					thumbnail.GestureRecognizers.Add(imageTapRecognizer);
 
 					PreviewGalleryGrid.IsVisible = true;
-					PreviewGalleryGrid.Children.Add(mobstack, x, y);
+					PreviewGalleryGrid.Children.Add(thumbnail, x, y);
 
 					x++;
-					cont++;
+					count++;
 				}
 			}
 		}
@@ -644,14 +644,14 @@ namespace WELVEBEX.Controls
 		{
 			this.ViewModel.IsGalleryArrowsVisible = (this.ViewModel.ListOfImages.Count == 1)?false:true;
 
-			var mobStack = sender as MobImageWithData;
+			var thumbnail = sender as MobImageWithData;
 
-			this.ViewModel.PictureFileSize = "Size: " + mobStack.FileImageSize + "KB";
-			this.ViewModel.PictureCreateDate = "Date: " + mobStack.CreateDate;
+			this.ViewModel.PictureFileSize = "Size: " + thumbnail.FileImageSize + "KB";
+			this.ViewModel.PictureCreateDate = "Date: " + thumbnail.CreateDate;
 
-			var pictureSource = mobStack.Source;
+			var pictureSource = thumbnail.Source;
 			this.SelectedImage.Source = pictureSource;
-			this.SelectedImage.FilePath = mobStack.FilePath;
+			this.SelectedImage.FilePath = thumbnail.FilePath;
 
 			this.OverlayImage.IsVisible = true;
 			this.ImageLayout.IsVisible = true;
@@ -833,15 +833,15 @@ namespace WELVEBEX.Controls
 
 			int modifyIndex = (direction == SwipeDirection.Previous) ? -1 : +1;
 			int index = 0;
-			CrimpPictureData getImage = this.ViewModel.ListOfImages.Find(x => x.PictureFilePath.Contains(this.SelectedImage.FilePath));
-			int indexOfSelectedImage = this.ViewModel.ListOfImages.IndexOf(getImage);
+			CrimpPictureData picture = this.ViewModel.ListOfImages.Find(x => x.PictureFilePath.Contains(this.SelectedImage.FilePath));
+			int indexOfSelectedImage = this.ViewModel.ListOfImages.IndexOf(picture);
 
-			int cantimages = this.ViewModel.ListOfImages.Count();
+			int imageCount = this.ViewModel.ListOfImages.Count();
 
 			if (direction == SwipeDirection.Next) {
 				index = indexOfSelectedImage + modifyIndex;
 
-				if (indexOfSelectedImage > (cantimages - 2))
+				if (indexOfSelectedImage > (imageCount - 2))
 				{
 					index = 0;
 				}
@@ -850,23 +850,23 @@ namespace WELVEBEX.Controls
 
 				if (indexOfSelectedImage < 1)
 				{
-					index = --cantimages;
+					index = --imageCount;
 				}
 			}
 
-			getImage = this.ViewModel.ListOfImages[index];
+			picture = this.ViewModel.ListOfImages[index];
 
-			var mobstack = new MobImageWithData
+			var thumbnail = new MobImageWithData
 			{
-				Source = ImageSource.FromFile(getImage.PictureFilePath),
+				Source = ImageSource.FromFile(picture.PictureFilePath),
 				HeightRequest = 50,
 				WidthRequest = 50,
-				FileImageSize = getImage.PictureFileSize,
-				CreateDate = getImage.PictureCreateDate,
-				FilePath = getImage.PictureFilePath
+				FileImageSize = picture.PictureFileSize,
+				CreateDate = picture.PictureCreateDate,
+				FilePath = picture.PictureFilePath
 			};
 
-			OnImageGalleryTapped(mobstack, null);
+			OnImageGalleryTapped(thumbnail, null);
 
 			this.ViewModel.IsBusy = false;
 		}
