@@ -370,9 +370,9 @@ namespace WELVEBEX.Views
 
             // The total of all crimps and the filtered list are both passed so the stats page can
             // relate the filtered set to the whole.
-            var statisticDetails = _gridView.ViewModel.GetAllCrimps();
+            var allCrimps = _gridView.ViewModel.GetAllCrimps();
             var crimps = _gridView.ViewModel.GetFilteredCrimps();
-            await Navigation.PushAsync(new StatsPage(crimps, statisticDetails.Count), false);
+            await Navigation.PushAsync(new StatsPage(crimps, allCrimps.Count), false);
         }
 
         // Shows settings view
