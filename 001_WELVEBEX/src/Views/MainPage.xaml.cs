@@ -101,7 +101,7 @@ namespace WELVEBEX.Views
             // If already connected to the device show active bt icon
             if (App.WELVEBEXApp.BlueTooth.ConnectedDevice != null)
             {
-                (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
+                this.tbiBtState.Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
             }
         }
 
@@ -190,7 +190,7 @@ namespace WELVEBEX.Views
             {
                 if (this.tbiBtState != null)
                 {
-                    (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
+                    this.tbiBtState.Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
                 }
             });
 
@@ -572,7 +572,7 @@ namespace WELVEBEX.Views
         // Refreshes bt icon
         private void RefreshBtIcon()
         {
-            (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(App.WELVEBEXApp.BlueTooth.ConnectedDevice == null ? @"bluetooth_inactive.png" : @"bluetooth_active.png");
+            this.tbiBtState.Icon = (FileImageSource)ImageSource.FromFile(App.WELVEBEXApp.BlueTooth.ConnectedDevice == null ? @"bluetooth_inactive.png" : @"bluetooth_active.png");
         }
 
         // Called when view is closed

@@ -159,7 +159,7 @@ namespace WELVEBEX.Views.ActionPanels
                 Aspect = Aspect.AspectFill,
                 HorizontalOptions = new LayoutOptions (LayoutAlignment.Center, true),
                 VerticalOptions = new LayoutOptions (LayoutAlignment.Center, true),
-				Source = (FileImageSource) ImageSource.FromFile("disconnect_icon.png")
+				Source = ImageSource.FromFile("disconnect_icon.png")
             };
 
 			itemsImageContainer = new StackLayout 
