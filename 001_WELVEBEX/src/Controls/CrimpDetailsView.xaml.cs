@@ -649,8 +649,7 @@ namespace WELVEBEX.Controls
 			this.ViewModel.PictureFileSize = "Size: " + thumbnail.FileImageSize + "KB";
 			this.ViewModel.PictureCreateDate = "Date: " + thumbnail.CreateDate;
 
-			var pictureSource = thumbnail.Source;
-			this.SelectedImage.Source = pictureSource;
+			this.SelectedImage.Source = thumbnail.Source;
 			this.SelectedImage.FilePath = thumbnail.FilePath;
 
 			this.OverlayImage.IsVisible = true;

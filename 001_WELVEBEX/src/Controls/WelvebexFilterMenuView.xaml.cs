@@ -89,12 +89,10 @@ namespace WELVEBEX.Controls
                  return;
             }
 
-            var filterString = EntryFilter.Text;
-
             MessagingCenter.Send<Application, FilterUsedMessage>
             (Application.Current,
              FilterUsedMessage.MessageName,
-             new FilterUsedMessage(filterString));
+             new FilterUsedMessage(EntryFilter.Text));
 
             MessagingCenter.Send<Application, HideMenuMessage>
             (Application.Current,

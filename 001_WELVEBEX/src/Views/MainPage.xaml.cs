@@ -701,9 +701,7 @@ namespace WELVEBEX.Views
 
         internal void OnBtnClearFilterClicked(object sender, EventArgs e)
         {
-            var message = new FilterResetMessage();
-
-            MessagingCenter.Send(Application.Current, "FilterResetMessage", message);
+            MessagingCenter.Send(Application.Current, "FilterResetMessage", new FilterResetMessage());
         }
 
         internal async void OnOverlayMenuTapped(object sender, EventArgs e)

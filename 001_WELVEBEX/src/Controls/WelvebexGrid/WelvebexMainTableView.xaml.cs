@@ -334,8 +334,7 @@ namespace WELVEBEX.Controls.WelvebexGrid
             {
                 foreach (var crimp in CrimpList)
                 {
-                    var id = crimp.DbID;
-                    lstCrimpDBIDs.Add(id);
+                    lstCrimpDBIDs.Add(crimp.DbID);
                     // Update the grid
                     ViewModel.RemoveCrimp(crimp);
                 }
