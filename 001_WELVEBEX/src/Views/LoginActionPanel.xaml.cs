@@ -160,7 +160,7 @@ namespace WELVEBEX.Views
             {
                 // The busy status stays on screen for one second after every attempt, whether it
                 // succeeded, failed or threw, before it is cleared.
-                await Task.Delay(1000);
+                await Task.Delay(App.ShortDelay);
                 _loginViewModel.ClearStatus();
             }
         }

@@ -315,7 +315,7 @@ namespace WELVEBEX.Controls.WelvebexGrid
                 {
                     // The finally block always hides the busy overlay, at least one second later,
                     // even if the delete throws.
-                    await Task.Delay(1000);
+                    await Task.Delay(App.ShortDelay);
                     OnPerformingAction(this, new ActionEventArgs() { IsBusy = false });
                 }
 
@@ -562,7 +562,7 @@ namespace WELVEBEX.Controls.WelvebexGrid
             }
             finally
             {
-                await Task.Delay(1000);
+                await Task.Delay(App.ShortDelay);
                 OnPerformingAction(this, new ActionEventArgs() { IsBusy = false });
             }
         }
@@ -575,7 +575,7 @@ namespace WELVEBEX.Controls.WelvebexGrid
                 OnPerformingAction(this,
                     new ActionEventArgs() { IsBusy = true, Message = CrossLocalization.Current["alertProcessingNewCrimps"] });
                 // The delay lets the busy message be seen before processing starts.
-                await Task.Delay(1000);
+                await Task.Delay(App.ShortDelay);
                 int count = 0;
                 var CrimpForView = new CrimpViewModel();
                 foreach (var crimp in message.Crimps)
