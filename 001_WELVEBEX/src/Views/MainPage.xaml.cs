@@ -101,7 +101,7 @@ namespace WELVEBEX.Views
             // If already connected to the device show active bt icon
             if (App.WELVEBEXApp.BlueTooth.ConnectedDevice != null)
             {
-                (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
+                this.tbiBtState.Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
             }
         }
 
@@ -190,7 +190,7 @@ namespace WELVEBEX.Views
             {
                 if (this.tbiBtState != null)
                 {
-                    (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
+                    this.tbiBtState.Icon = (FileImageSource)ImageSource.FromFile(@"bluetooth_active.png");
                 }
             });
 
@@ -370,9 +370,9 @@ namespace WELVEBEX.Views
 
             // The total of all crimps and the filtered list are both passed so the stats page can
             // relate the filtered set to the whole.
-            var statisticDetails = _gridView.ViewModel.GetAllCrimps();
+            var allCrimps = _gridView.ViewModel.GetAllCrimps();
             var crimps = _gridView.ViewModel.GetFilteredCrimps();
-            await Navigation.PushAsync(new StatsPage(crimps, statisticDetails.Count), false);
+            await Navigation.PushAsync(new StatsPage(crimps, allCrimps.Count), false);
         }
 
         // Shows settings view
@@ -572,7 +572,7 @@ namespace WELVEBEX.Views
         // Refreshes bt icon
         private void RefreshBtIcon()
         {
-            (this.tbiBtState as MenuItem).Icon = (FileImageSource)ImageSource.FromFile(App.WELVEBEXApp.BlueTooth.ConnectedDevice == null ? @"bluetooth_inactive.png" : @"bluetooth_active.png");
+            this.tbiBtState.Icon = (FileImageSource)ImageSource.FromFile(App.WELVEBEXApp.BlueTooth.ConnectedDevice == null ? @"bluetooth_inactive.png" : @"bluetooth_active.png");
         }
 
         // Called when view is closed
@@ -701,9 +701,7 @@ namespace WELVEBEX.Views
 
         internal void OnBtnClearFilterClicked(object sender, EventArgs e)
         {
-            var message = new FilterResetMessage();
-
-            MessagingCenter.Send(Application.Current, "FilterResetMessage", message);
+            MessagingCenter.Send(Application.Current, "FilterResetMessage", new FilterResetMessage());
         }
 
         internal async void OnOverlayMenuTapped(object sender, EventArgs e)
