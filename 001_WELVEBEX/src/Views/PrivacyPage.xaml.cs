@@ -42,7 +42,7 @@ namespace WELVEBEX.Views
         {
 
             // The button starts disabled in the XAML and follows the switch state.
-            btnAccept.IsEnabled = e.Value;
+            btnAccept.IsEnabled = (bool)e.Value;
 
         }
     }
